@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+
+namespace evderel.Models
+{
+    /// <summary>
+    /// Order returned after a status change. Some amounts are typed object, so their JSON type is
+    /// not fixed here.
+    /// </summary>
+    public class OrderChangeStatusResult
+    {
+        public object base_grand_total { get; set; }
+        /// <summary>
+        /// The int due fields truncate any fractional amounts, and they do not fail on them.
+        /// </summary>
+        public int base_total_due { get; set; }
+        public int billing_address_id { get; set; }
+        public string created_at { get; set; }
+        public object customer_email { get; set; }
+        public int entity_id { get; set; }
+        public object grand_total { get; set; }
+        public string increment_id { get; set; }
+        public string protect_code { get; set; }
+        public string status { get; set; }
+        public int total_due { get; set; }
+        public string updated_at { get; set; }
+        /// <summary>
+        /// The status_histories list uses StatusHistory, not StatusHistory2 as the request payload
+        /// does.
+        /// </summary>
+        public List<Item3> items { get; set; }
+        public BillingAddress3 billing_address { get; set; }
+        public Payment payment { get; set; }
+        public List<StatusHistory> status_histories { get; set; }
+    }
+
+
+
+}

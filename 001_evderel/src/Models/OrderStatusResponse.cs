@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using evderel.Models;
+
+namespace evderel.Models
+{
+    /// <summary>
+    /// Only the status history is read from the order response; other keys in the JSON are ignored.
+    /// </summary>
+    public class OrderStatusResponse
+    {
+        public List<Status_histories> status_histories { get; set; }
+    }
+}

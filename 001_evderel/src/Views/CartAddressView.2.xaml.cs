@@ -1,0 +1,134 @@
+using Xamarin.Forms;
+using Telerik.XamarinForms.Primitives;
+using evderel.ViewModels;
+
+namespace evderel.Views
+{
+    public partial class CartAddressView : ViewModels.Base.ContentPageBase
+    {
+        
+        /// <summary>
+        /// The page is built entirely in code; no XAML layout is loaded.
+        /// </summary>
+        public CartAddressView()
+        {
+            BuildLayout();
+        }
+
+        private void BuildLayout()
+        {
+            this.SetBinding(TitleProperty, "Title");
+
+            rootLayout = new AbsoluteLayout();
+            mainLayout = new StackLayout();
+
+            var loginLayout = new StackLayout();
+            // Login, guest, address border and add-address controls all bind visibility to
+            // IsUserLoggedIn with no converter, so they show and hide together.
+            loginLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            var loginButton = new Button();
+            loginButton.SetBinding(Button.CommandProperty, "LoginOrCreateAccountCommand");
+            loginLayout.Children.Add(loginButton);
+            mainLayout.Children.Add(loginLayout);
+
+            var guestLayout = new StackLayout();
+            guestLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            var guestLabel = new Label();
+            guestLabel.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            var guestAddressButton = new Button();
+            guestAddressButton.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            guestAddressButton.SetBinding(Button.CommandProperty, "GuestAddressCommand");
+            guestLayout.Children.Add(guestLabel);
+            guestLayout.Children.Add(guestAddressButton);
+            mainLayout.Children.Add(guestLayout);
+
+            var addressTitleLabel = new Label();
+            addressTitleLabel.SetBinding(Label.TextProperty, "AddressLabel");
+            mainLayout.Children.Add(addressTitleLabel);
+
+            var addressDetailsLayout = new StackLayout();
+            var fullNameLabel = new Label();
+            // These paths are case-sensitive and must match the lowercase member names on Address.
+            fullNameLabel.SetBinding(Label.TextProperty, "SelectedAddress.fullname");
+            var addressLineLabel = new Label();
+            addressLineLabel.SetBinding(Label.TextProperty, "SelectedAddress.address");
+            addressDetailsLayout.Children.Add(fullNameLabel);
+            addressDetailsLayout.Children.Add(addressLineLabel);
+
+            Border = new RadBorder();
+            Border.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            Border.Content = addressDetailsLayout;
+            mainLayout.Children.Add(Border);
+
+            var addNewAddressButton = new Button();
+            addNewAddressButton.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            addNewAddressButton.SetBinding(Button.CommandProperty, "AddressAddNewCommand");
+            mainLayout.Children.Add(addNewAddressButton);
+
+            var shippingLayout = new StackLayout();
+            shippingLayout.SetBinding(VisualElement.IsVisibleProperty, "IsShippingMethodsDisplayed");
+            var shippingPicker = new Picker();
+            shippingPicker.SetBinding(VisualElement.IsVisibleProperty, "IsShippingMethodsDisplayed");
+            shippingPicker.SetBinding(Picker.ItemsSourceProperty, "ShippingMethodsCollection");
+            shippingPicker.SetBinding(Picker.SelectedItemProperty, "SelectedShippingMethodItemData");
+            // The picker has no command property, so the index-changed event calls the view model
+            // command directly. It is looked up on each event so that a BindingContext set after
+            // construction still works.
+            shippingPicker.SelectedIndexChanged += (sender, e) =>
+            {
+                var viewModel = BindingContext as CartAddressViewModel;
+                // Until BindingContext holds a CartAddressViewModel, index changes are ignored.
+                if (viewModel != null && viewModel.SelectShippingMethodIndexChangedCommand != null)
+                {
+                    viewModel.SelectShippingMethodIndexChangedCommand.Execute(null);
+                }
+            };
+            shippingLayout.Children.Add(shippingPicker);
+            mainLayout.Children.Add(shippingLayout);
+
+            var optionsLayout = new StackLayout();
+            optionsLayout.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
+            var optionsPicker = new Picker();
+            optionsPicker.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
+            optionsPicker.SetBinding(Picker.ItemsSourceProperty, "OptionsCollection");
+            optionsPicker.SetBinding(Picker.SelectedItemProperty, "SelectedItemData");
+            optionsLayout.Children.Add(optionsPicker);
+            mainLayout.Children.Add(optionsLayout);
+
+            var couponLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+            // The coupon row shares IsControlsVisible with the options picker, so both appear and
+            // disappear together.
+            couponLayout.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
+            var couponEntry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
+            couponEntry.SetBinding(Entry.TextProperty, "CouponCode");
+            var applyCouponButton = new Button();
+            applyCouponButton.SetBinding(Button.CommandProperty, "ApplyCouponCommand");
+            couponLayout.Children.Add(couponEntry);
+            couponLayout.Children.Add(applyCouponButton);
+            mainLayout.Children.Add(couponLayout);
+
+            var subTotalLabel = new Label();
+            subTotalLabel.SetBinding(Label.TextProperty, "SubTotal");
+            mainLayout.Children.Add(subTotalLabel);
+
+            var couponDiscountTitleLabel = new Label();
+            couponDiscountTitleLabel.SetBinding(Label.TextProperty, "CouponDiscountTitle");
+            var couponDiscountLabel = new Label();
+            couponDiscountLabel.SetBinding(Label.TextProperty, "CouponDiscount");
+            mainLayout.Children.Add(couponDiscountTitleLabel);
+            mainLayout.Children.Add(couponDiscountLabel);
+
+            var shippingAmountTitleLabel = new Label();
+            shippingAmountTitleLabel.SetBinding(Label.TextProperty, "ShippingAmountTitle");
+            var shippingAmountLabel = new Label();
+            shippingAmountLabel.SetBinding(Label.TextProperty, "ShippingAmount");
+            mainLayout.Children.Add(shippingAmountTitleLabel);
+            mainLayout.Children.Add(shippingAmountLabel);
+
+            // Proportional flags with the rectangle 0, 0, 1, 1 make the main stack fill the whole
+            // absolute layout.
+            rootLayout.Children.Add(mainLayout, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All);
+            Content = rootLayout;
+        }
+    }
+}

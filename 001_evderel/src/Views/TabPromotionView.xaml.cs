@@ -1,0 +1,36 @@
+using evderel.Infrastructure;
+using evderel.Services.Data;
+using evderel.Services.Eventsd;
+using evderel.Services.Eventtt;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace evderel.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TabPromotionView : ContentView
+    {
+        public TabPromotionView()
+        {
+            try
+            {
+                InitializeComponent();
+
+         
+         
+            }
+            catch(Exception r)
+            {
+                // The alert task is not awaited, so the exception is rethrown straight away and
+                // the view is never constructed.
+                Application.Current.MainPage.DisplayAlert("error", r.Message, "Ok");
+                // Bare throw keeps the original stack trace for the caller.
+                throw;
+            }
+         
+        }
+
+       
+    }
+}
