@@ -54,6 +54,7 @@ namespace evderel.Models
         public int qty { get; set; }
         public string name { get; set; }
         public string product_type { get; set; }
+        public double price { get; set; }
         public string quote_id { get; set; }
         public ProductOption product_option { get; set; }
     }

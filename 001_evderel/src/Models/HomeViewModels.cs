@@ -62,7 +62,7 @@ namespace evderel.Models
         /// <summary>
         /// Cover photo and offsets are separate objects under the cover.
         /// </summary>
-        public Coverphoto CoverPhoto { get; set; }
+        public Picture CoverPhoto { get; set; }
         public Coverinfo CoverInfo { get; set; }
     }
     public class Coverinfo

@@ -9,6 +9,8 @@ namespace evderel.Models
     public class OrderChangeStatusResult
     {
         public object base_grand_total { get; set; }
+        public double base_subtotal { get; set; }
+        public string base_currency_code { get; set; }
         /// <summary>
         /// The int due fields truncate any fractional amounts, and they do not fail on them.
         /// </summary>
@@ -23,14 +25,10 @@ namespace evderel.Models
         public string status { get; set; }
         public int total_due { get; set; }
         public string updated_at { get; set; }
-        /// <summary>
-        /// The status_histories list uses StatusHistory, not StatusHistory2 as the request payload
-        /// does.
-        /// </summary>
         public List<Item3> items { get; set; }
-        public BillingAddress3 billing_address { get; set; }
+        public BillingAddress2 billing_address { get; set; }
         public Payment payment { get; set; }
-        public List<StatusHistory> status_histories { get; set; }
+        public List<StatusHistory2> status_histories { get; set; }
     }
 
 

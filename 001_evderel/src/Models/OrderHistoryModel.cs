@@ -10,7 +10,7 @@ namespace evderel.Models
     public class ShippingAssignment
     {
         public Shipping shipping { get; set; }
-        public List<Item10> items { get; set; }
+        public List<Item3> items { get; set; }
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ namespace evderel.Models
     /// </summary>
     public class OrderHistoryResult
     {
-        public List<Item5> items { get; set; }
+        public List<OrderChangeStatusResult> items { get; set; }
         public SearchCriteria3 search_criteria { get; set; }
         public int total_count { get; set; }
     }

@@ -8,6 +8,6 @@ namespace evderel.Models
     /// </summary>
     public class OrderStatusResponse
     {
-        public List<Status_histories> status_histories { get; set; }
+        public List<StatusHistory2> status_histories { get; set; }
     }
 }

@@ -16,10 +16,11 @@ namespace evderel.Models
     /// items and total_count come from the JSON. ItemId is not in the payload, so it keeps its
     /// default of zero unless set afterwards.
     /// </summary>
-    public class ParentChildCategoryRootObiect
+    public class CategoryListResponse
     {
         public List<ItemChild> items { get; set; }
         public int total_count { get; set; }
         public int ItemId { get; set; }
+        public string ParentCategoryName { get; set; }
     }
 }

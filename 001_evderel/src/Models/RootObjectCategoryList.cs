@@ -8,6 +8,6 @@ namespace evderel.Models
     /// </summary>
     public class RootObjectCategoryList
     {
-        public List<Category> categories { get; set; }
+        public List<ItemChild> categories { get; set; }
     }
 }

@@ -5,8 +5,8 @@ namespace evderel.Models
     /// </summary>
     public class Shipping
     {
-        public Address10 address { get; set; }
+        public Address address { get; set; }
         public string method { get; set; }
-        public Total total { get; set; }
+        public Totals total { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace evderel.Models
         /// The shipping address travels together with the chosen method and carrier codes in one
         /// object.
         /// </summary>
-        public ShippingAddress2 shipping_address { get; set; }
+        public BillingAddress2 shipping_address { get; set; }
         public string shipping_method_code { get; set; }
         public string shipping_carrier_code { get; set; }
     }

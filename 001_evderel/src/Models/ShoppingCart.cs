@@ -10,7 +10,7 @@ namespace evderel.Models
     {
         public int ShoppingCartId { get; set; }
         public string UserId { get; set; }
-        public IEnumerable<ShoppingCartItem> ShoppingCartItems { get; set; }
+        public IEnumerable<Item> ShoppingCartItems { get; set; }
     }
 
     /// <summary>
@@ -19,6 +19,6 @@ namespace evderel.Models
     public class UserShoppingCartItem
     {
         public string UserId { get; set; }
-        public ShoppingCartItem ShoppingCartItem { get; set; }
+        public Item ShoppingCartItem { get; set; }
     }
 }

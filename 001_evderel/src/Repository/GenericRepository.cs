@@ -217,11 +217,11 @@ namespace evderel.Repository
                         jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
 
-                        var sonuc = new UpdatePasswordResult { Result = false };
+                        var sonuc = new BoleanResult { Result = false };
 
                         if (jsonResult.ToString() == "true")
                         {
-                            sonuc = new UpdatePasswordResult { Result = true };
+                            sonuc = new BoleanResult { Result = true };
 
                             try
                             {
@@ -237,7 +237,7 @@ namespace evderel.Repository
                     }
                     else
                     {
-                        var sonuc = new UpdatePasswordResult { Result = false };
+                        var sonuc = new BoleanResult { Result = false };
                         try
                         {
                             return (TR)(object)sonuc;

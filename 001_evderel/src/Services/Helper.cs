@@ -914,7 +914,7 @@ namespace evderel.Services
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="list"></param>
-        public static void ClearObservableCollection<T>(ObservableCollection<T> list) {
+        public static void ClearObservableCollection<T>(this ObservableCollection<T> list) {
             list.Clear();
         }
 

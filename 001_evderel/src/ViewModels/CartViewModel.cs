@@ -8,6 +8,7 @@ using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
 using evderel.MagentoModels;
+using evderel.Models;
 using evderel.Utility;
 using evderel.ViewModels.Base;
 using Xamarin.Forms;
@@ -158,7 +159,7 @@ namespace evderel.ViewModels
             if (itemMenu.Quantity > 1)
             {
                 DisplayProgressPopup = true;
-                AddCartItemResult onlineResult = null;
+                AddToCartBundleResult onlineResult = null;
                 if (_authenticationService.IsUserAuthenticated())
                 {
                     onlineResult = await _catalogDataService.UpdateUserOnlineCartItemQty(Global.UserProfile.UserToken, itemMenu, (itemMenu.Quantity - 1).ToString());
@@ -195,7 +196,7 @@ namespace evderel.ViewModels
         {
             DisplayProgressPopup = true;
 
-            AddCartItemResult onlineResult = null;
+            AddToCartBundleResult onlineResult = null;
             if (_authenticationService.IsUserAuthenticated())
             {
                 onlineResult = await _catalogDataService.UpdateUserOnlineCartItemQty(Global.UserProfile.UserToken, itemMenu, (itemMenu.Quantity + 1).ToString());
@@ -396,7 +397,7 @@ namespace evderel.ViewModels
                 EditCartVisible = false;
                 IsBusy = true;
                 DisplayProgressPopup = true;
-                List<GetUserCartItemsResult> getUserCartItemsResult = null;
+                List<AddToCartBundleResult> getUserCartItemsResult = null;
                 if (_authenticationService.IsUserAuthenticated())
                 {
                     getUserCartItemsResult = await _catalogDataService.LoadUserOnlineCartItems(Global.UserProfile.UserToken);

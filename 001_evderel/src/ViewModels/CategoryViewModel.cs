@@ -10,7 +10,6 @@ using evderel.AppResources;
 using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
-using evderel.CustomViews;
 using evderel.Extensions;
 using evderel.Models;
 using evderel.MagentoModels;
@@ -22,7 +21,6 @@ using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using System.Threading;
-using PopupNotifications = Acr.UserDialogs;
 using ImageSource = Xamarin.Forms.ImageSource;
 
 

@@ -2,7 +2,6 @@ using evderel.AppResources;
 using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
-using evderel.Extentions;
 using evderel.MagentoModels;
 using evderel.Models;
 using evderel.Services;

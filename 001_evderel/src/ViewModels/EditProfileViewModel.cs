@@ -1,7 +1,6 @@
 using evderel.AppResources;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
-using evderel.Extentions;
 using evderel.MagentoModels;
 using evderel.Models;
 using evderel.Services;

@@ -167,6 +167,8 @@ namespace evderel.ViewModels
 
         private bool _isOpened;
 
+        public bool IsConnectionFound { get; set; }
+
         public bool IsOpen
         {
             get { return _isOpened; }

@@ -2,7 +2,6 @@ using evderel.AppResources;
 using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
-using evderel.Helpers;
 using evderel.Models;
 using evderel.MagentoModels;
 using evderel.Services.General;
@@ -221,7 +220,7 @@ namespace evderel.ViewModels
             if (GlobalResources.Current.CartCount != 0)
             {
                 DisplayProgressPopup = true;
-                List<GetUserCartItemsResult> ItemGuestOnlineCart = await _catalogDataService.LoadGuestOnlineCartItems();
+                List<AddToCartBundleResult> ItemGuestOnlineCart = await _catalogDataService.LoadGuestOnlineCartItems();
 
                 string UserToken = strUserToken.Replace("\"", "");
                 int iDeletedCount = 0;
@@ -235,7 +234,7 @@ namespace evderel.ViewModels
                     item.CartItemID = Convert.ToInt32(x.item_id);
                     // A guest item is deleted from the guest cart only after the add to the user
                     // cart returns a result, so a failed add leaves the item in the guest cart.
-                    AddCartItemResult Result = await _catalogDataService.AddUserOnlineCartItem(UserToken, item);
+                    AddToCartBundleResult Result = await _catalogDataService.AddUserOnlineCartItem(UserToken, item);
                     bool bDeleted = false;
                     if (Result != null)
                     {

@@ -15,7 +15,7 @@ using Xamarin.Forms.Internals;
 namespace evderel.ViewModels
 {
     /// <summary>
-    /// Shows one order passed in as Item5 during navigation: a header row, the simple line items,
+    /// Shows one order passed in as OrderChangeStatusResult during navigation: a header row, the simple line items,
     /// billing address, payment method and amounts.
     /// </summary>
     public class OrderDetailsViewModel : ViewModelBase
@@ -23,7 +23,7 @@ namespace evderel.ViewModels
         IAuthenticationService _authenticationService;
         ISettingsService _settingsService;
         ICatalogDataService _catalogDataService;
-        Item5 item;
+        OrderChangeStatusResult item;
 
 
         Address _myAddress;
@@ -51,9 +51,9 @@ namespace evderel.ViewModels
         }
         public override async Task InitializeAsync(object data)
         {
-            // Anything other than Item5, including null, leaves item null, and LoadData then only
+            // Anything other than OrderChangeStatusResult, including null, leaves item null, and LoadData then only
             // toggles the progress popup.
-            item = data as Item5;
+            item = data as OrderChangeStatusResult;
             await LoadData();
         }
         public async Task LoadData()

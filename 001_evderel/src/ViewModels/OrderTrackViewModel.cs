@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using evderel.AppResources;
@@ -14,7 +13,7 @@ using evderel.ViewModels.Base;
 namespace evderel.ViewModels
 {
     /// <summary>
-    /// View model for the tracking status of one order, which arrives as an Item5 in
+    /// View model for the tracking status of one order, which arrives as an OrderChangeStatusResult in
     /// InitializeAsync.
     /// </summary>
     public class OrderTrackViewModel : ViewModelBase
@@ -25,7 +24,7 @@ namespace evderel.ViewModels
 
         private OrderTrackResult orderTrackResult;
 
-        private Item5 item;
+        private OrderChangeStatusResult item;
 
         #region -----Properties-----
 
@@ -48,8 +47,8 @@ namespace evderel.ViewModels
 
         public override async Task InitializeAsync(object data)
         {
-            // When data is not an Item5, item is null and tracking is requested with a null id.
-            item = data as Item5;
+            // When data is not an OrderChangeStatusResult, item is null and tracking is requested with a null id.
+            item = data as OrderChangeStatusResult;
 
             await LoadData();
         }

@@ -13,6 +13,7 @@ using evderel.MagentoModels;
 using evderel.Services;
 using evderel.ViewModels.Base;
 using Xamarin.Forms;
+using Region = evderel.Models.Region;
 
 namespace evderel.ViewModels
 {

@@ -1,7 +1,5 @@
 using FFImageLoading;
 using evderel.AppResources;
-using evderel.Helper;
-using evderel.Interfaces;
 using evderel.ViewModels;
 using Plugin.Multilingual;
 using System.Net.Http;

@@ -1,9 +1,7 @@
-using evderel.Interface;
 using evderel.ViewModels;
 using evderel.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Messaging;
 
 namespace evderel.Views
 {

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Autofac;
 using evderel.Utility;
-using evderel.Helpers;
 using System.ComponentModel;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using evderel.ViewModels;
-using evderel.Views.Custom;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

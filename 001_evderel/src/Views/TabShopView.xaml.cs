@@ -1,9 +1,4 @@
-using evderel.Infrastructure;
-using evderel.Services.Apis;
-using evderel.Services.Base;
 using evderel.Services.Data;
-using evderel.Services.Eventsd;
-using evderel.Services.Eventtt;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using evderel.Helpers;
 using evderel.ViewModels;
 using evderel.ViewModels.Base;
 using evderel.Views.Shared;

@@ -367,11 +367,11 @@ namespace evderel.Services.Data
             {
                 Path = endPoint
             };
-            UpdatePasswordResult strReult = new UpdatePasswordResult();
+            BoleanResult strReult = new BoleanResult();
 
             try
             {
-                strReult = await _genericRepository.PutAsync<UpdatePassword, UpdatePasswordResult>(builder.ToString(), obj, Global.UserProfile.UserToken);
+                strReult = await _genericRepository.PutAsync<UpdatePassword, BoleanResult>(builder.ToString(), obj, Global.UserProfile.UserToken);
             }
             catch (HttpRequestExceptionEx ex)
             {
@@ -394,11 +394,11 @@ namespace evderel.Services.Data
             {
                 Path = endPoint
             };
-            UpdatePasswordResult strReult = new UpdatePasswordResult();
+            BoleanResult strReult = new BoleanResult();
 
             try
             {
-                strReult = await _genericRepository.PutAsync<ResetCustomerPassword, UpdatePasswordResult>(builder.ToString(), obj, "");
+                strReult = await _genericRepository.PutAsync<ResetCustomerPassword, BoleanResult>(builder.ToString(), obj, "");
             }
             catch (HttpRequestExceptionEx ex)
             {

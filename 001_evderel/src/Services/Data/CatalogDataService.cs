@@ -161,7 +161,7 @@ namespace evderel.Services.Data
             return parentChildCategoryRootObiect;
         }
 
-        public async Task<List<ParentChildCategory>> LoadParentChildCategoryList_Async()
+        public async Task<List<CategorySharedList>> LoadParentChildCategoryList_Async()
         {
             if (Global.ParentChildCategoryList != null && !Helper.ChangeLanguageFlag)
             {
@@ -175,13 +175,13 @@ namespace evderel.Services.Data
                     ,Convert.ToInt32(CategoryListEnum.AppVersion) };
 
                 CategoryListResponse parentChildCategoryRootObject = await GetParentChildCategoryList_Async(arParentCatIds);
-                ParentChildCategoryList = new List<ParentChildCategory>();
+                ParentChildCategoryList = new List<CategorySharedList>();
                 if (parentChildCategoryRootObject != null)
                 {
                     parentChildCategoryRootObject.items?.ForEach(x =>
                     {
                         var Image = x.custom_attributes.SingleOrDefault(c => c.attribute_code == "image");
-                        ParentChildCategoryList.Add(new ParentChildCategory()
+                        ParentChildCategoryList.Add(new CategorySharedList()
                         {
                             Id = x.id,
                             Image = "https://www.evderel.example/pub/media/catalog/category/" + Image?.value,
@@ -588,7 +588,7 @@ namespace evderel.Services.Data
             {
                 if (operationType == OperationType.Add)
                 {
-                    AddCartItemResult addCartItemResult = null;
+                    AddToCartBundleResult addCartItemResult = null;
                     if (_authenticationService.IsUserAuthenticated())
                     {
                         addCartItemResult = await AddUserOnlineCartItem(Global.UserProfile.UserToken, itemMenu);
@@ -693,7 +693,7 @@ namespace evderel.Services.Data
 
                 var QuoteID = await GetUserQouteID(Global.UserProfile.UserToken);
 
-                List<AddCartItemResult> addCartItemResultList = new List<AddCartItemResult>();
+                List<AddToCartBundleResult> addCartItemResultList = new List<AddToCartBundleResult>();
 
                 ApiConstants.itemListCartList.ForEach(async x =>
                 {
@@ -706,7 +706,7 @@ namespace evderel.Services.Data
                     var builder = new UriBuilder(BaseUrl);
                     builder.Path = "rest/V1/carts/mine/items";
 
-                    var addCartItemResult = await _genericRepository.PostAsync<CartItemRootObject, AddCartItemResult>(builder.ToString(), cartItemRootObject, Global.UserProfile.UserToken);
+                    var addCartItemResult = await _genericRepository.PostAsync<CartItemRootObject, AddToCartBundleResult>(builder.ToString(), cartItemRootObject, Global.UserProfile.UserToken);
                     addCartItemResultList.Add(addCartItemResult);
                 });
 
@@ -724,9 +724,9 @@ namespace evderel.Services.Data
             return ItemsAdded;
         }
 
-        public async Task<List<GetUserCartItemsResult>> LoadGuestOnlineCartItems()
+        public async Task<List<AddToCartBundleResult>> LoadGuestOnlineCartItems()
         {
-            List<GetUserCartItemsResult> getUserCartItemsResult = null;
+            List<AddToCartBundleResult> getUserCartItemsResult = null;
             try
             {
                 Global.GuestQuoteID = await GetGuestQouteID();
@@ -739,7 +739,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        getUserCartItemsResult = JsonConvert.DeserializeObject<List<GetUserCartItemsResult>>(_stringReturn);
+                        getUserCartItemsResult = JsonConvert.DeserializeObject<List<AddToCartBundleResult>>(_stringReturn);
                     }
                     catch (Exception ex)
                     {
@@ -755,9 +755,9 @@ namespace evderel.Services.Data
             return getUserCartItemsResult;
         }
 
-        public async Task<List<GetUserCartItemsResult>> LoadUserOnlineCartItems(string UserToken)
+        public async Task<List<AddToCartBundleResult>> LoadUserOnlineCartItems(string UserToken)
         {
-            List<GetUserCartItemsResult> getUserCartItemsResult = null;
+            List<AddToCartBundleResult> getUserCartItemsResult = null;
             try
             {
                 var QuoteID = await GetUserQouteID(UserToken);
@@ -770,7 +770,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        getUserCartItemsResult = JsonConvert.DeserializeObject<List<GetUserCartItemsResult>>(_stringReturn);
+                        getUserCartItemsResult = JsonConvert.DeserializeObject<List<AddToCartBundleResult>>(_stringReturn);
                     }
                     catch (Exception ex)
                     {
@@ -885,9 +885,9 @@ namespace evderel.Services.Data
             return isProceeded;
         }
 
-        public async Task<AddCartItemResult> AddGuestOnlineCartItem(Item item)
+        public async Task<AddToCartBundleResult> AddGuestOnlineCartItem(Item item)
         {
-            AddCartItemResult addCartItemResult = null;
+            AddToCartBundleResult addCartItemResult = null;
             try
             {
                 Global.GuestQuoteID = Task.Run(async () => await GetGuestQouteID()).GetAwaiter().GetResult();
@@ -907,7 +907,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        addCartItemResult = JsonConvert.DeserializeObject<AddCartItemResult>(_stringReturn);
+                        addCartItemResult = JsonConvert.DeserializeObject<AddToCartBundleResult>(_stringReturn);
                     }
                     catch (Exception ex)
                     {
@@ -929,9 +929,9 @@ namespace evderel.Services.Data
 
 
 
-        public async Task<AddCartItemResult> AddUserOnlineCartItem(string UserToken, Item item)
+        public async Task<AddToCartBundleResult> AddUserOnlineCartItem(string UserToken, Item item)
         {
-            AddCartItemResult addCartItemResult = null;
+            AddToCartBundleResult addCartItemResult = null;
             try
             {
                 var QuoteID = await GetUserQouteID(UserToken);
@@ -975,7 +975,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        addCartItemResult = JsonConvert.DeserializeObject<AddCartItemResult>(strResult);
+                        addCartItemResult = JsonConvert.DeserializeObject<AddToCartBundleResult>(strResult);
                     }
                     catch (Exception ex)
                     {
@@ -1076,9 +1076,9 @@ namespace evderel.Services.Data
             return result;
         }
 
-        public async Task<AddCartItemResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string Qty)
+        public async Task<AddToCartBundleResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string Qty)
         {
-            AddCartItemResult addCartItemResult = null;
+            AddToCartBundleResult addCartItemResult = null;
 
             try
             {
@@ -1098,7 +1098,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        addCartItemResult = JsonConvert.DeserializeObject<AddCartItemResult>(_stringReturn);
+                        addCartItemResult = JsonConvert.DeserializeObject<AddToCartBundleResult>(_stringReturn);
                     }
                     catch (Exception ex)
                     {
@@ -1119,9 +1119,9 @@ namespace evderel.Services.Data
             public CartItem cartItem { get; set; }
         }
 
-        public async Task<AddCartItemResult> UpdateUserOnlineCartItemQty(string UserToken, Item itemMenu, string Qty)
+        public async Task<AddToCartBundleResult> UpdateUserOnlineCartItemQty(string UserToken, Item itemMenu, string Qty)
         {
-            AddCartItemResult addCartItemResult = null;
+            AddToCartBundleResult addCartItemResult = null;
 
             try
             {
@@ -1139,7 +1139,7 @@ namespace evderel.Services.Data
                 {
                     try
                     {
-                        addCartItemResult = JsonConvert.DeserializeObject<AddCartItemResult>(_stringReturn);
+                        addCartItemResult = JsonConvert.DeserializeObject<AddToCartBundleResult>(_stringReturn);
                     }
                     catch (Exception ex)
                     {
@@ -1163,7 +1163,7 @@ namespace evderel.Services.Data
                 var builder = new UriBuilder(BaseUrl);
                 builder.Path = new ApiConstants().Users_GetUserCartItems;
 
-                List<GetUserCartItemsResult> getUserCartItemsResult = await _genericRepository.GetAsync<List<GetUserCartItemsResult>>(builder.ToString(), UserToken);
+                List<AddToCartBundleResult> getUserCartItemsResult = await _genericRepository.GetAsync<List<AddToCartBundleResult>>(builder.ToString(), UserToken);
 
                 var itemsCount = getUserCartItemsResult.Count();
                 var iDeletedItemsCount = 0;
@@ -1562,7 +1562,7 @@ namespace evderel.Services.Data
                 {
                     addressInformation = new AddressInformation2()
                     {
-                        shipping_address = new ShippingAddress2()
+                        shipping_address = new BillingAddress2()
                         {
                             region = selectedAddress?.region_code,
                             region_id = selectedAddress.region_id,
@@ -1727,7 +1727,7 @@ namespace evderel.Services.Data
                 {
                     addressInformation = new AddressInformation2()
                     {
-                        shipping_address = new ShippingAddress2()
+                        shipping_address = new BillingAddress2()
                         {
                             region = selectedAddress?.region_code,
                             region_id = selectedAddress.region_id,
@@ -1810,7 +1810,7 @@ namespace evderel.Services.Data
 
             var paymentMethodRootObject = new PaymentMethodRootObject();
             paymentMethodRootObject.cart_id = Convert.ToInt32(Global.UserProfile.QuoteID);
-            paymentMethodRootObject.paymentMethod = new PaymentMethod3();
+            paymentMethodRootObject.paymentMethod = new PaymentMethod();
             paymentMethodRootObject.paymentMethod.method = "knet";
 
             var builder = new UriBuilder(BaseUrl);

@@ -274,12 +274,12 @@ namespace evderel.Services.Data
                 {
                     Global.homeViewModel.DisplayProgressPopup = true;
                     //Get all local items from Guest
-                    List<GetUserCartItemsResult> GuestCart = await _catalogDataService.LoadGuestOnlineCartItems();
+                    List<AddToCartBundleResult> GuestCart = await _catalogDataService.LoadGuestOnlineCartItems();
                     string UserToken1 = UserToken.Replace("\"", "");
                     // Get the item
                     if (GuestCart != null)
                     {
-                        foreach (GetUserCartItemsResult x in GuestCart)
+                        foreach (AddToCartBundleResult x in GuestCart)
                         {
                             Item Add1 = new Item();
                             Add1.Sku = x.sku;
@@ -289,7 +289,7 @@ namespace evderel.Services.Data
                             // not numeric.
                             Add1.CartItemID = Convert.ToInt32(x.item_id);
                             //Add the item to user Cart
-                            AddCartItemResult ADDResult = await _catalogDataService.AddUserOnlineCartItem(UserToken1, Add1);
+                            AddToCartBundleResult ADDResult = await _catalogDataService.AddUserOnlineCartItem(UserToken1, Add1);
                             // A guest item is deleted only after it was added to the user's cart,
                             // so an item whose add failed stays in the guest cart instead of being
                             // lost.

@@ -239,7 +239,7 @@ namespace evderel.Services.Data
 
                 if (!_connectionService.IsConnected)
                 {
-                    await ShowFailMsg(Resources.CheckInternetConnection, bWithEmptyError: false);
+                    await ShowFailMsg(Resources.CheckInternetConnection, false);
 
                 }
                 else

@@ -11,11 +11,7 @@ using System.Net.Http;
 using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.MagentoModels;
-using evderel.Managers;
-using evderel.MultiLanguages.Resources;
-using evderel.Themes;
 using evderel.Models;
-using evderel.Helpers;
 using evderel.Services.Data;
 
 namespace evderel.Services.Data

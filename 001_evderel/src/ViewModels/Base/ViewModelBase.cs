@@ -25,6 +25,12 @@ namespace evderel.ViewModels.Base
         protected readonly IConnectionService cen;
         protected readonly INavigationService ceo;
         protected readonly IDialogService cep;
+        protected IConnectionService ConnectionService => cen;
+        protected IConnectionService _connectionService => cen;
+        protected INavigationService NavigationService => ceo;
+        protected INavigationService _navigationService => ceo;
+        protected IDialogService DialogService => cep;
+        protected IDialogService _dialogService => cep;
         
 
 

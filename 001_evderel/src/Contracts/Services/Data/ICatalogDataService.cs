@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static evderel.MagentoModels;
+using evderel.MagentoModels;
 
 namespace evderel.Contracts.Services.Data
 {
@@ -24,19 +24,19 @@ namespace evderel.Contracts.Services.Data
         void SetNotificationStatus(bool isNotificationChecked);
         Task<ContactUsRespons> ContactUs(ContactUsRequest contactUsRequest);
         Task<bool> GetNotificationStatus();
-        Task<List<GetUserCartItemsResult>> LoadUserOnlineCartItems(string UserToken);
-        Task<AddCartItemResult> UpdateUserOnlineCartItemQty(string userToken, Item itemMenu, string v);
+        Task<List<AddToCartBundleResult>> LoadUserOnlineCartItems(string UserToken);
+        Task<AddToCartBundleResult> UpdateUserOnlineCartItemQty(string userToken, Item itemMenu, string v);
         Task<bool> AddUserCoupon(string UserToken, string AdminToken, string Coupon);
         Task<CartTotalRootObject> GetUserCartTotal(string userProfileUserToken, string adminToken);
-        Task<List<ParentChildCategory>> LoadParentChildCategoryList_Async();
+        Task<List<CategorySharedList>> LoadParentChildCategoryList_Async();
         /// <summary>
         /// Passing true asks for the stored guest quote id to be emptied rather than reused.
         /// </summary>
         Task<string> GetGuestQouteID(bool EmptyGuestQouteID = false);
         Task<CartTotalRootObject> GetGuestCartTotal(string guestQuoteId);
-        Task<List<GetUserCartItemsResult>> LoadGuestOnlineCartItems();
-        Task<AddCartItemResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string toString);
-        Task<AddCartItemResult> AddUserOnlineCartItem(string userToken, Item item);
+        Task<List<AddToCartBundleResult>> LoadGuestOnlineCartItems();
+        Task<AddToCartBundleResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string toString);
+        Task<AddToCartBundleResult> AddUserOnlineCartItem(string userToken, Item item);
         Task<bool> DeleteGuestOnlineCartItem(string toString);
         Task SetCurrentLanguage(string newLanguage);
         /// <summary>

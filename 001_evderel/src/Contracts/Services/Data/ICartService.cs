@@ -1,0 +1,6 @@
+namespace evderel.Contracts.Services.Data
+{
+    public interface ICartService
+    {
+    }
+}
