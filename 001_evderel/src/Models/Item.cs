@@ -615,6 +615,7 @@ namespace evderel.Models
         public int ProductLinksLeftIndex { get; set; }
         public int ProductLinksRightIndex { get; set; }
         public bool IsSelected { get; set; }
+        public bool IsEnabled { get; set; } = true;
         public string SkuOrg { get; set; }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using evderel.ViewModels;
+using evderel.Utility;
 using evderel.ViewModels.Base;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -11,6 +12,12 @@ namespace evderel.Views
     {
         private AbsoluteLayout rootLayout;
         private StackLayout mainLayout;
+
+        public CartAddressEditView()
+        {
+            InitializeComponent();
+            ViewModelLocator.SetAutoWireViewModel(this, true);
+        }
 
         /// <summary>
         /// Bindings resolve against the page BindingContext; "addressDetails.*" paths need that

@@ -1,22 +1,22 @@
 using Xamarin.Forms;
 using Telerik.XamarinForms.Primitives;
 using evderel.ViewModels;
+using evderel.Utility;
 
 namespace evderel.Views
 {
     public partial class CartAddressView : ViewModels.Base.ContentPageBase
     {
-        
+        AbsoluteLayout rootLayout;
+        StackLayout mainLayout;
+        RadBorder Border;
+
         /// <summary>
         /// The page is built entirely in code; no XAML layout is loaded.
         /// </summary>
-        public CartAddressView()
+        private void InitializeComponent()
         {
-            BuildLayout();
-        }
-
-        private void BuildLayout()
-        {
+            SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
             this.SetBinding(TitleProperty, "Title");
 
             rootLayout = new AbsoluteLayout();

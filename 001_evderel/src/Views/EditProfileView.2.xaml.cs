@@ -12,6 +12,9 @@ namespace evderel.Views
 
     public partial class EditProfileView : evderel.ViewModels.Base.ContentPageBase
     {
+        AbsoluteLayout rootLayout;
+        StackLayout mainLayout;
+
         /// <summary>
         /// Named elements are registered so FindByName and x:Name lookups keep working.
         /// </summary>

@@ -22,6 +22,10 @@ namespace evderel.Views
 {
     public partial class ItemDetailView : ContentPageBase
     {
+        AbsoluteLayout rootLayout;
+        StackLayout mainLayout;
+        ItemDetailView ItemDetailViewID;
+
         /// <summary>
         /// Rows 0–15 of detailsGrid are fixed: row 1 (270) holds the carousel, row 15 (Star) the
         /// buttons; moving a child needs its row added to the loop range.
@@ -94,15 +98,12 @@ namespace evderel.Views
             imageCarousel.SetBinding(CardsView.ItemsSourceProperty, "SelectedItem.ImageCollection");
             imageCarousel.SetBinding(CardsView.SelectedIndexProperty, "RotatorSelectedIndex");
 
-            var imageTemplate = new DataTemplate();
-            var templateLoader = new h();
-            templateLoader.parentValues = new object[]
+            var imageTemplate = new DataTemplate(() =>
             {
-                imageTemplate, imageCarousel, imageGrid, detailsGrid, cardGrid,
-                contentScroll, contentGrid, pageGrid, mainLayout, rootLayout, this
-            };
-            templateLoader.root = this;
-            ((Xamarin.Forms.Internals.IDataTemplate)imageTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
+                var image = new FFImageLoading.Forms.CachedImage { Aspect = Aspect.AspectFit };
+                image.SetBinding(Xamarin.Forms.Image.SourceProperty, "Image");
+                return image;
+            });
             imageCarousel.SetValue(CardsView.ItemTemplateProperty, imageTemplate);
             imageCarousel.Children.Add(new IndicatorsControl());
             imageGrid.Children.Add(imageCarousel);

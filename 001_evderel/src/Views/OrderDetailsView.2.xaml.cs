@@ -6,6 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace evderel.Views {
     public partial class OrderDetailsView : ViewModels.Base.ContentPageBase {
+        AbsoluteLayout rootLayout;
+        StackLayout mainLayout;
 
         /// <summary>
         /// Children added later draw on top, so the progress and message popups are added after

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace evderel.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderDetailsView : ViewModels.Base.ContentPageBase
     {
         /// <summary>

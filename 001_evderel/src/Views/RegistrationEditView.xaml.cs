@@ -1,4 +1,5 @@
 using evderel.ViewModels;
+using evderel.Utility;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -13,13 +14,19 @@ namespace evderel.Views
         private AbsoluteLayout rootLayout;
         private StackLayout mainLayout;
 
+        public RegistrationEditView()
+        {
+            InitializeComponent();
+            ViewModelLocator.SetAutoWireViewModel(this, true);
+        }
+
         /// <summary>
         /// Builds the page in code; bindings resolve against BindingContext, so property names must
         /// match exactly.
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(TitleProperty, "UpdateButtonTitle");
+            this.SetBinding(TitleProperty, "UpdateButtonTitle");
 
             rootLayout = new AbsoluteLayout();
             mainLayout = new StackLayout();

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml.Diagnostics;
 namespace evderel.Views.Shared
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/Shared/AddressListView.xaml")]
     public partial class AddressListView : ContentView
     {
         /// <summary>
