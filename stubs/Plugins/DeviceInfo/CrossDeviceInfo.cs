@@ -1,5 +1,5 @@
 // Stands in for Plugin.DeviceInfo: CrossDeviceInfo.Current.AppVersion is the running program's
-// assembly version.
+// version as major.minor, like an Android version name.
 using System.Reflection;
 
 namespace Plugin.DeviceInfo
@@ -15,7 +15,7 @@ namespace Plugin.DeviceInfo
 
         class DeviceInfo : IDeviceInfo
         {
-            public string AppVersion => Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? "1.0";
+            public string AppVersion => Assembly.GetEntryAssembly()?.GetName().Version?.ToString(2) ?? "1.0";
         }
     }
 }
