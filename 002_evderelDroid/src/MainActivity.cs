@@ -23,16 +23,20 @@ namespace evderel.Droid
         }
 
         /// <summary>
-        /// Starts the app against the server named by EVDEREL_SERVER; the app's files live under
-        /// EVDEREL_DATA (default: the user's local application data).
+        /// Starts the app against the server named by EVDEREL_SERVER; the app's files and its log
+        /// (app.log) live under EVDEREL_DATA (default: the user's local application data).
         /// </summary>
         public static Host Start(TextWriter output = null)
         {
             var dataFolder = Path.Combine(Environment.GetEnvironmentVariable("EVDEREL_DATA") is string data && data.Length > 0
                 ? data : Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "evderel");
+            Directory.CreateDirectory(dataFolder);
+            // What the app writes to the console goes to its log, as on a device, not to the screen.
+            var screen = output ?? Console.Out;
+            Console.SetOut(new StreamWriter(Path.Combine(dataFolder, "app.log"), true) { AutoFlush = true });
             Global.httpClient = Host.CreateHttpClient();
             DependencyService.Register<IAppVersion, AppVersion>();
-            return Host.Start(dataFolder, null, () => new App(), output);
+            return Host.Start(dataFolder, null, () => new App(), screen);
         }
 
         public static void Main()
