@@ -70,6 +70,18 @@ namespace evderel.Tests
         }
 
         /// <summary>
+        /// Starts the app as on a new device: no saved language, cache or profile.
+        /// </summary>
+        public string StartFresh(params string[] commands)
+        {
+            if (Directory.Exists(DataFolder))
+            {
+                Directory.Delete(DataFolder, true);
+            }
+            return Start(commands);
+        }
+
+        /// <summary>
         /// The screen printed after the last command that starts with the given text.
         /// </summary>
         public static string After(string transcript, string command)
