@@ -253,8 +253,10 @@ namespace FormsHost
                 screen.Lines.RemoveAt(i--);
             }
             if (first == null && tappable)
-                screen.Lines.Insert(start, new Line { Indent = indent, Kind = "(tap) ", Element = e, Tappable = true,
+                screen.Lines.Insert(start, first = new Line { Indent = indent, Kind = "(tap) ", Element = e, Tappable = true,
                     Parts = { fallback ?? FirstImage(e) ?? "" } });
+            // A selected tab header (or any other selectable view) is marked, as its highlight shows.
+            if (first != null && e.GetType().GetProperty("IsSelected")?.GetValue(e) is true) first.Parts.Add("*");
         }
 
         static string FirstImage(Element e) =>
