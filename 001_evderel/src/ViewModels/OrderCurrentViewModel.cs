@@ -84,31 +84,19 @@ namespace evderel.ViewModels
 
             try
             {
-                // The carrier checks are independent ifs, not else-ifs, so a code matching two
-                // branches would navigate twice. An empty items or tracks list throws inside the
-                // try, and the catch turns that into the no-tracking dialog.
-                if (item?.items?[0]?.tracks?[0]?.carrier_code == "smsashipping")
-                {
-                    string code = item?.items?[0]?.tracks?[0]?.track_number;
-                    await ceo.NavigateToAsync<WebFormViewModel>("TrackingSMSA:" + code);
-                }
-                if (item?.items?[0]?.tracks?[0]?.carrier_code == "aramex")
-                {
-                    string code = item?.items?[0]?.tracks?[0]?.track_number;
-                    await ceo.NavigateToAsync<WebFormViewModel>("aramex:" + code);
-                }
-                // IndexOf on a null carrier_code yields null, which is not -1, so this branch also
-                // runs when carrier_code is missing and navigates with an empty tracking number.
-                if (item?.items?[0]?.tracks?[0]?.carrier_code?.IndexOf("dhl") != -1)
-                {
-                    string code = item?.items?[0]?.tracks?[0]?.track_number;
-                    await ceo.NavigateToAsync<WebFormViewModel>("TrackingDHL:" + code);
-                }
-                if (item?.items?[0]?.tracks?[0]?.carrier_code == "custom")
+                // An order without a shipment (or a shipment without a track) throws on [0] here,
+                // and the catch turns that into the no-tracking dialog.
+                if (item.items[0].tracks[0].carrier_code == "custom")
                 {
                     MsgPopupIcone = "\uF071";
                     MsgPopupMessage = Resources.NoTrackingFound;
                     MsgPopupIsOpened = true;
+                }
+                else
+                {
+                    // The app's own tracking list loads and shows the order's shipments.
+                    var order = orderHistoryResult?.items?.SingleOrDefault(x => x.entity_id == menuItem.Id);
+                    await ceo.NavigateToAsync<OrderTrackViewModel>(order);
                 }
             }
             catch (Exception)
