@@ -321,6 +321,8 @@ namespace FormsHost
             else
                 for (var i = 0; i < items.Count; i++)
                     WalkItem(view, views, items[i], i, indent + 1);
+            // As the platform does, a view shown as the empty view joins the list's logical children, so its bindings see the page's data.
+            if (items.Count == 0 && view.EmptyView is View empty && empty.Parent == null) view.AddLogicalChild(empty);
             if (items.Count == 0) WalkDecoration(view.EmptyView, view, indent);
             var present = new HashSet<object>(items, ReferenceEqualityComparer.Instance);
             foreach (var stale in views.Keys.Where(k => !present.Contains(k)).ToList())
