@@ -205,6 +205,7 @@ namespace evderel.ViewModels
             // The token comes back wrapped in quotes, so they are stripped before every use; the
             // same Replace is repeated for the cart merge and the cart total call.
             await _authenticationService.LoadUserProfile(strUserToken.Replace("\"", ""));
+            await Global.homeViewModel.tabOtherSection.LoadData();
             // The entry fields are cleared only after the profile is loaded, because the lines
             // above still read UserName and Password.
             UserName = "";
@@ -224,10 +225,9 @@ namespace evderel.ViewModels
 
                 string UserToken = strUserToken.Replace("\"", "");
                 int iDeletedCount = 0;
-                // The async lambda passed to ForEach is fire-and-forget, so the loop returns
-                // before any item is moved and iDeletedCount is not final when the cart total is
-                // read below.
-                ItemGuestOnlineCart?.ForEach(async x => {
+                // Each item is moved before the next, so the cart total read below counts them all.
+                foreach (var x in ItemGuestOnlineCart ?? new List<AddToCartBundleResult>())
+                {
                     Item item = new Item();
                     item.Sku = x.sku;
                     item.QuantityToAddToCart = x.qty;
@@ -241,7 +241,7 @@ namespace evderel.ViewModels
                         bDeleted = await _catalogDataService.DeleteGuestOnlineCartItem(item.CartItemID.ToString());
                     }
                     if (bDeleted) iDeletedCount++;
-                });
+                }
             }
 
             //***************************************

@@ -261,6 +261,7 @@ namespace evderel.Services.Data
                 // every use as a bearer value; the same stripping is repeated for the guest cart
                 // merge and the cart total call.
                 await _authenticationService.LoadUserProfile(UserToken.Replace("\"", ""));
+                await Global.homeViewModel.tabOtherSection.LoadData();
                 // Credentials are cleared after the profile load so the entry fields are empty if
                 // the user signs out and returns.
                 UserName = "";

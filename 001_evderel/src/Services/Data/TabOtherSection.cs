@@ -175,6 +175,10 @@ namespace evderel.Services.Data
                 Console.WriteLine(e);
             }
 
+            if (IsSelected)
+            {
+                await LoadData();
+            }
         }
 
         private ObservableCollection<DrawerMenuItem> _menuList;
@@ -306,6 +310,7 @@ namespace evderel.Services.Data
 
                     //----------update login global static variable value ---------
                     Utility.GlobalResources.Current.IsUserLoggedIn = false;
+                    Global.homeViewModel.tabLoginSection.Name = Resources.tabLogIn;
 
                     MsgPopupIcone = "\uF00C";
                     MsgPopupMessage = Resources.LogoutSuccessfully;
@@ -424,8 +429,7 @@ namespace evderel.Services.Data
 
             menuList = new ObservableCollection<DrawerMenuItem>();
 
-            // Only the public info pages are added here; account entries are matched by id in the
-            // sign-out branch.
+            // The public info pages; LoadData puts the sign-in or sign-out entry in front of them.
             menuList.Add(new DrawerMenuItem() { MainTitle = Resources.menuABOUTUS, Title = Resources.menuABOUTUS, Icon = "\uF086", TargetType = typeof(ViewModels.WebFormViewModel) });
             menuList.Add(new DrawerMenuItem() { MainTitle = Resources.menuContactUs, Title = Resources.menuContactUs, Icon = "\uF095", TargetType = typeof(ViewModels.ContactUsViewModel) });
             menuList.Add(new DrawerMenuItem() { MainTitle = Resources.menuPRIVACYPOLICY, Title = Resources.menuPRIVACYPOLICY, Icon = "\uF023", TargetType = typeof(ViewModels.WebFormViewModel) });
@@ -435,10 +439,24 @@ namespace evderel.Services.Data
         }
 
         /// <summary>
-        /// Intentionally empty so that sign-out can call it through the shared tab interface.
+        /// Puts the sign-in (-1) or sign-out (-2) entry first, as the sign-in state is now.
         /// </summary>
         public async Task LoadData()
         {
+            var accountItem = menuList?.FirstOrDefault(x => x.Id == -1 || x.Id == -2);
+            if (accountItem != null)
+            {
+                menuList.Remove(accountItem);
+            }
+
+            if (_authenticationService.IsUserAuthenticated())
+            {
+                menuList?.Insert(0, new DrawerMenuItem() { Id = -2, MainTitle = Resources.menuSIGNOUT, Title = Resources.menuSIGNOUT, Icon = "\uF2F5", TargetType = typeof(ViewModels.LoginViewModel) });
+            }
+            else
+            {
+                menuList?.Insert(0, new DrawerMenuItem() { Id = -1, MainTitle = Resources.menuSIGNIN, Title = Resources.menuSIGNIN, Icon = "\uF2F6", TargetType = typeof(ViewModels.LoginViewModel) });
+            }
         }
 
     }
