@@ -274,13 +274,14 @@ public static class MagentoServerApp
                     store.SettlePayment(order, paid);
                 }
                 var increment = Str(order["increment_id"]);
-                var target = Str(order["status"]) != "processing" ? "/default/checkout/cart/"
-                    : gateway == "knet" ? "/default/knet/payment/success?order_id=" + increment
+                // KNET returns to its result page either way (the order's comment tells the result); UPayments sends an unpaid one to the cart.
+                var target = gateway == "knet" ? "/default/knet/payment/success?order_id=" + increment
+                    : Str(order["status"]) != "processing" ? "/default/checkout/cart/"
                     : "/default/upayments/payment/response?OrderID=" + increment + "&Result=CAPTURED";
                 return Results.Redirect(BaseUrl(c) + target);
             });
         app.MapGet("/default/checkout/cart", () => Html("Shopping Cart", "<p>The payment was not completed. Your order has been canceled.</p>"));
-        app.MapGet("/default/knet/payment/success", (HttpContext c) => Html("Payment", $"<p>Payment received for order #{WebUtility.HtmlEncode(c.Request.Query["order_id"])}.</p>"));
+        app.MapGet("/default/knet/payment/success", (HttpContext c) => Html("Payment", $"<p>KNET payment finished for order #{WebUtility.HtmlEncode(c.Request.Query["order_id"])}.</p>"));
         app.MapGet("/default/upayments/payment/response", (HttpContext c) => Html("Payment", $"<p>Payment result: {WebUtility.HtmlEncode(c.Request.Query["Result"])}.</p>"));
 
         IResult Redirect(HttpContext c, string gateway)

@@ -1,6 +1,8 @@
 using evderel.ViewModels;
 using evderel.Utility;
 using evderel.ViewModels.Base;
+using evderel.Converters;
+using evderel.Views.Shared;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -27,16 +29,16 @@ namespace evderel.Views
         {
             this.SetBinding(Page.TitleProperty, nameof(CartAddressEditViewModel.UpdateButtonTitle));
 
-            var firstNameEntry = new Entry();
+            var firstNameEntry = new Entry { Placeholder = AppResources.Resources.FirstName };
             firstNameEntry.SetBinding(Entry.TextProperty, "addressDetails.FirstName");
 
-            var lastNameEntry = new Entry();
+            var lastNameEntry = new Entry { Placeholder = AppResources.Resources.LastName };
             lastNameEntry.SetBinding(Entry.TextProperty, "addressDetails.LastName");
 
             var countryCodeLabel = new Label { VerticalOptions = LayoutOptions.Center };
             countryCodeLabel.SetBinding(Label.TextProperty, nameof(CartAddressEditViewModel.CountryCode));
 
-            var telephoneEntry = new Entry { Keyboard = Keyboard.Telephone, HorizontalOptions = LayoutOptions.FillAndExpand };
+            var telephoneEntry = new Entry { Keyboard = Keyboard.Telephone, HorizontalOptions = LayoutOptions.FillAndExpand, Placeholder = AppResources.Resources.EnterYourPhone };
             telephoneEntry.SetBinding(Entry.TextProperty, "addressDetails.Telephone");
 
             var telephoneLayout = new StackLayout
@@ -45,28 +47,37 @@ namespace evderel.Views
                 Children = { countryCodeLabel, telephoneEntry }
             };
 
+            // The email is asked of a guest only; a signed-in user's comes from the profile.
             var emailLayout = new StackLayout();
-            emailLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn));
+            emailLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: new BooleanReverseConverter());
 
-            var emailEntry = new Entry { Keyboard = Keyboard.Email };
-            emailEntry.SetBinding(VisualElement.IsEnabledProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn));
+            var emailEntry = new Entry { Keyboard = Keyboard.Email, Placeholder = AppResources.Resources.EnterYourEmail };
+            emailEntry.SetBinding(VisualElement.IsEnabledProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: new BooleanReverseConverter());
             emailEntry.SetBinding(Entry.TextProperty, "addressDetails.Email");
             emailLayout.Children.Add(emailEntry);
+
+            // A picked country loads its regions and calling code.
+            var countryPicker = new Picker { Title = AppResources.Resources.SelectCountry, ItemDisplayBinding = new Binding("Name") };
+            countryPicker.SetBinding(Picker.ItemsSourceProperty, nameof(CartAddressEditViewModel.CountryDataCollection));
+            countryPicker.SetBinding(Picker.SelectedItemProperty, nameof(CartAddressEditViewModel.SelectedCountryItemData));
+            countryPicker.SelectedIndexChanged += (sender, e) => (BindingContext as CartAddressEditViewModel)?.CountrySelectedCommand.Execute(null);
 
             var zoneLayout = new StackLayout();
             zoneLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(CartAddressEditViewModel.IsZoneDataCollectionHaveItems));
 
-            var zonePicker = new Picker();
+            var zonePicker = new Picker { Title = AppResources.Resources.SelectStateProvince, ItemDisplayBinding = new Binding("Name") };
+            zonePicker.SetBinding(Picker.ItemsSourceProperty, nameof(CartAddressEditViewModel.ZoneDataCollection));
+            zonePicker.SetBinding(Picker.SelectedItemProperty, nameof(CartAddressEditViewModel.SelectedZoneItemData));
             zonePicker.SetBinding(VisualElement.IsEnabledProperty, nameof(CartAddressEditViewModel.IsZoneDataCollectionHaveItems));
             zoneLayout.Children.Add(zonePicker);
 
-            var streetEditor = new Editor { HeightRequest = 80 };
+            var streetEditor = new Editor { HeightRequest = 80, Placeholder = AppResources.Resources.AddressStreetBuilding };
             streetEditor.SetBinding(Editor.TextProperty, "addressDetails.Street");
 
-            var cityEntry = new Entry();
+            var cityEntry = new Entry { Placeholder = AppResources.Resources.City };
             cityEntry.SetBinding(Entry.TextProperty, "addressDetails.City");
 
-            var postcodeEntry = new Entry { Keyboard = Keyboard.Numeric };
+            var postcodeEntry = new Entry { Keyboard = Keyboard.Numeric, Placeholder = AppResources.Resources.ZipPostalCode };
             postcodeEntry.SetBinding(Entry.TextProperty, "addressDetails.Postcode");
 
             var defaultAddressSwitch = new Switch();
@@ -83,7 +94,7 @@ namespace evderel.Views
             updateButton.SetBinding(Button.TextProperty, nameof(CartAddressEditViewModel.UpdateButtonTitle));
             updateButton.SetBinding(Button.CommandProperty, nameof(CartAddressEditViewModel.UpdateCommand));
 
-            var backButton = new Button();
+            var backButton = new Button { Text = AppResources.Resources.Back };
             backButton.SetBinding(Button.CommandProperty, nameof(CartAddressEditViewModel.BackCommand));
 
             mainLayout = new StackLayout
@@ -96,6 +107,7 @@ namespace evderel.Views
                     lastNameEntry,
                     telephoneLayout,
                     emailLayout,
+                    countryPicker,
                     zoneLayout,
                     streetEditor,
                     cityEntry,
@@ -112,6 +124,7 @@ namespace evderel.Views
             AbsoluteLayout.SetLayoutBounds(scrollView, new Rectangle(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(scrollView, AbsoluteLayoutFlags.All);
             rootLayout.Children.Add(scrollView);
+            rootLayout.Children.Add(new _ControlsMainMessagePopup1());
 
             Content = rootLayout;
         }

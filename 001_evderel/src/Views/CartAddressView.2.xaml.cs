@@ -2,6 +2,8 @@ using Xamarin.Forms;
 using Telerik.XamarinForms.Primitives;
 using evderel.ViewModels;
 using evderel.Utility;
+using evderel.Converters;
+using evderel.Views.Shared;
 
 namespace evderel.Views
 {
@@ -23,20 +25,21 @@ namespace evderel.Views
             mainLayout = new StackLayout();
 
             var loginLayout = new StackLayout();
-            // Login, guest, address border and add-address controls all bind visibility to
-            // IsUserLoggedIn with no converter, so they show and hide together.
-            loginLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
-            var loginButton = new Button();
+            // The login and guest controls show for a guest only, the address list and the
+            // add-address button for a signed-in user only; the address border shows for both.
+            var reverse = new BooleanReverseConverter();
+            loginLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn", converter: reverse);
+            var loginButton = new Button { Text = AppResources.Resources.LoginHere };
             loginButton.SetBinding(Button.CommandProperty, "LoginOrCreateAccountCommand");
             loginLayout.Children.Add(loginButton);
             mainLayout.Children.Add(loginLayout);
 
             var guestLayout = new StackLayout();
-            guestLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
-            var guestLabel = new Label();
-            guestLabel.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
-            var guestAddressButton = new Button();
-            guestAddressButton.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            guestLayout.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn", converter: reverse);
+            var guestLabel = new Label { Text = AppResources.Resources.ShippingAddress };
+            guestLabel.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn", converter: reverse);
+            var guestAddressButton = new Button { Text = AppResources.Resources.ViewEdit };
+            guestAddressButton.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn", converter: reverse);
             guestAddressButton.SetBinding(Button.CommandProperty, "GuestAddressCommand");
             guestLayout.Children.Add(guestLabel);
             guestLayout.Children.Add(guestAddressButton);
@@ -56,18 +59,21 @@ namespace evderel.Views
             addressDetailsLayout.Children.Add(addressLineLabel);
 
             Border = new RadBorder();
-            Border.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
             Border.Content = addressDetailsLayout;
             mainLayout.Children.Add(Border);
 
-            var addNewAddressButton = new Button();
+            var addressList = new AddressListCartView();
+            addressList.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
+            mainLayout.Children.Add(addressList);
+
+            var addNewAddressButton = new Button { Text = AppResources.Resources.AddNewAddress };
             addNewAddressButton.SetBinding(VisualElement.IsVisibleProperty, "IsUserLoggedIn");
             addNewAddressButton.SetBinding(Button.CommandProperty, "AddressAddNewCommand");
             mainLayout.Children.Add(addNewAddressButton);
 
             var shippingLayout = new StackLayout();
             shippingLayout.SetBinding(VisualElement.IsVisibleProperty, "IsShippingMethodsDisplayed");
-            var shippingPicker = new Picker();
+            var shippingPicker = new Picker { Title = AppResources.Resources.SelectShippingMethod, ItemDisplayBinding = new Binding("Name") };
             shippingPicker.SetBinding(VisualElement.IsVisibleProperty, "IsShippingMethodsDisplayed");
             shippingPicker.SetBinding(Picker.ItemsSourceProperty, "ShippingMethodsCollection");
             shippingPicker.SetBinding(Picker.SelectedItemProperty, "SelectedShippingMethodItemData");
@@ -88,7 +94,7 @@ namespace evderel.Views
 
             var optionsLayout = new StackLayout();
             optionsLayout.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
-            var optionsPicker = new Picker();
+            var optionsPicker = new Picker { Title = AppResources.Resources.PaymentMethod, ItemDisplayBinding = new Binding("Name") };
             optionsPicker.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
             optionsPicker.SetBinding(Picker.ItemsSourceProperty, "OptionsCollection");
             optionsPicker.SetBinding(Picker.SelectedItemProperty, "SelectedItemData");
@@ -99,9 +105,9 @@ namespace evderel.Views
             // The coupon row shares IsControlsVisible with the options picker, so both appear and
             // disappear together.
             couponLayout.SetBinding(VisualElement.IsVisibleProperty, "IsControlsVisible");
-            var couponEntry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
+            var couponEntry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand, Placeholder = AppResources.Resources.CodeHere };
             couponEntry.SetBinding(Entry.TextProperty, "CouponCode");
-            var applyCouponButton = new Button();
+            var applyCouponButton = new Button { Text = AppResources.Resources.ApplyCoupon };
             applyCouponButton.SetBinding(Button.CommandProperty, "ApplyCouponCommand");
             couponLayout.Children.Add(couponEntry);
             couponLayout.Children.Add(applyCouponButton);
@@ -125,9 +131,22 @@ namespace evderel.Views
             mainLayout.Children.Add(shippingAmountTitleLabel);
             mainLayout.Children.Add(shippingAmountLabel);
 
+            var totalTitleLabel = new Label();
+            totalTitleLabel.SetBinding(Label.TextProperty, "TotalTitle");
+            var totalLabel = new Label();
+            totalLabel.SetBinding(Label.TextProperty, "Total");
+            mainLayout.Children.Add(totalTitleLabel);
+            mainLayout.Children.Add(totalLabel);
+
+            var payButton = new Button();
+            payButton.SetBinding(Button.TextProperty, new Binding("PayButtonText") { TargetNullValue = AppResources.Resources.PayMyBill });
+            payButton.SetBinding(Button.CommandProperty, "ProceedToPaymentCommand");
+            mainLayout.Children.Add(payButton);
+
             // Proportional flags with the rectangle 0, 0, 1, 1 make the main stack fill the whole
             // absolute layout.
             rootLayout.Children.Add(mainLayout, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All);
+            rootLayout.Children.Add(new _ControlsMainMessagePopup1());
             Content = rootLayout;
         }
     }
