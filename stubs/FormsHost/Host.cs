@@ -22,6 +22,8 @@ namespace FormsHost
             "  toggle <switch or n>       flip a switch or check box\n" +
             "  answer <button>            answer the open alert (ok/yes accept, cancel/no cancel)\n" +
             "  back                       the hardware back button\n" +
+            "  scroll                     scroll the lists on screen to their end\n" +
+            "  pull                       pull the list on screen down to refresh it\n" +
             "  submit <field>=<value>&... submit the first form of the shown web page\n" +
             "  show                       print the screen again\n" +
             "  quit                       leave the app\n";
@@ -33,6 +35,7 @@ namespace FormsHost
         readonly List<string> opened = new List<string>();
         readonly TextWriter output;
         bool stopped;
+        Func<bool> settled;
         static Host current;
 
         /// <summary>The app, created on the main loop by Start.</summary>
@@ -141,6 +144,10 @@ namespace FormsHost
             catch (Exception e) { message = "[error] " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message; }
             if (Quit) return TakeNotes() + (message ?? "") + "\n";
             WaitIdle();
+            // A refresh shows its spinner until the app ends it.
+            for (var wait = System.Diagnostics.Stopwatch.StartNew(); settled != null && !loop.Invoke(settled) && wait.Elapsed < TimeSpan.FromSeconds(20); WaitIdle())
+                Thread.Sleep(20);
+            settled = null;
             return (message == null ? "" : message + "\n") + Screen();
         }
 
@@ -220,6 +227,17 @@ namespace FormsHost
                     return alerts.Count == 0 ? "no alert is open" : Answer(alerts[alerts.Count - 1], rest);
                 case "back":
                     return Back(s);
+                case "scroll":
+                    // The last items come into view: each list past its threshold asks for more, as on the device.
+                    var lists = s.Items.Values.Select(i => i.Owner).OfType<ItemsView>().Distinct().Where(l => l.RemainingItemsThreshold >= 0).ToList();
+                    lists.ForEach(l => l.SendRemainingItemsThresholdReached());
+                    return lists.Count == 0 ? "no list to scroll" : null;
+                case "pull":
+                    var refresh = s.Lines.Where(l => l.Element != null).SelectMany(l => Ancestors(s, l.Element)).OfType<RefreshView>().FirstOrDefault();
+                    if (refresh == null) return "no list to pull";
+                    refresh.IsRefreshing = true;
+                    settled = () => !refresh.IsRefreshing;
+                    return null;
                 case "submit":
                     var web = s.WebViews.FirstOrDefault(w => Browser.FormLine(browser.Show(w)) != null);
                     if (web == null) return "no web page with a form is shown";
@@ -258,6 +276,11 @@ namespace FormsHost
                 .Concat(lines.Where(l => l.Parts.Concat(l.Keys).Any(p => Within(p, query))));
         }
 
+        static IEnumerable<Element> Ancestors(Screen s, Element e)
+        {
+            for (; e != null; e = s.ParentOf(e)) yield return e;
+        }
+
         static Line Find(Screen s, string query, Func<Line, bool> filter) => Matches(s, query, filter).FirstOrDefault();
 
         string Tap(Screen s, string query)
@@ -288,8 +311,13 @@ namespace FormsHost
             }
             for (var x = e; x != null && !(x is Page); x = s.ParentOf(x))
             {
-                if (x is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().OrderBy(t => t.NumberOfTapsRequired).FirstOrDefault() is TapGestureRecognizer tap)
-                    return () => view.IsEnabled ? Done(() => tap.SendTapped(view)) : "it is disabled";
+                // Every recognizer that takes the fewest taps fires, as on the device.
+                var taps = (x as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                if (taps?.Count > 0 && x is View view)
+                {
+                    var fewest = taps.Where(t => t.NumberOfTapsRequired == taps.Min(m => m.NumberOfTapsRequired)).ToList();
+                    return () => view.IsEnabled ? Done(() => fewest.ForEach(t => t.SendTapped(view))) : "it is disabled";
+                }
                 if (s.Items.TryGetValue(x, out var item))
                 {
                     if (item.Owner is ListView list && item.Root is Cell cell)

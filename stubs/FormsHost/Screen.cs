@@ -59,6 +59,7 @@ namespace FormsHost
         readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         readonly HashSet<Page> shown = new HashSet<Page>();
         Screen screen;
+        int itemDepth;
 
         /// <summary>The pages on screen, outermost first: the top modal page or the main page, then the current
         /// page of each container.</summary>
@@ -212,6 +213,8 @@ namespace FormsHost
                     return;
                 case Image image:
                     if (HasTap(image)) Add(indent, "(image) ", image, ImageName(image.Source) ?? "");
+                    // A picture from the network (a slide, a product photo) shows, except inside a list item, which its text names.
+                    else if (itemDepth == 0 && image.Source is UriImageSource) Add(indent, "(picture) ", null, ImageName(image.Source));
                     return;
                 case WebView web:
                     screen.WebViews.Add(web);
@@ -293,10 +296,12 @@ namespace FormsHost
             item.Item = cell.BindingContext;
             var start = screen.Lines.Count;
             var viewCell = cell as ViewCell;
+            itemDepth++;
             if (viewCell != null) Walk(viewCell.View, cell, indent);
             else if (cell is TextCell textCell) Add(indent, null, cell, textCell.Text, textCell.Detail);
             else if (cell is SwitchCell switchCell) Add(indent, "(switch) ", cell, switchCell.Text, switchCell.On ? "on" : "off");
             else Add(indent, null, cell, cell.BindingContext?.ToString());
+            itemDepth--;
             if (item.Group == -2) return;
             screen.Items[cell] = item;
             if (!HasTap(viewCell?.View)) Adopt(start, cell, indent, item.Item?.ToString());
@@ -321,7 +326,12 @@ namespace FormsHost
             else
                 for (var i = 0; i < items.Count; i++)
                     WalkItem(view, views, items[i], i, indent + 1);
-            if (items.Count == 0) WalkDecoration(view.EmptyView, view, indent);
+            if (items.Count == 0)
+            {
+                // The empty view joins the list, so it binds to the list's context as the renderer makes it do.
+                if (view.EmptyView is View empty && empty.Parent == null) view.AddLogicalChild(empty);
+                WalkDecoration(view.EmptyView, view, indent);
+            }
             var present = new HashSet<object>(items, ReferenceEqualityComparer.Instance);
             foreach (var stale in views.Keys.Where(k => !present.Contains(k)).ToList())
             {
@@ -346,7 +356,9 @@ namespace FormsHost
             }
             screen.Items[view] = new ItemRef { Owner = owner, Root = view, Item = item, Index = index };
             var start = screen.Lines.Count;
+            itemDepth++;
             Walk(view, owner, indent);
+            itemDepth--;
             if (view.IsVisible && !HasTap(view))
                 Adopt(start, view, indent, item.ToString(), owner is SelectableItemsView s && s.SelectionMode != SelectionMode.None);
         }

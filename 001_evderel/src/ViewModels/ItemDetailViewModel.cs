@@ -287,6 +287,12 @@ namespace evderel.ViewModels
                 _itemDetail1 = itemDetails;
                 Title = itemDetails.name;
             }
+            else if (_itemDetails is Item item)
+            {
+                // A list entry holds only summary data; the details are fetched by its Sku.
+                _itemDetail1 = await _catalogDataService.Item_GetBySku(item.Sku);
+                Title = _itemDetail1?.name;
+            }
 
 
             if (_itemDetail1 != null)
@@ -443,7 +449,7 @@ namespace evderel.ViewModels
                 if (string.IsNullOrEmpty(SelectedItem.LeftSku))
                 {
                     MsgPopupIcone = FontAwesomeIcons.Warning;
-                    MsgPopupMessage = Resources.CannotAddProductSelectRightPres;
+                    MsgPopupMessage = Resources.CannotAddProductSelectLeftPres;
                     MsgPopupIsOpened = true;
                     return;
                 }

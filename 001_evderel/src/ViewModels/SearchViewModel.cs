@@ -251,6 +251,9 @@ namespace evderel.ViewModels
                     if(itemsList != null)
                     {
                         (bAdded, _, bLastPage) = Helper.CheckIfOnlineHaveUpdates(ListViewItems, itemsList);
+                        // An empty answer shows the no-data title under the list, as the category list does.
+                        if (itemsList.Count == 0)
+                            EmptyItemsTitle = AppResources.Resources.NoDataFound;
                     }
                 }
 

@@ -191,6 +191,24 @@ namespace evderel.Views
             prescriptionLabel.SetBinding(VisualElement.IsVisibleProperty, "IsBundleItem");
             detailsGrid.Children.Add(prescriptionLabel);
 
+            // Eye powers of a lens bundle: the picker has no command property, so the index-changed
+            // event runs the view model's command.
+            var rightEyePicker = new Picker { Title = Translate("SelectRightEye"), ItemDisplayBinding = new Binding("Name") };
+            Grid.SetRow(rightEyePicker, 7);
+            rightEyePicker.SetBinding(VisualElement.IsVisibleProperty, "IsBundleItem");
+            rightEyePicker.SetBinding(Picker.ItemsSourceProperty, "RightEyeDataCollection");
+            rightEyePicker.SetBinding(Picker.SelectedItemProperty, "SelectedRightItemData");
+            rightEyePicker.SelectedIndexChanged += (sender, e) => (BindingContext as ItemDetailViewModel)?.RightSelectedCommand.Execute(null);
+            detailsGrid.Children.Add(rightEyePicker);
+
+            var leftEyePicker = new Picker { Title = Translate("SelectLeftEye"), ItemDisplayBinding = new Binding("Name") };
+            Grid.SetRow(leftEyePicker, 8);
+            leftEyePicker.SetBinding(VisualElement.IsVisibleProperty, "IsBundleItem");
+            leftEyePicker.SetBinding(Picker.ItemsSourceProperty, "LeftEyeDataCollection");
+            leftEyePicker.SetBinding(Picker.SelectedItemProperty, "SelectedLeftItemData");
+            leftEyePicker.SelectedIndexChanged += (sender, e) => (BindingContext as ItemDetailViewModel)?.LeftSelectedCommand.Execute(null);
+            detailsGrid.Children.Add(leftEyePicker);
+
             // Quantity
             var quantityLabel = new Label
             {

@@ -217,7 +217,7 @@ namespace evderel.Services.Data
             {
                 groupedFiltersCount = groupedFiltersCount + 1;
                 urlEndpoint = urlEndpoint + "&searchCriteria[filterGroups][" + groupedFiltersCount.ToString() + "][filters][0][field]" +
-                "=name&searchCriteria[filterGroups][" + groupedFiltersCount.ToString() + "][filters][0][value]=%" + searchList.SearchText + "%&" +
+                "=name&searchCriteria[filterGroups][" + groupedFiltersCount.ToString() + "][filters][0][value]=%25" + Uri.EscapeDataString(searchList.SearchText) + "%25&" +
                 "searchCriteria[filterGroups][" + groupedFiltersCount.ToString() + "][filters][0][conditionType]=like";
             }
 
