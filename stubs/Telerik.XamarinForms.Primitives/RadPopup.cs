@@ -1,5 +1,5 @@
 // Stands in for Telerik's RadPopup (Telerik UI for Xamarin): attached to a Grid through RadPopup.Popup, it adds
-// its content to that Grid, covering it, while IsOpen is true.
+// its content to that Grid, covering it, while IsOpen is true; attached to a ContentView, it is that view's content.
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Primitives
@@ -158,6 +158,11 @@ namespace Telerik.XamarinForms.Primitives
         private void Show()
         {
             var content = Content;
+            if (_host is ContentView view && content != null)
+            {
+                view.Content = content;
+                return;
+            }
             if (!(_host is Layout<View> layout) || content == null || layout.Children.Contains(content))
                 return;
 
@@ -175,10 +180,12 @@ namespace Telerik.XamarinForms.Primitives
         private void Hide()
         {
             var content = Content;
-            if (content == null || !(_host is Layout<View> layout) || !layout.Children.Contains(content))
+            if (_host is ContentView view && content != null && view.Content == content)
+                view.Content = null;
+            else if (content == null || !(_host is Layout<View> layout) || !layout.Children.Contains(content))
                 return;
-
-            layout.Children.Remove(content);
+            else
+                layout.Children.Remove(content);
             // Closed, the content stays under the popup so its bindings and resources keep a parent chain.
             content.Parent = this;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace evderel.Models
 {
@@ -68,15 +69,27 @@ namespace evderel.Models
     }
 
     /// <summary>
-    /// The address form's values, before they are copied into a Magento address.
+    /// The address form's values, before they are copied into a Magento address. The telephone is
+    /// split from its calling code after the form shows it, so its change is announced.
     /// </summary>
-    public class AddressDetails
+    public class AddressDetails : INotifyPropertyChanged
     {
+        private string _telephone;
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public int Id { get; set; }
         public string AddressPrefix { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
-        public string Telephone { get; set; }
+        public string Telephone
+        {
+            get => _telephone;
+            set
+            {
+                _telephone = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Telephone)));
+            }
+        }
         public string Email { get; set; }
         public string Street { get; set; }
         public string City { get; set; }
