@@ -16,7 +16,7 @@ namespace FormsHost
     sealed class WebPage
     {
         public object Source;
-        public string Url, Address, Html = "";
+        public string Url, Address, Html = "", SourceHtml;
         public List<string> Lines = new List<string>();
         public int Generation;
     }
@@ -49,12 +49,13 @@ namespace FormsHost
             var source = view.Source;
             var url = (source as UrlWebViewSource)?.Url;
             var html = (source as HtmlWebViewSource)?.Html;
-            if (source == page.Source && url == page.Url && (html == null || html == page.Html)) return page;
+            if (source == page.Source && url == page.Url && (html == null || html == page.SourceHtml)) return page;
             var generation = ++page.Generation;
             page.Source = source;
             page.Url = url;
             page.Address = url ?? (source as HtmlWebViewSource)?.BaseUrl;
             page.Html = html ?? "";
+            page.SourceHtml = html;
             page.Lines = TextLines(page.Html);
             if (!string.IsNullOrEmpty(url))
             {

@@ -65,6 +65,8 @@ namespace evderel.ViewModels
                 Helper.CurrentCurrency = "Dollar";
                 Helper.CurrentRate = 0.27;
             }
+            // The cached lists hold the prices in the other currency: home shows the server's lists.
+            Helper.CancelCachingAfterLanguChanged = true;
             await NavigationService.NavigateToAsync<HomeViewModel>();
         }
 

@@ -76,10 +76,8 @@ namespace evderel.ViewModels
 
         public async Task ContactSuccess()
         {
-            MsgPopupIcone = "\uF00C";
-            MsgPopupMessage = Resources.EmailSent;
-            MsgPopupIsOpened = true;
-            await NavigationService.PopToAsync();
+            // OK on the message goes back.
+            await ShowSuccessMsg(Resources.EmailSent, true);
         }
 
         public override async Task InitializeAsync(object data)

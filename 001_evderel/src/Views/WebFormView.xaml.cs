@@ -18,7 +18,7 @@ namespace evderel.Views
 		    // The cast needs AutoWireViewModel to have set BindingContext during
 		    // InitializeComponent; a different context type throws here.
 		    viewModel = (WebFormViewModel)BindingContext;
-		    wbBrowser2.Navigating += (s,e)=>
+		    EventHandler<WebNavigatingEventArgs> onNavigating = (s,e)=>
 		    {
 		        // Any URL containing this path counts as success, and the confirmation page is not
 		        // cancelled.
@@ -29,12 +29,13 @@ namespace evderel.Views
 		        }
                 if (e.Url.StartsWith("https://www.whateverlink333333.com.sg/"))
                 {
-                    // Only wbBrowser2 is hooked, so the HTML-content browser can still reach this
-                    // address.
                     e.Cancel = true;
                 }
            
             };
+		    // The contact page is shown as HTML content (wbBrowser), an address in wbBrowser2.
+		    wbBrowser.Navigating += onNavigating;
+		    wbBrowser2.Navigating += onNavigating;
 		}
 
         private void WbBrowser_OnNavigated(object sender, WebNavigatedEventArgs e)
