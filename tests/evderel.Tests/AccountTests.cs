@@ -134,14 +134,8 @@ namespace evderel.Tests
         // The screen printed after each command, in the order the commands were typed.
         static List<string> Screens(string transcript) => transcript.Split("\n> ").Skip(1).ToList();
 
-        async Task NewCustomer(string email, string password, string firstname)
-        {
-            var body = JsonSerializer.Serialize(new { customer = new { email, firstname, lastname = "Test" }, password });
-            using (var client = new HttpClient { BaseAddress = new Uri(_run.ServerUrl) })
-            {
-                (await client.PostAsync("rest/V1/customers", new StringContent(body, Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
-            }
-        }
+        Task NewCustomer(string email, string password, string firstname) =>
+            _run.Rest(HttpMethod.Post, "rest/V1/customers", JsonSerializer.Serialize(new { customer = new { email, firstname, lastname = "Test" }, password }));
 
         // The customer as the server keeps it, or null when the password does not sign in.
         async Task<JsonElement?> Profile(string email, string password)

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using MagentoServer;
 using Microsoft.AspNetCore.Builder;
@@ -79,6 +81,24 @@ namespace evderel.Tests
                 Directory.Delete(DataFolder, true);
             }
             return Start(commands);
+        }
+
+        /// <summary>
+        /// One call to the store's REST API, as another client of the store would make it, to set
+        /// up or check the server's state.
+        /// </summary>
+        public async Task<string> Rest(HttpMethod method, string path, string body = null, string token = null)
+        {
+            using (var client = new HttpClient { BaseAddress = new Uri(ServerUrl) })
+            {
+                var request = new HttpRequestMessage(method, path);
+                if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+                if (token != null) request.Headers.Add("Authorization", "Bearer " + token);
+                var response = await client.SendAsync(request);
+                var text = await response.Content.ReadAsStringAsync();
+                Assert.True(response.IsSuccessStatusCode, path + ": " + text);
+                return text.Trim('"');
+            }
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -92,14 +91,10 @@ namespace evderel.Tests
         /// <summary>The customer's cart on the server: each line's sku and quantity, and the quantities' sum.</summary>
         (string Lines, int Count) CustomerCart()
         {
-            using (var client = new HttpClient { BaseAddress = new Uri(_run.ServerUrl) })
-            {
-                var login = client.PostAsync("rest/V1/integration/customer/token",
-                    new StringContent("{\"username\":\"sara@shop.example\",\"password\":\"Sara1234\"}", Encoding.UTF8, "application/json")).Result;
-                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + login.Content.ReadAsStringAsync().Result.Trim('"'));
-                var items = JsonNode.Parse(client.GetStringAsync("rest/V1/carts/mine/items").Result).AsArray();
-                return (string.Join(",", items.Select(i => i["sku"] + "x" + i["qty"])), items.Sum(i => (int)i["qty"].GetValue<double>()));
-            }
+            var token = _run.Rest(HttpMethod.Post, "rest/V1/integration/customer/token", "{\"username\":\"sara@shop.example\",\"password\":\"Sara1234\"}").Result;
+            _run.Rest(HttpMethod.Post, "rest/V1/carts/mine", "", token).Wait();
+            var items = JsonNode.Parse(_run.Rest(HttpMethod.Get, "rest/V1/carts/mine/items", null, token).Result).AsArray();
+            return (string.Join(",", items.Select(i => i["sku"] + "x" + i["qty"])), items.Sum(i => (int)i["qty"].GetValue<double>()));
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using MagentoServer;
@@ -153,13 +152,8 @@ namespace evderel.Tests
         // The server's orders, read as the admin.
         JsonElement[] Orders()
         {
-            using (var client = new HttpClient { BaseAddress = new Uri(_run.ServerUrl) })
-            {
-                var login = client.PostAsync("rest/V1/integration/admin/token",
-                    new StringContent("{\"username\":\"<api-user>\",\"password\":\"<api-password>\"}", Encoding.UTF8, "application/json")).Result;
-                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + login.Content.ReadAsStringAsync().Result.Trim('"'));
-                return JsonDocument.Parse(client.GetStringAsync("rest/V1/orders").Result).RootElement.GetProperty("items").EnumerateArray().ToArray();
-            }
+            var token = _run.Rest(HttpMethod.Post, "rest/V1/integration/admin/token", "{\"username\":\"<api-user>\",\"password\":\"<api-password>\"}").Result;
+            return JsonDocument.Parse(_run.Rest(HttpMethod.Get, "rest/V1/orders", null, token).Result).RootElement.GetProperty("items").EnumerateArray().ToArray();
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -26,27 +25,10 @@ namespace evderel.Tests
                 .Concat(commands).ToArray());
         }
 
-        /// <summary>
-        /// One call to the store's REST API, as another client of the store would make it.
-        /// </summary>
-        async Task<string> Rest(HttpMethod method, string path, string body = null, string token = null)
-        {
-            using (var client = new HttpClient { BaseAddress = new Uri(_run.ServerUrl) })
-            {
-                var request = new HttpRequestMessage(method, path);
-                if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-                if (token != null) request.Headers.Add("Authorization", "Bearer " + token);
-                var response = await client.SendAsync(request);
-                var text = await response.Content.ReadAsStringAsync();
-                Assert.True(response.IsSuccessStatusCode, path + ": " + text);
-                return text.Trim('"');
-            }
-        }
-
         async Task<string> NewCustomer(string email)
         {
-            await Rest(HttpMethod.Post, "rest/V1/customers", "{\"customer\":{\"email\":\"" + email + "\",\"firstname\":\"Omar\",\"lastname\":\"Ali\"},\"password\":\"Omar1234\"}");
-            return await Rest(HttpMethod.Post, "rest/V1/integration/customer/token", "{\"username\":\"" + email + "\",\"password\":\"Omar1234\"}");
+            await _run.Rest(HttpMethod.Post, "rest/V1/customers", "{\"customer\":{\"email\":\"" + email + "\",\"firstname\":\"Omar\",\"lastname\":\"Ali\"},\"password\":\"Omar1234\"}");
+            return await _run.Rest(HttpMethod.Post, "rest/V1/integration/customer/token", "{\"username\":\"" + email + "\",\"password\":\"Omar1234\"}");
         }
 
         [Fact]
@@ -101,11 +83,11 @@ namespace evderel.Tests
         public async Task APlacedOrderShowsInCurrentOrdersAndWithoutAShipmentHasNoTracking()
         {
             var token = await NewCustomer("new@shop.example");
-            var cart = await Rest(HttpMethod.Post, "rest/V1/carts/mine", "", token);
-            await Rest(HttpMethod.Post, "rest/V1/carts/mine/items", "{\"cartItem\":{\"sku\":\"ACU-M6\",\"qty\":1,\"quote_id\":\"" + cart + "\"}}", token);
-            await Rest(HttpMethod.Post, "rest/V1/carts/mine/shipping-information", "{\"addressInformation\":{\"shipping_address\":{\"firstname\":\"Omar\",\"lastname\":\"Ali\"," +
+            var cart = await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine", "", token);
+            await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/items", "{\"cartItem\":{\"sku\":\"ACU-M6\",\"qty\":1,\"quote_id\":\"" + cart + "\"}}", token);
+            await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/shipping-information", "{\"addressInformation\":{\"shipping_address\":{\"firstname\":\"Omar\",\"lastname\":\"Ali\"," +
                 "\"city\":\"Salmiya\",\"telephone\":\"55500000\",\"street\":[\"Block 1\"],\"country_id\":\"KW\"},\"shipping_carrier_code\":\"flatrate\",\"shipping_method_code\":\"flatrate\"}}", token);
-            var order = await Rest(HttpMethod.Post, "rest/V1/carts/mine/payment-information", "{\"paymentMethod\":{\"method\":\"cashondelivery\"}}", token);
+            var order = await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/payment-information", "{\"paymentMethod\":{\"method\":\"cashondelivery\"}}", token);
 
             var run = SignedIn("new@shop.example", "Omar1234", "tap Current Orders", "tap Track My Order");
 
@@ -123,8 +105,8 @@ namespace evderel.Tests
             var cart = AppRun.After(run, "tap Reorder");
             Assert.Contains("Acuvue Monthly 6 pack | Quantity | 2", cart);
             Assert.Contains("Lens Solution 360 ml | Quantity | 1", cart);
-            var token = await Rest(HttpMethod.Post, "rest/V1/integration/customer/token", "{\"username\":\"sara@shop.example\",\"password\":\"Sara1234\"}");
-            var items = await Rest(HttpMethod.Get, "rest/V1/carts/mine/items", null, token);
+            var token = await _run.Rest(HttpMethod.Post, "rest/V1/integration/customer/token", "{\"username\":\"sara@shop.example\",\"password\":\"Sara1234\"}");
+            var items = await _run.Rest(HttpMethod.Get, "rest/V1/carts/mine/items", null, token);
             Assert.Contains("\"sku\":\"ACU-M6\",\"qty\":2", items);
             Assert.Contains("\"sku\":\"SOL-360\",\"qty\":1", items);
         }
