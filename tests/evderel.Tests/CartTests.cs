@@ -29,7 +29,8 @@ namespace evderel.Tests
             Assert.Contains(Cart + " | 2", added);
             var cart = AppRun.After(run, "tap Go to Cart");
             Assert.Contains("Acuvue Daily 30 pack | Quantity | 2 | 21.000 SAR", cart);
-            Assert.Contains("21.00 SAR", cart);
+            Assert.Contains("Subtotal\n  21.00 SAR", cart);
+            Assert.Contains("Total\n  21.00 SAR", cart);
         }
 
         [Fact]
