@@ -67,12 +67,9 @@ namespace FormsHost
 
         /// <summary>Points the clients that the app makes itself (new HttpClient(), WebRequest.Create) at the server:
         /// each request to a host that is not on this machine is sent to the server instead (seen through the
-        /// diagnostics of the .NET HTTP handler, before it connects). As a safety net the server is also their proxy.</summary>
+        /// diagnostics of the .NET HTTP handler, before it connects).</summary>
         public static void UseServer(string serverUrl)
         {
-            var proxy = new WebProxy(serverUrl) { BypassProxyOnLocal = false };
-            WebRequest.DefaultWebProxy = proxy;
-            HttpClient.DefaultProxy = proxy;
             Volatile.Write(ref server, new Uri(serverUrl));
             if (listening == null)
                 listening = DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>

@@ -48,9 +48,6 @@ namespace evderel.Tests
         {
             _host.Stop();
             await _server.StopAsync();
-            // The host sent this process's requests through the stopped server; later tests go direct.
-            HttpClient.DefaultProxy = new System.Net.WebProxy();
-            System.Net.WebRequest.DefaultWebProxy = null;
         }
 
         /// <summary>
