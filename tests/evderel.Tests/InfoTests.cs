@@ -95,7 +95,7 @@ namespace evderel.Tests
         [Fact]
         public void MenuButtonOpensTheDrawerWhoseItemsAndLinksOpenTheirTargets()
         {
-            var run = _run.StartFresh("tap lang_en", "tap menu", "tap social_twitter", "tap Powered by", "tap menu", "tap menu", "tap Sign In");
+            var run = _run.StartFresh("tap lang_en", "tap menu", "tap social_twitter", "tap Powered by", "tap menu", "tap menu", "tap Sign In", "back", "tap menu", "tap What's New");
 
             Assert.DoesNotContain("What's New", AppRun.After(run, "tap lang_en"));
             var open = AppRun.After(run, "tap social_twitter");
@@ -104,6 +104,11 @@ namespace evderel.Tests
             Assert.Contains("[open] http://www.vendor.example/", AppRun.After(run, "tap Powered by"));
             Assert.DoesNotContain("What's New", Screen(run, 5));
             Assert.Contains("Create an Account", AppRun.After(run, "tap Sign In"));
+            var whatsNew = AppRun.After(run, "tap What's New");
+            Assert.Contains("New Products", whatsNew);
+            Assert.Contains("Acuvue Oasys Monthly (left and right eye) | 15.000 SAR", whatsNew);
+            Assert.Contains("Acuvue Daily 30 pack | 12.500 SAR | 10.500 SAR", whatsNew);
+            Assert.DoesNotContain("Titanium Frame Men", whatsNew);
         }
 
         // The screen after the n-th command typed (counting from 1).

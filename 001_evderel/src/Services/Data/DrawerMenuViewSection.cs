@@ -65,8 +65,7 @@ namespace evderel.Services.Data
 		async void OnDrawerMenuItemCommand(DrawerMenuItem item)
         {
             // Matching is by the localized Title, so a Title that is changed without updating the
-            // matching branch here turns that item into a no-op; titles with no branch, such as
-            // what's new, do nothing.
+            // matching branch here turns that item into a no-op.
             var title = item.Title;
 
             // Every branch closes the drawer before awaiting navigation, so the drawer is already
@@ -111,6 +110,11 @@ namespace evderel.Services.Data
             {
                 homeViewModel.IsOpen = false;
                 await _navigationService.NavigateToAsync<OrderHistoryViewModel>();
+            }
+            else if (title == Resources.menuWHATSNEW)
+            {
+                homeViewModel.IsOpen = false;
+                Constants.Global.TabHomeSection.OnMoreCommand("NewProducts");
             }
             else if (title == Resources.menuSETTINGS)
             {
