@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -23,7 +22,7 @@ namespace evderel.Tests
         [Fact]
         public async Task RegisterRefusesABadFormWithItsOwnMessageThenCreatesTheCustomerAndSignsIn()
         {
-            var screens = Screens(_run.StartFresh("tap lang_en", "tap Login", "tap Create an Account",
+            var screens = AppRun.Screens(_run.StartFresh("tap lang_en", "tap Login", "tap Create an Account",
                 "type 4 = Ali", "type 5 = Hasan", "type 7 = ali.shop.example", "tap 10", "tap OK",
                 "type 7 = sara@shop.example", "tap 10", "tap OK",
                 "type 7 = ali@shop.example", "type 8 = strong123", "tap 10", "tap OK",
@@ -45,7 +44,7 @@ namespace evderel.Tests
         [Fact]
         public void ForgotPasswordSendsTheResetForAKnownEmailOnly()
         {
-            var screens = Screens(_run.StartFresh("tap lang_en", "tap Login",
+            var screens = AppRun.Screens(_run.StartFresh("tap lang_en", "tap Login",
                 "tap Forgot Password?", "type Enter your email = nobody@shop.example", "tap Send", "tap OK",
                 "tap Forgot Password?", "type Enter your email = nobody.shop.example", "tap Send", "tap OK",
                 "tap Cancel", "tap Forgot Password?", "type Enter your email = sara@shop.example", "tap Send"));
@@ -63,7 +62,7 @@ namespace evderel.Tests
             await NewCustomer("lina@shop.example", "Lina1234", "Lina");
             await NewCustomer("nour@shop.example", "Nour1234", "Nour");
 
-            var screens = Screens(_run.StartFresh(SignIn("lina@shop.example", "Lina1234",
+            var screens = AppRun.Screens(_run.StartFresh(SignIn("lina@shop.example", "Lina1234",
                 "tap Edit Profile", "type 5 = Leena", "toggle 8", "tap Update", "tap OK",
                 "type 7 = nour@shop.example", "tap Update")));
 
@@ -83,7 +82,7 @@ namespace evderel.Tests
         {
             await NewCustomer("omar@shop.example", "Omar1234", "Omar");
 
-            var screens = Screens(_run.StartFresh(SignIn("omar@shop.example", "Omar1234",
+            var screens = AppRun.Screens(_run.StartFresh(SignIn("omar@shop.example", "Omar1234",
                 "tap Edit Profile", "tap Add New Address", "type 1 = Omar", "type 2 = Home", "type 3 = 55511111",
                 "pick 5 = Kuwait", "pick 6 = Hawalli", "type 7 = Block 1, Street 2", "type 8 = Salmiya",
                 "tap Add New", "tap OK", "tap Details", "type 8 = Jabriya", "tap Update", "tap OK")));
@@ -110,7 +109,7 @@ namespace evderel.Tests
         {
             await NewCustomer("huda@shop.example", "Huda1234", "Huda");
 
-            var screens = Screens(_run.StartFresh(SignIn("huda@shop.example", "Huda1234",
+            var screens = AppRun.Screens(_run.StartFresh(SignIn("huda@shop.example", "Huda1234",
                 "tap Edit Profile", "tap Change Password", "type 12 = Wrong123", "type 13 = NewPass99",
                 "type 14 = NewPass99", "tap 15", "tap OK", "type 12 = Huda1234", "type 13 = newpass99", "tap 15", "tap OK",
                 "type 13 = NewPass99", "type 14 = NewPass98", "tap 15", "tap OK", "type 14 = NewPass99", "tap 15", "tap OK",
@@ -130,9 +129,6 @@ namespace evderel.Tests
         static string[] SignIn(string email, string password, params string[] then) =>
             new[] { "tap lang_en", "tap Login", "type Email = " + email, "type Enter your password = " + password, "tap 11" }
                 .Concat(then).ToArray();
-
-        // The screen printed after each command, in the order the commands were typed.
-        static List<string> Screens(string transcript) => transcript.Split("\n> ").Skip(1).ToList();
 
         Task NewCustomer(string email, string password, string firstname) =>
             _run.Rest(HttpMethod.Post, "rest/V1/customers", JsonSerializer.Serialize(new { customer = new { email, firstname, lastname = "Test" }, password }));

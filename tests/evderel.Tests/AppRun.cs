@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -100,6 +102,11 @@ namespace evderel.Tests
                 return text.Trim('"');
             }
         }
+
+        /// <summary>
+        /// The screen printed after each command, in the order the commands were typed.
+        /// </summary>
+        public static List<string> Screens(string transcript) => transcript.Split("\n> ").Skip(1).ToList();
 
         /// <summary>
         /// The screen printed after the last command that starts with the given text.

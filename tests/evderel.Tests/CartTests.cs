@@ -134,11 +134,11 @@ namespace evderel.Tests
             var run = _run.StartFresh("tap lang_en", "tap Other", "tap Sign In", LoginViewButton, "tap OK",
                 "type Email = sara@shop.example", "type Password = wrong", LoginViewButton);
 
-            var screens = run.Split("> " + LoginViewButton);
-            Assert.Contains("Please fill in all required fields.", screens[1]);
-            Assert.Contains("Invalid email or password.", screens[2]);
-            Assert.Contains("LOGIN", screens[2]);
-            Assert.DoesNotContain("My Account", screens[2]);
+            var screens = AppRun.Screens(run);
+            Assert.Contains("Please fill in all required fields.", screens[3]);
+            Assert.Contains("Invalid email or password.", screens[7]);
+            Assert.Contains("LOGIN", screens[7]);
+            Assert.DoesNotContain("My Account", screens[7]);
         }
 
         [Fact]

@@ -14,10 +14,6 @@ namespace evderel.Tests
             _run = run;
         }
 
-        /// <summary>The screen after the first of two identical commands, the second named by what follows it.</summary>
-        static string Before(string transcript, string next, string command) =>
-            AppRun.After(transcript.Substring(0, transcript.IndexOf("> " + next)), command);
-
         [Fact]
         public void HomeShowsSliderBannersStripsAndTheUpdatePromptWhoseOkOpensTheStore()
         {
@@ -93,7 +89,7 @@ namespace evderel.Tests
             // 6: the search icon of the navigation bar.
             var run = _run.StartFresh("tap lang_en", "tap 6", "type Type what = Acuvue", "tap Search", "type Type what = zzz", "tap Search");
 
-            var found = Before(run, "type Type what = zzz", "tap Search");
+            var found = AppRun.Screens(run)[3];
             Assert.Contains("Acuvue Daily 30 pack", found);
             Assert.Contains("Acuvue Oasys Monthly", found);
             Assert.DoesNotContain("Ray-Ban", found);
@@ -113,7 +109,7 @@ namespace evderel.Tests
             Assert.Contains("In Stock", detail);
             Assert.Contains("27.000 SAR", detail);
             Assert.Contains("Daily lenses for three months.", detail);
-            Assert.Contains("  3\n", Before(run, "tap 4", "tap 5"));
+            Assert.Contains("  3\n", AppRun.Screens(run)[4]);
             Assert.Contains("  1\n", AppRun.After(run, "tap 4"));
         }
 
@@ -128,7 +124,7 @@ namespace evderel.Tests
             var bundle = AppRun.After(run, "tap 4");
             Assert.Contains("Acuvue Oasys Monthly (left and right eye)", bundle);
             Assert.Contains("(picker) Select right eye prescription: -", bundle);
-            var refused = Before(run, "tap OK", "tap Add to Cart");
+            var refused = AppRun.Screens(run)[5];
             Assert.Contains("Please select the left eye prescription first.", refused);
             Assert.DoesNotContain("[toast]", refused);
             var added = AppRun.After(run, "tap Add to Cart");

@@ -19,8 +19,8 @@ namespace evderel.Tests
                 "type Name = Ali", "type Email = ali.example", "type Phone Number = 5551234", "type 7 = Where is my order?",
                 "tap Send", "tap OK", "type Email = ali@mail.example", "tap Send", "tap OK");
 
-            Assert.Contains("Please fill in all required fields.", Screen(run, 4));
-            Assert.Contains("Please enter a valid email address.", Screen(run, 10));
+            Assert.Contains("Please fill in all required fields.", AppRun.Screens(run)[3]);
+            Assert.Contains("Please enter a valid email address.", AppRun.Screens(run)[9]);
             Assert.Contains("Thank you! Your message has been sent.", AppRun.After(run, "tap Send"));
             var back = AppRun.After(run, "tap OK");
             Assert.Contains("About Us", back);
@@ -86,7 +86,7 @@ namespace evderel.Tests
             var second = _run.Start("tap menu", "tap Settings", "tap Change currency", "tap menu", "tap Settings", "tap Change currency");
 
             Assert.Contains("(switch) off", AppRun.After(second, "tap Settings"));
-            var dollars = Screen(second, 3);
+            var dollars = AppRun.Screens(second)[2];
             Assert.Contains("Acuvue Daily 30 pack | 3.375 USD", dollars);
             Assert.DoesNotContain("SAR", dollars);
             Assert.Contains("Acuvue Daily 30 pack | 12.500 SAR | 10.500 SAR", AppRun.After(second, "tap Change currency"));
@@ -102,25 +102,13 @@ namespace evderel.Tests
             Assert.Contains("What's New", open);
             Assert.Contains("[open] https://twitter.com/examplevendor", open);
             Assert.Contains("[open] http://www.vendor.example/", AppRun.After(run, "tap Powered by"));
-            Assert.DoesNotContain("What's New", Screen(run, 5));
+            Assert.DoesNotContain("What's New", AppRun.Screens(run)[4]);
             Assert.Contains("Create an Account", AppRun.After(run, "tap Sign In"));
             var whatsNew = AppRun.After(run, "tap What's New");
             Assert.Contains("New Products", whatsNew);
             Assert.Contains("Acuvue Oasys Monthly (left and right eye) | 15.000 SAR", whatsNew);
             Assert.Contains("Acuvue Daily 30 pack | 12.500 SAR | 10.500 SAR", whatsNew);
             Assert.DoesNotContain("Titanium Frame Men", whatsNew);
-        }
-
-        // The screen after the n-th command typed (counting from 1).
-        static string Screen(string transcript, int n)
-        {
-            var at = -1;
-            for (var i = 0; i < n; i++)
-            {
-                at = transcript.IndexOf("\n> ", at + 1, System.StringComparison.Ordinal);
-            }
-            var next = transcript.IndexOf("\n> ", at + 1, System.StringComparison.Ordinal);
-            return next < 0 ? transcript.Substring(at) : transcript.Substring(at, next - at);
         }
     }
 }

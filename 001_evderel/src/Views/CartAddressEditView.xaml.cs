@@ -48,11 +48,12 @@ namespace evderel.Views
             };
 
             // The email is asked of a guest only; a signed-in user's comes from the profile.
+            var reverse = new BooleanReverseConverter();
             var emailLayout = new StackLayout();
-            emailLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: new BooleanReverseConverter());
+            emailLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: reverse);
 
             var emailEntry = new Entry { Keyboard = Keyboard.Email, Placeholder = AppResources.Resources.EnterYourEmail };
-            emailEntry.SetBinding(VisualElement.IsEnabledProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: new BooleanReverseConverter());
+            emailEntry.SetBinding(VisualElement.IsEnabledProperty, nameof(CartAddressEditViewModel.IsUserLoggedIn), converter: reverse);
             emailEntry.SetBinding(Entry.TextProperty, "addressDetails.Email");
             emailLayout.Children.Add(emailEntry);
 
