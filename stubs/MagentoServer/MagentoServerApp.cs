@@ -73,11 +73,6 @@ public static class MagentoServerApp
             return Json(store.CustomerToken(Str(b?["username"]), Str(b?["password"])));
         });
         app.MapGet("/rest/V1/customers/me", (HttpContext c) => Json(store.CustomerJson(Me(c))));
-        app.MapPut("/rest/V1/customers/me", async (HttpContext c) =>
-        {
-            var customer = Me(c);
-            return Json(store.CustomerJson(store.UpdateCustomer(customer, await Body(c))));
-        });
         app.MapPost("/rest/V1/customers", async (HttpContext c) =>
         {
             var body = await Body(c);
@@ -139,7 +134,6 @@ public static class MagentoServerApp
         {
             if (string.IsNullOrWhiteSpace(name) || !email.Contains('@') || string.IsNullOrWhiteSpace(comment))
                 throw new StoreError(400, "Enter the name, a valid email address and the comment, and try again.");
-            store.ContactMessages.Add(new JsonObject { ["name"] = name, ["email"] = email, ["telephone"] = telephone, ["comment"] = comment, ["via"] = "rest", ["created_at"] = Now() });
             return Json(new JsonObject { ["message"] = "Thanks for contacting us with your comments and questions. We'll respond to you very soon." });
         });
         app.MapGet("/contact", (HttpContext c) =>
@@ -155,14 +149,8 @@ public static class MagentoServerApp
                 $"<p><label for=\"comment\">{(arabic ? "ما الذي يدور في ذهنك؟" : "What's on your mind?")}</label><br><textarea id=\"comment\" name=\"comment\"></textarea></p>" +
                 $"<p><button type=\"submit\">{(arabic ? "إرسال" : "Submit")}</button></p></form>");
         });
-        app.MapMethods("/contact/index", new[] { "GET", "POST" }, async (HttpContext c) =>
-        {
-            var form = c.Request.HasFormContentType ? (IEnumerable<KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues>>)await c.Request.ReadFormAsync() : c.Request.Query;
-            var message = new JsonObject { ["via"] = "web", ["created_at"] = Now() };
-            foreach (var field in form.Where(f => f.Key is "name" or "email" or "telephone" or "comment")) message[field.Key] = field.Value.ToString();
-            store.ContactMessages.Add(message);
-            return Html("Contact Us", "<p>Thanks for contacting us with your comments and questions. We'll respond to you very soon.</p>");
-        });
+        app.MapMethods("/contact/index", new[] { "GET", "POST" }, () =>
+            Html("Contact Us", "<p>Thanks for contacting us with your comments and questions. We'll respond to you very soon.</p>"));
         #endregion
 
         #region carts
@@ -267,7 +255,7 @@ public static class MagentoServerApp
             app.MapGet($"/{gateway}/payment/pay/{{id:int}}", (HttpContext c, int id) =>
             {
                 var order = store.Order(id);
-                if (Str(order["status"]) == "pending_payment" && Str(order["payment"]?["method"]) == gateway)
+                if (StoreState.AwaitsPayment(order, gateway))
                 {
                     var paid = PayNextPayment;
                     PayNextPayment = false;

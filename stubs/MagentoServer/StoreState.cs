@@ -131,8 +131,6 @@ public class StoreState
     public readonly Dictionary<string, int?> Tokens = new();   // token → customer id; null = admin
     public readonly List<Cart> Carts = new();
     public readonly List<JsonObject> Orders = new();
-    public readonly List<JsonObject> ContactMessages = new();
-    public readonly List<JsonObject> PasswordResets = new();
     int lastId = 100;
 
     public int NextId() => ++lastId;
@@ -331,20 +329,18 @@ public class StoreState
         var email = Str(body?["customer"]?["email"])?.Trim();
         if (string.IsNullOrEmpty(email) || !email.Contains('@')) throw new StoreError(400, $"\"{email}\" is not a valid email address. Enter and try again.");
         if (CustomerByEmail(email) != null) throw new StoreError(400, EmailTaken);
-        var password = Str(body["password"]) ?? "";
-        if (password.Length < 8) throw new StoreError(400, "The password needs at least 8 characters. Create a new password and try again.");
-        var customer = new Customer { id = Data.customers.Max(c => c.id) + 1, password = password, created_at = Now() };
+        var customer = new Customer { id = Data.customers.Max(c => c.id) + 1, password = NewPassword(body["password"]), created_at = Now() };
         UpdateCustomer(customer, body);
         Data.customers.Add(customer);
         return customer;
     }
 
-    // PUT customers/{id} and customers/me: replaces name, email, newsletter flag, address book and default addresses.
+    // PUT customers/{id} and a new customer: replaces name, email, newsletter flag, address book and default addresses.
     public Customer UpdateCustomer(Customer c, JsonNode body)
     {
         var b = body?["customer"] as JsonObject ?? throw Required("customer");
         var email = Str(b["email"])?.Trim() ?? c.email;
-        if (Data.customers.Any(x => x != c && string.Equals(x.email, email, StringComparison.OrdinalIgnoreCase))) throw new StoreError(400, EmailTaken);
+        if (CustomerByEmail(email) is { } other && other != c) throw new StoreError(400, EmailTaken);
         var firstname = Str(b["firstname"]) ?? c.firstname;
         var lastname = Str(b["lastname"]) ?? c.lastname;
         if (string.IsNullOrWhiteSpace(firstname)) throw Required("firstname");
@@ -382,16 +378,19 @@ public class StoreState
     public void ChangePassword(Customer c, JsonNode body)
     {
         if (Str(body?["currentPassword"]) != c.password) throw new StoreError(401, "The password doesn't match this account. Verify the password and try again.");
-        var password = Str(body["newPassword"]) ?? "";
-        if (password.Length < 8) throw new StoreError(400, "The password needs at least 8 characters. Create a new password and try again.");
-        c.password = password;
+        c.password = NewPassword(body["newPassword"]);
+    }
+
+    static string NewPassword(JsonNode node)
+    {
+        var password = Str(node) ?? "";
+        return password.Length >= 8 ? password : throw new StoreError(400, "The password needs at least 8 characters. Create a new password and try again.");
     }
 
     public void RequestPasswordReset(JsonNode body)
     {
         var email = Str(body?["email"]);
         if (CustomerByEmail(email) == null) throw new StoreError(404, $"No such entity with email = {email}, websiteId = {Int(body?["websiteId"], 1)}");
-        PasswordResets.Add(new JsonObject { ["email"] = email, ["template"] = Str(body["template"]), ["requested_at"] = Now() });
     }
     #endregion
 
@@ -519,12 +518,20 @@ public class StoreState
         double subtotal = 0, discount = 0;
         foreach (var l in cart.lines)
         {
-            var row = R(UnitPrice(l) * l.qty);
+            var (_, row, off) = LineSums(l, percent);
             subtotal += row;
-            discount += R(row * percent / 100);
+            discount += off;
         }
         var shipping = cart.carrier != null && cart.lines.Count > 0 ? cart.carrier.price : 0;
         return (R(subtotal), R(discount), shipping, R(subtotal - discount + shipping), cart.lines.Sum(l => l.qty));
+    }
+
+    // A line's unit price, row total and coupon discount.
+    (double price, double row, double off) LineSums(CartLine l, double percent)
+    {
+        var price = UnitPrice(l);
+        var row = R(price * l.qty);
+        return (price, row, R(row * percent / 100));
     }
 
     public JsonObject TotalsJson(Cart cart)
@@ -533,9 +540,7 @@ public class StoreState
         var percent = cart.coupon?.discount_percent ?? 0;
         var items = Array(cart.lines, l =>
         {
-            var price = UnitPrice(l);
-            var row = R(price * l.qty);
-            var off = R(row * percent / 100);
+            var (price, row, off) = LineSums(l, percent);
             var options = l.product.type_id != "bundle" ? "[]"
                 : JsonSerializer.Serialize(l.choices.Select(c => new { label = l.product.bundle_options.First(o => o.option_id == c.option_id).title, value = string.Join(", ", Parts(new CartLine { product = l.product, choices = new() { c } }).Select(p => p.product.name)) }));
             return new JsonObject
@@ -640,12 +645,12 @@ public class StoreState
         var items = new JsonArray();
         foreach (var l in cart.lines)
         {
-            var price = UnitPrice(l);
+            var (price, row, _) = LineSums(l, 0);
             var parent = new JsonObject
             {
                 ["item_id"] = NextId(), ["order_id"] = id, ["product_id"] = l.product.id, ["sku"] = LineSku(l), ["name"] = l.product.name,
                 ["product_type"] = l.product.type_id, ["qty_ordered"] = l.qty, ["price"] = price, ["base_price"] = price,
-                ["row_total"] = R(price * l.qty), ["base_row_total"] = R(price * l.qty)
+                ["row_total"] = row, ["base_row_total"] = row
             };
             if (l.product.type_id == "bundle") parent["product_option"] = BundleOptionJson(l);
             items.Add(parent);
@@ -715,7 +720,10 @@ public class StoreState
 
     // The order a gateway's redirect call is about: the newest one still waiting for that payment.
     public JsonObject AwaitingPayment(string method) =>
-        Orders.LastOrDefault(o => Str(o["status"]) == "pending_payment" && Str(o["payment"]?["method"]) == method);
+        Orders.LastOrDefault(o => AwaitsPayment(o, method));
+
+    public static bool AwaitsPayment(JsonObject order, string method) =>
+        Str(order["status"]) == "pending_payment" && Str(order["payment"]?["method"]) == method;
 
     // The gateway's answer for an order: paid moves it to processing, unpaid cancels it and puts the products back.
     public void SettlePayment(JsonObject order, bool paid)
