@@ -94,9 +94,7 @@ namespace PanCardView
             if (item == null || ItemTemplate == null)
                 return;
 
-            var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
-            var content = template.CreateContent();
-            _shownView = content as View ?? (content as ViewCell)?.View;
+            _shownView = ItemTemplate.CreateContent() as View;
             if (_shownView == null)
                 return;
 

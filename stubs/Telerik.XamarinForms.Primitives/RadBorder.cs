@@ -1,5 +1,5 @@
 // Stands in for Telerik's RadBorder (Telerik UI for Xamarin): a ContentView that shows its content; the border's
-// corner radius, colour and thickness are kept as properties.
+// corner radius and colour are kept as properties.
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Primitives
@@ -12,9 +12,6 @@ namespace Telerik.XamarinForms.Primitives
         public static readonly BindableProperty BorderColorProperty =
             BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(RadBorder), Color.Default);
 
-        public static readonly BindableProperty BorderThicknessProperty =
-            BindableProperty.Create(nameof(BorderThickness), typeof(Thickness), typeof(RadBorder), default(Thickness));
-
         public Thickness CornerRadius
         {
             get => (Thickness)GetValue(CornerRadiusProperty);
@@ -25,12 +22,6 @@ namespace Telerik.XamarinForms.Primitives
         {
             get => (Color)GetValue(BorderColorProperty);
             set => SetValue(BorderColorProperty, value);
-        }
-
-        public Thickness BorderThickness
-        {
-            get => (Thickness)GetValue(BorderThicknessProperty);
-            set => SetValue(BorderThicknessProperty, value);
         }
     }
 }

@@ -119,7 +119,6 @@ namespace Telerik.XamarinForms.Primitives
                 return;
             Parent = host;
             host.BindingContextChanged += OnHostBindingContextChanged;
-            SetInheritedBindingContext(this, host.BindingContext);
             UpdateShown();
         }
 

@@ -75,16 +75,12 @@ namespace Telerik.XamarinForms.Primitives
 
         private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            foreach (var item in Items)
-            {
-                if (item.Parent != this)
-                    item.Parent = this;
-            }
-
             if (e.NewItems != null)
             {
                 foreach (TabViewItem item in e.NewItems)
                 {
+                    if (item.Parent != this)
+                        item.Parent = this;
                     if (item.IsSelected)
                         SelectedItem = item;
                 }

@@ -31,13 +31,6 @@ namespace Akavache
                     return _localMachine ?? (_localMachine = new FileBlobCache(System.IO.Path.Combine(Plugins.DataFolder.Path, "BlobCache")));
                 }
             }
-            set
-            {
-                lock (_lock)
-                {
-                    _localMachine = value;
-                }
-            }
         }
     }
 }

@@ -15,29 +15,29 @@ namespace Plugin.Settings
         {
             readonly object _lock = new object();
 
-            public T GetValueOrDefault<T>(string key, T defaultValue, string fileName = null)
+            public T GetValueOrDefault<T>(string key, T defaultValue)
             {
                 lock (_lock)
                 {
-                    var values = Load(fileName);
+                    var values = Load(PathOf());
                     return values.TryGetValue(key, out var token) ? token.ToObject<T>() : defaultValue;
                 }
             }
 
-            public bool AddOrUpdateValue<T>(string key, T value, string fileName = null)
+            public bool AddOrUpdateValue<T>(string key, T value)
             {
                 lock (_lock)
                 {
-                    var values = Load(fileName);
+                    var path = PathOf();
+                    var values = Load(path);
                     values[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
-                    File.WriteAllText(PathOf(fileName), values.ToString(Formatting.Indented));
+                    File.WriteAllText(path, values.ToString(Formatting.Indented));
                     return true;
                 }
             }
 
-            static JObject Load(string fileName)
+            static JObject Load(string path)
             {
-                var path = PathOf(fileName);
                 if (!File.Exists(path))
                 {
                     return new JObject();
@@ -49,8 +49,7 @@ namespace Plugin.Settings
                 }
             }
 
-            static string PathOf(string fileName) =>
-                Path.Combine(Plugins.DataFolder.Path, (string.IsNullOrEmpty(fileName) ? "Settings" : fileName) + ".json");
+            static string PathOf() => Path.Combine(Plugins.DataFolder.Path, "Settings.json");
         }
     }
 }

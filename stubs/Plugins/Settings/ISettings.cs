@@ -6,11 +6,11 @@ namespace Plugin.Settings.Abstractions
         /// <summary>
         /// The value saved under key, or defaultValue when none is saved.
         /// </summary>
-        T GetValueOrDefault<T>(string key, T defaultValue, string fileName = null);
+        T GetValueOrDefault<T>(string key, T defaultValue);
 
         /// <summary>
         /// Saves value under key; true when saved.
         /// </summary>
-        bool AddOrUpdateValue<T>(string key, T value, string fileName = null);
+        bool AddOrUpdateValue<T>(string key, T value);
     }
 }
