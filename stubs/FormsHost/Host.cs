@@ -32,7 +32,6 @@ namespace FormsHost
         readonly Browser browser;
         readonly List<object> alerts = new List<object>();
         readonly List<string> notes = new List<string>();
-        readonly List<string> opened = new List<string>();
         readonly TextWriter output;
         bool stopped;
         Func<bool> settled;
@@ -40,8 +39,6 @@ namespace FormsHost
 
         /// <summary>The app, created on the main loop by Start.</summary>
         public Application App { get; private set; }
-        /// <summary>Every address the app asked the device to open (Device.OpenUri), in order.</summary>
-        public IReadOnlyList<string> OpenedUris { get { lock (notes) return opened.ToList(); } }
         /// <summary>True once the user quit or the app asked to quit.</summary>
         public bool Quit { get; private set; }
 
@@ -75,7 +72,7 @@ namespace FormsHost
             var host = current = new Host(serverUrl, output);
             Network.UseServer(serverUrl);
             Device.PlatformServices = new PlatformServices(host.loop, (uri, token) => host.browser.Client.GetStreamAsync(uri, token),
-                uri => host.Open(uri), () => host.Quit = true, dataFolder);
+                uri => host.Note("[open] " + uri), () => host.Quit = true, dataFolder);
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             Ticker.SetDefault(null);
@@ -106,12 +103,6 @@ namespace FormsHost
             return host;
         }
 
-        void Open(Uri uri)
-        {
-            lock (notes) opened.Add(uri.ToString());
-            Note("[open] " + uri);
-        }
-
         void Note(string line)
         {
             lock (notes) notes.Add(line);
@@ -126,9 +117,6 @@ namespace FormsHost
                 return text;
             }
         }
-
-        /// <summary>Runs a function on the main loop and waits for it (to look at the app from a test).</summary>
-        public T Invoke<T>(Func<T> func) => loop.Invoke(func);
 
         /// <summary>What the current page shows, one line per element; tappable ones numbered [n].</summary>
         public string Screen() => TakeNotes() + loop.Invoke(() => Render().ToString());
@@ -219,10 +207,7 @@ namespace FormsHost
                     return Pick(Find(s, what, l => l.Element is Picker || l.Element is DatePicker), what, value);
                 case "toggle":
                     var toggle = Find(s, rest, l => l.Element is Switch || l.Element is CheckBox);
-                    if (toggle == null) return "no switch matches '" + rest + "'";
-                    if (toggle.Element is Switch sw) sw.IsToggled = !sw.IsToggled;
-                    else ((CheckBox)toggle.Element).IsChecked = !((CheckBox)toggle.Element).IsChecked;
-                    return null;
+                    return toggle == null ? "no switch matches '" + rest + "'" : TapAction(s, toggle)();
                 case "answer":
                     return alerts.Count == 0 ? "no alert is open" : Answer(alerts[alerts.Count - 1], rest);
                 case "back":
@@ -320,7 +305,7 @@ namespace FormsHost
                 }
                 if (s.Items.TryGetValue(x, out var item))
                 {
-                    if (item.Owner is ListView list && item.Root is Cell cell)
+                    if (item.Owner is ListView list && x is Cell cell)
                         return () => Done(() =>
                         {
                             if (item.Group >= 0) list.NotifyRowTapped(item.Group, item.Index, cell);

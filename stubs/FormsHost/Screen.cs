@@ -31,7 +31,7 @@ namespace FormsHost
     /// <summary>One item of a list: where it is and which view shows it.</summary>
     sealed class ItemRef
     {
-        public Element Owner, Root;
+        public Element Owner;
         public object Item;
         public int Group = -1, Index;
     }
@@ -146,7 +146,6 @@ namespace FormsHost
             var number = 0;
             foreach (var line in s.Lines)
                 if (line.Tappable || line.Tap != null) line.Number = ++number;
-            foreach (var view in s.WebViews) browser.Show(view);
             return s;
         }
 
@@ -280,7 +279,7 @@ namespace FormsHost
                 for (var g = 0; g < cells.Count; g++)
                 {
                     var group = cells.GetGroup(g);
-                    WalkCell(group.HeaderContent, list, new ItemRef { Owner = list, Group = -2 }, indent + 1);
+                    WalkCell(group.HeaderContent, list, null, indent + 1);
                     for (var i = 0; i < group.Count; i++)
                         WalkCell(group[i], list, new ItemRef { Owner = list, Group = g, Index = i }, indent + 2);
                 }
@@ -294,8 +293,6 @@ namespace FormsHost
         {
             if (cell == null) return;
             screen.Parents[cell] = list;
-            item.Root = cell;
-            item.Item = cell.BindingContext;
             var start = screen.Lines.Count;
             var viewCell = cell as ViewCell;
             itemDepth++;
@@ -304,7 +301,8 @@ namespace FormsHost
             else if (cell is SwitchCell switchCell) Add(indent, "(switch) ", cell, switchCell.Text, switchCell.On ? "on" : "off");
             else Add(indent, null, cell, cell.BindingContext?.ToString());
             itemDepth--;
-            if (item.Group == -2) return;
+            if (item == null) return;
+            item.Item = cell.BindingContext;
             screen.Items[cell] = item;
             if (!HasTap(viewCell?.View)) Adopt(start, cell, indent, item.Item?.ToString());
         }
@@ -356,7 +354,7 @@ namespace FormsHost
                 owner.AddLogicalChild(view);
                 views[item] = view;
             }
-            screen.Items[view] = new ItemRef { Owner = owner, Root = view, Item = item, Index = index };
+            screen.Items[view] = new ItemRef { Owner = owner, Item = item, Index = index };
             var start = screen.Lines.Count;
             itemDepth++;
             Walk(view, owner, indent);
