@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading;
@@ -17,15 +19,18 @@ namespace evderel.Tests
         {
             readonly HttpStatusCode _code;
             readonly string _body;
+            readonly Action<HttpRequestMessage> _seen;
 
-            public FixedAnswer(HttpStatusCode code, string body)
+            public FixedAnswer(HttpStatusCode code, string body, Action<HttpRequestMessage> seen = null)
             {
                 _code = code;
                 _body = body;
+                _seen = seen;
             }
 
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
+                _seen?.Invoke(request);
                 return Task.FromResult(new HttpResponseMessage(_code) { Content = new StringContent(_body), ReasonPhrase = _code.ToString() });
             }
         }
@@ -63,6 +68,19 @@ namespace evderel.Tests
 
             Assert.Null(await repository.PostAsyncReturnString("http://store.test/rest/V1/carts/mine/items", "x", "old"));
             Assert.Equal("-1", Global.UserProfile.UserToken);
+        }
+
+        [Fact]
+        public async Task ACallWithoutATokenCarriesNoEarlierCallersToken()
+        {
+            var sent = new List<string>();
+            Global.httpClient = new HttpClient(new FixedAnswer(HttpStatusCode.OK, "{}", r => sent.Add(r.Headers.Authorization?.Parameter)));
+            var repository = new GenericRepository();
+
+            await repository.GetAsync<BoleanResult>("http://store.test/rest/V1/carts/mine", "customer");
+            await repository.GetAsync<BoleanResult>("http://store.test/rest/V1/guest-carts/1", "");
+
+            Assert.Equal(new List<string> { "customer", null }, sent);
         }
     }
 }

@@ -34,13 +34,13 @@ namespace evderel.Repository
 
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
 
                 var jsonResult = string.Empty;
 
                 var AcilisResponse = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.GetAsync(uri));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Get, uri, authToken)));
 
                 if (AcilisResponse.IsSuccessStatusCode) //200
                 {
@@ -70,7 +70,7 @@ namespace evderel.Repository
             {
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var serializer = new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
@@ -87,7 +87,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PostAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Post, uri, authToken, content)));
 
 
                 if (uri.IndexOf("rest/V1/integration/customer/token") != -1)
@@ -142,7 +142,7 @@ namespace evderel.Repository
             {
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
 
                 var content = new StringContent(JsonConvert.SerializeObject(data));
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
@@ -154,7 +154,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PostAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Post, uri, authToken, content)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
@@ -190,7 +190,7 @@ namespace evderel.Repository
             {
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var serializer = new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
@@ -207,7 +207,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PutAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Put, uri, authToken, content)));
 
 
                 if (uri.IndexOf("V1/customers/me/password", StringComparison.Ordinal) != -1 || uri.IndexOf("V1/customers/password", StringComparison.Ordinal) != -1)
@@ -280,7 +280,7 @@ namespace evderel.Repository
             {
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var serializer = new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
@@ -297,7 +297,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PutAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Put, uri, authToken, content)));
 
 
 
@@ -328,12 +328,12 @@ namespace evderel.Repository
             {
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var jsonResult = string.Empty;
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.DeleteAsync(uri));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Delete, uri, authToken)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
@@ -357,7 +357,7 @@ namespace evderel.Repository
         }
 
 
-        private HttpClient CreateHttpClient(string authToken)
+        private HttpClient CreateHttpClient()
         {
             if (Global.httpClient == null)
             {
@@ -366,11 +366,19 @@ namespace evderel.Repository
                     Global.httpClient.DefaultRequestHeaders.AcceptEncoding.Add(new StringWithQualityHeaderValue("gzip"));
             }
 
+            return Global.httpClient;
+        }
+
+        // The token goes on each request, not on the shared client, so a call carries only its
+        // own caller's token, and none when it is empty.
+        private HttpRequestMessage CreateRequest(HttpMethod method, string uri, string authToken, HttpContent content = null)
+        {
+            var request = new HttpRequestMessage(method, uri) { Content = content };
 
             if (!string.IsNullOrEmpty(authToken))
-                Global.httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
 
-            return Global.httpClient;
+            return request;
         }
 
 
@@ -463,7 +471,7 @@ namespace evderel.Repository
 
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var serializer = new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
@@ -480,7 +488,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PostAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Post, uri, authToken, content)));
 
 
                 if (response.IsSuccessStatusCode) //200
@@ -558,13 +566,13 @@ namespace evderel.Repository
 
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
 
                 var sonuc = string.Empty;
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.GetAsync(uri));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Get, uri, authToken)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
@@ -594,13 +602,13 @@ namespace evderel.Repository
                
 #endif
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
 
                 var jsonResult = string.Empty;
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.GetAsync(uri));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Get, uri, authToken)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
@@ -632,12 +640,12 @@ namespace evderel.Repository
 
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var jsonResult = string.Empty;
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.DeleteAsync(uri));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Delete, uri, authToken)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
@@ -672,7 +680,7 @@ namespace evderel.Repository
 
                 uri = HttpUtility.UrlDecode(uri, Encoding.UTF8);
 
-                var httpClient = CreateHttpClient(authToken);
+                var httpClient = CreateHttpClient();
                 var serializer = new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
@@ -689,7 +697,7 @@ namespace evderel.Repository
 
                 var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                    .ExecuteAsync(async () => await httpClient.PutAsync(uri, content));
+                    .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Put, uri, authToken, content)));
 
                 if (response.IsSuccessStatusCode) //200
                 {
