@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace evderel.Tests
@@ -139,6 +140,24 @@ namespace evderel.Tests
             Assert.Contains("Invalid email or password.", screens[7]);
             Assert.Contains("LOGIN", screens[7]);
             Assert.DoesNotContain("My Account", screens[7]);
+        }
+
+        [Fact]
+        public async Task SignInWhileTheServerIsDownShowsTheFailureAndHidesTheProgress()
+        {
+            // A store of its own, stopped before the app starts.
+            var down = new AppRun();
+            await down.InitializeAsync();
+            await down.DisposeAsync();
+
+            var run = down.StartFresh("tap lang_en", "tap Login", "type Email = sara@shop.example", "type Password = Sara1234", TabLoginButton,
+                "tap OK", "tap Other", "tap Sign In", "type Email = sara@shop.example", "type Password = Sara1234", LoginViewButton);
+
+            foreach (var screen in new[] { AppRun.After(run, TabLoginButton), AppRun.After(run, LoginViewButton) })
+            {
+                Assert.Contains("Connection refused", screen);
+                Assert.DoesNotContain("Loading...", screen);
+            }
         }
 
         [Fact]

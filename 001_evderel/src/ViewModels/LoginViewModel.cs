@@ -173,7 +173,16 @@ namespace evderel.ViewModels
             //*** 2 - Check if user exist
             //***************************************
             string strUserToken;
-            strUserToken = await _authenticationService.AuthenticateUser(UserName, Password);
+            try
+            {
+                strUserToken = await _authenticationService.AuthenticateUser(UserName, Password);
+            }
+            catch (Exception ex)
+            {
+                DisplayProgressPopup = false;
+                HandleException(ex);
+                return;
+            }
             // The service can signal a failed login either with an empty token or with the literal
             // text "false", so both are treated as bad credentials.
             if (String.IsNullOrEmpty(strUserToken) || strUserToken == "false")

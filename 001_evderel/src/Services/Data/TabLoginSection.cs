@@ -240,7 +240,17 @@ namespace evderel.Services.Data
 
             Global.homeViewModel.DisplayProgressPopup = true;
             // it should be a string and it represent the token or a false statemenet
-            string UserToken = await _authenticationService.AuthenticateUser(UserName, Password);
+            string UserToken;
+            try
+            {
+                UserToken = await _authenticationService.AuthenticateUser(UserName, Password);
+            }
+            catch (Exception ex)
+            {
+                Global.homeViewModel.DisplayProgressPopup = false;
+                HandleException(ex);
+                return;
+            }
             // Authentication yields either a token string or the literal text "false", so both an
             // empty result and "false" count as a failed sign-in.
             if (!string.IsNullOrEmpty(UserToken) && UserToken != "false")
