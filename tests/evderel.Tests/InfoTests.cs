@@ -28,6 +28,15 @@ namespace evderel.Tests
         }
 
         [Fact]
+        public void ContactFormSendsACommentThatStartsWithAHash()
+        {
+            var run = _run.StartFresh("tap lang_en", "tap Other", "tap Contact Us", "type Name = Ali", "type Email = ali@mail.example",
+                "type Phone Number = 5551234", "type 7 = #1024 has not arrived yet", "tap Send");
+
+            Assert.Contains("Thank you! Your message has been sent.", AppRun.After(run, "tap Send"));
+        }
+
+        [Fact]
         public void WebsiteContactPagePostsItsFormAndShowsTheSuccessMessage()
         {
             var run = _run.StartFresh("tap lang_en", "tap menu", "tap Contact Us",

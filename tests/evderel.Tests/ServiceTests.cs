@@ -96,6 +96,17 @@ namespace evderel.Tests
         }
 
         [Fact]
+        public async Task AFailedParentCategoryLoadIsNotKept()
+        {
+            Global.ParentChildCategoryList = null;
+            Global.AdminToken = "expired";
+            Assert.Empty(await _store.Catalog.LoadParentChildCategoryList_Async());
+
+            Global.AdminToken = null;
+            Assert.Contains(await _store.Catalog.LoadParentChildCategoryList_Async(), c => c.ParentId == 331);
+        }
+
+        [Fact]
         public async Task ProductSearchFiltersByNameAndPagesTenAtATime()
         {
             var found = await _store.Catalog.GetAllItems_SearchItems_Async(new SearchList
@@ -126,6 +137,32 @@ namespace evderel.Tests
 
             totals = await _store.Catalog.SaveCartItem(item, OperationType.Remove);
             Assert.Equal(0, totals.items_qty);
+        }
+
+        [Fact]
+        public async Task CustomerCartIsEmptiedThenRefilledFromTheCachedCart()
+        {
+            await _store.Authentication.AuthenticateAdmin();
+            var token = (await _store.Authentication.AuthenticateUser(Customer, CustomerPassword)).Replace("\"", "");
+            Global.UserProfile = new UserProfile { UserName = Customer, Password = CustomerPassword };
+            await _store.Authentication.LoadUserProfile(token);
+            var catalog = (Services.Data.CatalogDataService)_store.Catalog;
+            try
+            {
+                ApiConstants.itemListCartList = new List<Item>();
+                await catalog.DeleteUserOnlineCartItemsList(token);
+                await catalog.SaveCartItem(new Item { Sku = "RB-WAY", QuantityToAddToCart = 1 }, OperationType.Add);
+
+                Assert.True(await catalog.DeleteUserOnlineCartItemsList(token));
+                Assert.Equal(0, (await catalog.GetUserCartTotal(token, Global.AdminToken)).items_qty);
+                Assert.True(await catalog.AddItemsToOnlineCart());
+                Assert.Equal(1, (await catalog.GetUserCartTotal(token, Global.AdminToken)).items_qty);
+            }
+            finally
+            {
+                await catalog.DeleteUserOnlineCartItemsList(token);
+                await _store.Authentication.Logout();
+            }
         }
 
         [Fact]

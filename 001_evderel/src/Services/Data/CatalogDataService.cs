@@ -175,6 +175,11 @@ namespace evderel.Services.Data
                     ,Convert.ToInt32(CategoryListEnum.AppVersion) };
 
                 CategoryListResponse parentChildCategoryRootObject = await GetParentChildCategoryList_Async(arParentCatIds);
+                // A failed load (null) is not kept, so the next call asks the server again.
+                if (parentChildCategoryRootObject == null)
+                {
+                    return new List<CategorySharedList>();
+                }
                 ParentChildCategoryList = new List<CategorySharedList>();
                 if (parentChildCategoryRootObject != null)
                 {
@@ -695,7 +700,7 @@ namespace evderel.Services.Data
 
                 List<AddToCartBundleResult> addCartItemResultList = new List<AddToCartBundleResult>();
 
-                ApiConstants.itemListCartList.ForEach(async x =>
+                foreach (var x in ApiConstants.itemListCartList)
                 {
                     var cartItemRootObject = new CartItemRootObject();
                     cartItemRootObject.cartItem = new CartItem();
@@ -708,7 +713,7 @@ namespace evderel.Services.Data
 
                     var addCartItemResult = await _genericRepository.PostAsync<CartItemRootObject, AddToCartBundleResult>(builder.ToString(), cartItemRootObject, Global.UserProfile.UserToken);
                     addCartItemResultList.Add(addCartItemResult);
-                });
+                }
 
                 if (addCartItemResultList.Count == ApiConstants.itemListCartList.Count)
                 {
@@ -1168,7 +1173,7 @@ namespace evderel.Services.Data
                 var itemsCount = getUserCartItemsResult.Count();
                 var iDeletedItemsCount = 0;
 
-                getUserCartItemsResult.ForEach(async x =>
+                foreach (var x in getUserCartItemsResult)
                 {
                     UriBuilder deleteBuilder = new UriBuilder(BaseUrl);
                     deleteBuilder.Path = "rest/V1/carts/mine/items/" + x.item_id;
@@ -1180,7 +1185,7 @@ namespace evderel.Services.Data
                     {
                         iDeletedItemsCount++;
                     }
-                });
+                }
 
                 if (itemsCount == iDeletedItemsCount)
                 {
@@ -1849,9 +1854,12 @@ namespace evderel.Services.Data
 
         public async Task<ContactUsRespons> ContactUs(ContactUsRequest contactUsRequest)
         {
+            // Each value is escaped twice, as GetAsync decodes the address once, so that it stays
+            // one path segment whatever characters the user typed.
             UriBuilder builder = new UriBuilder(BaseUrl)
             {
-                Path = "rest/V1/contactus/" + contactUsRequest.contactForm_name + "/" + contactUsRequest.contactForm_email + "/" + contactUsRequest.contactForm_telephone + "/" + contactUsRequest.contactForm_comment
+                Path = "rest/V1/contactus/" + Uri.EscapeDataString(Uri.EscapeDataString(contactUsRequest.contactForm_name)) + "/" + Uri.EscapeDataString(Uri.EscapeDataString(contactUsRequest.contactForm_email)) + "/" +
+                    Uri.EscapeDataString(Uri.EscapeDataString(contactUsRequest.contactForm_telephone)) + "/" + Uri.EscapeDataString(Uri.EscapeDataString(contactUsRequest.contactForm_comment))
             };
             try
             {
