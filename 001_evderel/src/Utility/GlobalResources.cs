@@ -13,7 +13,7 @@ namespace evderel.Utility
         private bool _isNetworkConnected = true;
         public bool IsNetworkConnected
         {
-            get => !_isNetworkConnected;
+            get => _isNetworkConnected;
             set
             { _isNetworkConnected = value; OnPropertyChanged(nameof(IsNetworkConnected)); }
         }

@@ -422,10 +422,8 @@ namespace evderel.ViewModels
                     {
                         if (iOSVersion != null && iOSVersion.IndexOf(':') != -1)
                         {
-                            // Indexing [2] needs at least two colons; an entry with exactly one
-                            // colon throws here and lands in the catch below, so no prompt is
-                            // shown.
-                            mandatoryFlag = iOSVersion.Split(':')?[2];
+                            // An entry with exactly one colon has no mandatory flag field.
+                            mandatoryFlag = iOSVersion.Split(':')?.ElementAtOrDefault(2);
                         }
                         if (mandatoryFlag == "1") Global.IsAppUpdateMandatory = true;
                         if (iOSVersion.IndexOf(':') != -1)
@@ -460,7 +458,7 @@ namespace evderel.ViewModels
 
                         if (androidVersion != null && androidVersion.IndexOf(':') != -1)
                         {
-                            mandatoryFlag = androidVersion.Split(':')?[2];
+                            mandatoryFlag = androidVersion.Split(':')?.ElementAtOrDefault(2);
                         }
                         if (mandatoryFlag == "1") Global.IsAppUpdateMandatory = true;
                         

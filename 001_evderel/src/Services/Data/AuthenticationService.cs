@@ -274,7 +274,7 @@ namespace evderel.Services.Data
 
             if (string.IsNullOrEmpty(Global.AdminToken))
             {
-                System.Threading.Tasks.Task.Run(() => AuthenticateAdmin());
+                await AuthenticateAdmin();
             }
                
 

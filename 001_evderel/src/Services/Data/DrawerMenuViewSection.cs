@@ -157,13 +157,16 @@ namespace evderel.Services.Data
                         menuItem1.Title = Resources.menuSIGNIN;
                         menuItem1.MainTitle = Resources.menuSIGNIN;
                     }
-                    // The edit profile entry (Id -3) is removed here, but the current order and
-                    // history entries added at sign-in stay in the list until UpdateLoginMenuItems
-                    // runs again.
+                    // The edit profile entry (Id -3) is removed here, and so are the current order
+                    // and history entries added at sign-in.
                     var menuItem2 = menuList.SingleOrDefault(x => x.Id == -3);
                     if (menuItem2 != null)
                     {
                         menuList.Remove(menuItem2);
+                    }
+                    foreach (var orderItem in menuList.Where(x => x.Title == Resources.CurrentOrder || x.Title == Resources.History).ToList())
+                    {
+                        menuList.Remove(orderItem);
                     }
                     homeViewModel.IsOpen = false;
                 }
