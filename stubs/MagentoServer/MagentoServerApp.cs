@@ -72,6 +72,13 @@ public static class MagentoServerApp
             var b = await Body(c);
             return Json(store.CustomerToken(Str(b?["username"]), Str(b?["password"])));
         });
+        // Magento revokes per customer: every token of the caller's customer stops signing in.
+        app.MapPost("/rest/V1/integration/customer/revoke-customer-token", (HttpContext c) =>
+        {
+            var id = Me(c).id;
+            foreach (var token in store.Tokens.Where(t => t.Value == id).Select(t => t.Key).ToList()) store.Tokens.Remove(token);
+            return Json(true);
+        });
         app.MapGet("/rest/V1/customers/me", (HttpContext c) => Json(store.CustomerJson(Me(c))));
         app.MapPost("/rest/V1/customers", async (HttpContext c) =>
         {

@@ -194,6 +194,12 @@ namespace evderel.ViewModels
              
             // Bring the user's information
             var cus = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
+            if (cus == null)
+            {
+                DisplayProgressPopup = false;
+                await ShowFailMsg(AppResources.Resources.FaildTryAgain);
+                return;
+            }
             var ud = new CustomerRootObject();
             //  updating data,,  front name and last name , Email
             cus.firstname = FirstName;
@@ -279,11 +285,11 @@ namespace evderel.ViewModels
         }
 
         /// <summary>
-        /// Trimmed values must be non-empty; a null field would throw on Trim before the check.
+        /// Trimmed values must be non-empty; a null field counts as empty.
         /// </summary>
         private bool IsFormValid()
         {
-            if (string.IsNullOrEmpty(FirstName.Trim()))
+            if (string.IsNullOrEmpty(FirstName?.Trim()))
             {
                 // Error
                 MsgPopupIcone = "\uf071";
@@ -291,7 +297,7 @@ namespace evderel.ViewModels
                 MsgPopupIsOpened = true;
                 return false;
             }
-            if (string.IsNullOrEmpty(LastName.Trim()))
+            if (string.IsNullOrEmpty(LastName?.Trim()))
             {
                 // Error
                 MsgPopupIcone = "\uf071";
@@ -299,7 +305,7 @@ namespace evderel.ViewModels
                 MsgPopupIsOpened = true;
                 return false;
             }
-            if (string.IsNullOrEmpty(Email.Trim()))
+            if (string.IsNullOrEmpty(Email?.Trim()))
             {
                 // Error
                 MsgPopupIcone = "\uf071";
