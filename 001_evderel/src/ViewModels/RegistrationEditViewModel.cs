@@ -598,12 +598,13 @@ namespace evderel.ViewModels
                 }
             }
 
-            // A new address starts with empty details, so no prefix lookup runs until a country is
-            // picked again.
+            // A new address starts with empty details; the preselected country is set again once
+            // they exist, so its dialling prefix is looked up.
             if (addressId == -1 || data == null)
             {
                 DisplayProgressPopup = false;
                 addressDetails = new AddressDetails();
+                SelectedCountryItemData = CountryDataCollection.SingleOrDefault(x => x.Id == "SA");
                 MakeDefaultAddress = false;
             }
             else
@@ -622,14 +623,14 @@ namespace evderel.ViewModels
 
                 addressDetails = new AddressDetails
                 {
-                    AddressPrefix = resAddress.prefix,
+                    AddressPrefix = resAddress?.prefix,
                     Id = addressId,
                     FirstName = resAddress?.firstname,
                     LastName = resAddress?.lastname,
                     Telephone = resAddress?.telephone,
                     Street = resAddress?.street[0],
                     City = resAddress?.city,
-                    RegionId = resAddress.region_id,
+                    RegionId = resAddress?.region_id ?? 0,
                     Postcode = resAddress?.postcode,
                     CountryId = resAddress?.country_id,
                     Email = resCustomer?.email
