@@ -78,6 +78,22 @@ namespace evderel.Tests
         }
 
         [Fact]
+        public async Task EditProfileWhoseSignInHasExpiredAsksForTheFieldsThenSavesNothing()
+        {
+            await NewCustomer("rana@shop.example", "Rana1234", "Rana");
+            _run.StartFresh(SignIn("rana@shop.example", "Rana1234"));
+            var token = await _run.Rest(HttpMethod.Post, "rest/V1/integration/customer/token", JsonSerializer.Serialize(new { username = "rana@shop.example", password = "Rana1234" }));
+            await _run.Rest(HttpMethod.Post, "rest/V1/integration/customer/revoke-customer-token", token: token);
+
+            var screens = AppRun.Screens(_run.Start("tap My Account", "tap Edit Profile", "tap Update", "tap OK",
+                "type 5 = Rana", "type 6 = Test", "type 7 = rana@shop.example", "tap Update"));
+
+            Assert.Contains("Please fill in all required fields.", screens[2]);
+            Assert.Contains("Something went wrong, please try again", screens[7]);
+            Assert.DoesNotContain("(busy)", screens[7]);
+        }
+
+        [Fact]
         public async Task AddressBookAddsEditsAndDeletesAnAddressOnTheServer()
         {
             await NewCustomer("omar@shop.example", "Omar1234", "Omar");
@@ -102,6 +118,20 @@ namespace evderel.Tests
 
             Assert.DoesNotContain("Omar Home", after);
             Assert.Empty((await Profile("omar@shop.example", "Omar1234")).Value.GetProperty("addresses").EnumerateArray());
+        }
+
+        [Fact]
+        public async Task NewAddressInThePreselectedCountryIsSavedWithItsDiallingPrefix()
+        {
+            await NewCustomer("dana@shop.example", "Dana1234", "Dana");
+
+            _run.StartFresh(SignIn("dana@shop.example", "Dana1234", "tap Edit Profile", "tap Add New Address",
+                "type 1 = Dana", "type 2 = Home", "type 3 = 55522222", "pick 6 = Riyadh", "type 7 = Street 3",
+                "type 8 = Olaya", "tap Add New", "tap OK"));
+
+            var address = (await Profile("dana@shop.example", "Dana1234")).Value.GetProperty("addresses").EnumerateArray().Single();
+            Assert.Equal("SA", address.GetProperty("country_id").GetString());
+            Assert.Equal("00966 55522222", address.GetProperty("telephone").GetString());
         }
 
         [Fact]
