@@ -52,23 +52,20 @@ namespace evderel.ViewModels
                 evderel.MagentoModels.CustomerRootObject customerRootObject = new evderel.MagentoModels.CustomerRootObject() { customer = customer, password = Password };
                                 
                 // A null result means the account was not created. No sign-in is attempted then,
-                // and the failure message is shown twice: once in the else branch below and once
-                // in the final check.
+                // and the failure message is shown once, in the else branch below.
                 CreateNewCustomerResult createNewCustomerResult = await _authenticationService.Register(customerRootObject);
 
                 string userToken = "";
                 if (createNewCustomerResult != null)
                 {
-                     // The sign-in is awaited by blocking a thread-pool task, not with await. This
-                     // holds the UI thread until the token comes back. The userToken stays an
-                     // empty string when registration failed.
-                     userToken = Task.Run(() => _authenticationService.AuthenticateUser(Email, Password))
-                     .GetAwaiter()
-                     .GetResult();
+                     // The sign-in is awaited, so the UI thread stays free until the token comes
+                     // back. The userToken stays an empty string when registration failed.
+                     userToken = await _authenticationService.AuthenticateUser(Email, Password);
                 }
                 else
                 {
                     await ShowFailMsg(AppResources.Resources.FaildTryAgain, false);
+                    return;
                 }
 
                 // The token can come back wrapped in double quotes, so the quotes are stripped
@@ -94,7 +91,7 @@ namespace evderel.ViewModels
             }
             catch (Exception ex)
             {
-                // Any exception, including one from the blocking sign-in call, ends here. The
+                // Any exception, including one from the sign-in call, ends here. The
                 // finally block still hides the progress popup.
                 HandleException(ex);
                 Console.WriteLine(ex);
@@ -126,8 +123,8 @@ namespace evderel.ViewModels
         }
         /// <summary>
         /// The checks run in a fixed order, and the first failure sets the popup message and
-        /// returns false. Email is checked for format on its trimmed value, but availability is
-        /// checked on the untrimmed value. The availability check is the only one that calls the
+        /// returns false. Email is trimmed first, so its format, availability, the new account and
+        /// the sign-in all use the trimmed value. The availability check is the only one that calls the
         /// server, so it runs only after the cheaper local checks on name and email format have
         /// passed.
         /// </summary>
@@ -162,6 +159,7 @@ namespace evderel.ViewModels
                 return false;
             }
 
+            Email = Email.Trim();
             if (!_authenticationService.IsValidEmail(Email.Trim()))
             {
                 DisplayProgressPopup = false;
