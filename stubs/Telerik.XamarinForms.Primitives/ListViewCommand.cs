@@ -4,7 +4,8 @@ namespace Telerik.XamarinForms.DataControls.ListView.Commands
 {
     public enum CommandId
     {
-        Unknown
+        Unknown,
+        ItemTap
     }
 
     public class ListViewCommand

@@ -13,7 +13,7 @@ namespace evderel.Utility
         public ItemTappedUserCommand()
             : base()
         {
-            this.Id = CommandId.Unknown;
+            this.Id = CommandId.ItemTap;
         }
 
         public override bool CanExecute(object parameter)
