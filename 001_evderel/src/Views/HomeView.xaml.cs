@@ -25,6 +25,7 @@ namespace evderel.Views
                 {
                     DisplayAlert("error", e.Message, "Ok");
                     System.Console.WriteLine(e);
+                    throw;
                 }
 
 

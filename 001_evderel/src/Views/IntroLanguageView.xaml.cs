@@ -11,12 +11,13 @@ namespace evderel.Views {
         /// The view model comes from AutoWireViewModel in the XAML, not from this constructor.
         /// </summary>
         public IntroLanguageView() {
-            // If XAML loading throws, the error is only logged and the page is still created
+            // If XAML loading throws, the error is logged and rethrown, so no page is created
             // without its controls.
             try {
                 InitializeComponent();
             } catch(Exception ex) {
                 System.Console.WriteLine(ex);
+                throw;
             }
         }
         

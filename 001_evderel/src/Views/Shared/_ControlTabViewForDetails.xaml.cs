@@ -20,6 +20,7 @@ namespace evderel.Views.Shared
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                throw;
             }
             try
             {
