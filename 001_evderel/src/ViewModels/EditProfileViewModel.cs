@@ -134,6 +134,12 @@ namespace evderel.ViewModels
         {
             DisplayProgressPopup = true;
             var customer = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
+            if (customer == null)
+            {
+                DisplayProgressPopup = false;
+                await ShowFailMsg(AppResources.Resources.FaildTryAgain);
+                return;
+            }
             var addressList = new List<Address>();
             //  I go to the current address and go to my list except for the address that I want to delete
             // الاديريس المطلوب حذفها

@@ -106,8 +106,7 @@ namespace evderel.ViewModels
                             }
 
                             // SingleOrDefault throws if two saved addresses share this id. If no
-                            // address matches, the customer record is still sent back without any
-                            // address change.
+                            // address matches, nothing is sent and the retry message is shown.
                             resAddressToUpdate = resCustomer?.addresses.SingleOrDefault(x => x.id == addressDetails.Id);
                             if (resAddressToUpdate != null)
                             {
@@ -134,6 +133,12 @@ namespace evderel.ViewModels
 
                                 resAddressToUpdate.default_shipping = addressDetails.IsDefaultAddressChecked;
                                 resAddressToUpdate.default_billing = addressDetails.IsDefaultAddressChecked;
+                            }
+                            else
+                            {
+                                DisplayProgressPopup = false;
+                                await ShowFailMsg(AppResources.Resources.FaildTryAgain);
+                                return;
                             }
 
                             //Remove custom_attributes Value
