@@ -595,14 +595,16 @@ namespace evderel.Services
                 if (!string.IsNullOrEmpty(specPrice))
                 {
                     item.IsPromotion = true;
-                    // The special price is applied to the display only outside dollar mode; in
-                    // dollar mode the item is flagged as a promotion but keeps its converted price
-                    // and has no struck-through "before" price.
-                    if (CurrentCurrency != "Dollar")
+                    // The "before" price is taken after any lowest_price override, so it shows
+                    // whichever price was displayed before this step. In dollar mode the special
+                    // price is converted by CurrentRate, as the regular price is.
+                    item.PriceBeforeFormatted = item.PriceFormatted;
+                    if (CurrentCurrency == "Dollar")
                     {
-                        // The "before" price is taken after any lowest_price override, so it shows
-                        // whichever price was displayed before this step.
-                        item.PriceBeforeFormatted = item.PriceFormatted;
+                        item.PriceFormatted = string.Format(" {0:#0.000} " + Resources.CurrencyDollar, Convert.ToDouble(specPrice) * CurrentRate);
+                    }
+                    else
+                    {
                         item.PriceFormatted = string.Format(" {0:#0.000} " + Resources.Currency, Convert.ToDouble(specPrice));
                     }
                 }
@@ -612,7 +614,7 @@ namespace evderel.Services
                 {
                     // Line breaks produced by the HTML conversion are flattened to spaces, so the
                     // list entry stays on one line.
-                    item.ShortDescription = Helper.HtmlToPlainText(item?.ShortDescription).Replace("\r\n", " ");
+                    item.ShortDescription = Helper.HtmlToPlainText(item?.ShortDescription).Replace(Environment.NewLine, " ");
                 }
 
                 if (item?.ShortDescription?.Length > 120)
@@ -784,14 +786,14 @@ namespace evderel.Services
             if (!string.IsNullOrEmpty(specPrice))
             {
                 item.IsPromotion = true;
-                // In dollar mode only the promotional price is converted by CurrentRate;
-                // PriceFormatted stays in the base currency.
+                // In dollar mode both the promotional price and the list price are converted by
+                // CurrentRate.
                 if (CurrentCurrency == "Dollar")
                 {
                     double specPriceValue = Convert.ToDouble(specPrice);
                     var specpriceafter = specPriceValue * CurrentRate; 
                     item.PriceAfterFormatted = string.Format(" {0:#0.000} " + Resources.CurrencyDollar, specpriceafter);
-                    item.PriceFormatted = string.Format(" {0:#0.000} " + Resources.Currency, item.Price);
+                    item.PriceFormatted = string.Format(" {0:#0.000} " + Resources.CurrencyDollar, item.Price * CurrentRate);
                 }
                 else
                 {
