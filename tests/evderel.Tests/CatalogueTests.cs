@@ -66,6 +66,17 @@ namespace evderel.Tests
         }
 
         [Fact]
+        public void InDollarsAListAndTheDetailShowTheSpecialPriceAndTheListPriceConverted()
+        {
+            var run = _run.StartFresh("tap lang_en", "tap menu", "tap Settings", "tap Change currency", "tap Offers", "tap Optika Daily");
+
+            Assert.Contains("Ray-Ban Aviator Classic | 25.650 USD | 21.330 USD", AppRun.After(run, "tap Offers"));
+            var detail = AppRun.After(run, "tap Optika Daily");
+            Assert.Contains("8.100 USD", detail);
+            Assert.DoesNotContain("SAR", detail);
+        }
+
+        [Fact]
         public void ProductListLoadsTheNextPageAtItsEndAndARefreshStartsAgain()
         {
             // 34: "More" of the Best Sellers strip.
@@ -131,6 +142,15 @@ namespace evderel.Tests
             Assert.Contains("[toast] Product added to cart", added);
             Assert.Contains("30.00 SAR", added);
             Assert.Matches(@"\[\d+\] \S+ \| 1\n", added);
+        }
+
+        [Fact]
+        public void ABundleOpensWithALeftEyePowerThatIsNoNumber()
+        {
+            // 5 is the left eye's picker; PLANO is a power named by a word.
+            var run = _run.StartFresh("tap lang_en", "tap Shop", "tap brand-acuvue.png", "tap 4", "pick 5 = PLANO");
+
+            Assert.Contains("(picker) Select left eye prescription: PLANO", AppRun.After(run, "pick 5 = PLANO"));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using System.Windows.Input;
@@ -26,6 +27,7 @@ namespace evderel.ViewModels
         private readonly ICatalogDataService _catalogDataService;
         List<ItemDetails> itemDetilsList;
         private int rotatorSelectedIndex;
+        private int rotatorLoads;
         private bool _isBundleItem;
         private string _title;
         private Item _selectedItem;
@@ -327,8 +329,8 @@ namespace evderel.ViewModels
                     LeftEyeDataCollection?.ForEach(x =>
                     {
                         // Any name containing "+" goes to the plus list; everything else,
-                        // including names without a sign, is treated as a minus power and must
-                        // parse as a number below.
+                        // including names without a sign, is treated as a minus power and is
+                        // read as a number below; a name that is no number counts as 0.
                         if (x.Name.IndexOf("+", StringComparison.Ordinal) != -1)
                             listPlus.Add(x);
                         else
@@ -339,7 +341,7 @@ namespace evderel.ViewModels
                     // uniform format for the order to look right.
                     listPlus = listPlus.OrderBy(x => x.Name).ToList();
 
-                    listMinus?.ForEach(x => { x.dName = Convert.ToDouble(x.Name); });
+                    listMinus?.ForEach(x => { double.TryParse(x.Name, NumberStyles.Float, CultureInfo.InvariantCulture, out x.dName); });
                     listMinus = listMinus.OrderByDescending(x => x.dName).ToList();
                     // The collection is emptied and refilled in place, minus powers first and plus
                     // powers after, so any binding already attached to LeftEyeDataCollection sees
@@ -391,10 +393,16 @@ namespace evderel.ViewModels
             }
 
             // Every five seconds the gallery advances one image and wraps at the end. With 3
-            // images the index runs 0, 1, 2, 0. Returning true keeps the timer running for as long
-            // as the app lives. It is started again on each call to InitializeAsync.
+            // images the index runs 0, 1, 2, 0. The timer ends once a newer call to InitializeAsync
+            // has started its own, or once this page has left the navigation stack.
+            var rotatorLoad = ++rotatorLoads;
             Device.StartTimer(TimeSpan.FromSeconds(5), () =>
             {
+                if (rotatorLoad != rotatorLoads || !Application.Current.MainPage.Navigation.NavigationStack.Any(p => p.BindingContext == this))
+                {
+                    return false;
+                }
+
                 if (SelectedItem?.ImageCollection?.Count > 0)
                 {
                     RotatorSelectedIndex = (RotatorSelectedIndex + 1) % SelectedItem.ImageCollection.Count;
