@@ -69,21 +69,26 @@ namespace evderel.Views.Shared
             }
         }
 
-        public static readonly BindableProperty AddToWishListCommandProperty = BindableProperty.Create("AddToWishListCommand", typeof(ICommand), typeof(VisualElement), null, BindingMode.TwoWay, null, null);
+        public static readonly BindableProperty AddToWishListCommandProperty = BindableProperty.Create("AddToWishListCommand", typeof(ICommand), typeof(VisualElement), null, BindingMode.TwoWay, null, AddToWishListCommandPropertyChanged);
 
         public ICommand AddToWishListCommand
         {
             get { return (ICommand)GetValue(AddToWishListCommandProperty); }
             set
             {
-                // The same setter-only rule applies here. The setter only ever hides btnWishList,
-                // and the XAML starts it hidden, so nothing in this view makes it visible.
+                // The XAML starts btnWishList hidden; AddToWishListCommandPropertyChanged shows it
+                // for a bound or assigned command.
                 SetValue(AddToWishListCommandProperty, value);
                 if (AddToWishListCommand == null)
                 {
                     btnWishList.IsVisible = false;
                 }
             }
+        }
+
+        static void AddToWishListCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((CategoryItemListCell)bindable).btnWishList.IsVisible = newValue != null;
         }
 
         /// <summary>
@@ -117,10 +122,10 @@ namespace evderel.Views.Shared
             {
                 AddToCartCommand.Execute(CommandParameter);
             }
-            else
+            else if (AddToCartCommand == null)
             {
-                // Reached when no command is set or CanExecute returns false; the cart button then
-                // stays hidden until the AddToCartCommand setter assigns a non-null command again.
+                // Reached when no command is set; a command whose CanExecute returns false keeps
+                // the button, so it can be tapped again once the command allows it.
                 btnCart.IsVisible = false;
             }
         }
@@ -131,9 +136,9 @@ namespace evderel.Views.Shared
         /// </summary>
         public static readonly BindableProperty MainImageProperty = BindableProperty.Create("MainImage", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, MainImageTextPropertyChanged);
 
-        public ICommand MainImage
+        public string MainImage
         {
-            get { return (ICommand)GetValue(MainImageProperty); }
+            get { return (string)GetValue(MainImageProperty); }
             set { SetValue(MainImageProperty, value); }
         }
 
@@ -149,9 +154,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty OutOfStockProperty = BindableProperty.Create("OutOfStock", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, OutOfStockTextPropertyChanged);
 
-        public ICommand OutOfStock
+        public string OutOfStock
         {
-            get { return (ICommand)GetValue(OutOfStockProperty); }
+            get { return (string)GetValue(OutOfStockProperty); }
             set { SetValue(OutOfStockProperty, value); }
         }
 
@@ -173,9 +178,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty NewItemProperty = BindableProperty.Create("NewItem", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, NewItemTextPropertyChanged);
 
-        public ICommand NewItem
+        public string NewItem
         {
-            get { return (ICommand)GetValue(NewItemProperty); }
+            get { return (string)GetValue(NewItemProperty); }
             set { SetValue(NewItemProperty, value); }
         }
 
@@ -194,9 +199,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty PreorderProperty = BindableProperty.Create("Preorder", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, PreorderTextPropertyChanged);
 
-        public ICommand Preorder
+        public string Preorder
         {
-            get { return (ICommand)GetValue(PreorderProperty); }
+            get { return (string)GetValue(PreorderProperty); }
             set { SetValue(PreorderProperty, value); }
         }
 
@@ -220,9 +225,9 @@ namespace evderel.Views.Shared
         /// </summary>
         public static readonly BindableProperty DiscountPercentageProperty = BindableProperty.Create("DiscountPercentage", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, DiscountPercentageTextPropertyChanged);
 
-        public ICommand DiscountPercentage
+        public string DiscountPercentage
         {
-            get { return (ICommand)GetValue(DiscountPercentageProperty); }
+            get { return (string)GetValue(DiscountPercentageProperty); }
             set { SetValue(DiscountPercentageProperty, value); }
         }
 
@@ -244,9 +249,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, TitleTextPropertyChanged);
 
-        public ICommand Title
+        public string Title
         {
-            get { return (ICommand)GetValue(TitleProperty); }
+            get { return (string)GetValue(TitleProperty); }
             set { SetValue(TitleProperty, value); }
         }
 
@@ -269,9 +274,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty PriceProperty = BindableProperty.Create("Price", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, PriceTextPropertyChanged);
 
-        public ICommand Price
+        public string Price
         {
-            get { return (ICommand)GetValue(PriceProperty); }
+            get { return (string)GetValue(PriceProperty); }
             set { SetValue(PriceProperty, value); }
         }
 
@@ -286,9 +291,9 @@ namespace evderel.Views.Shared
 
         public static readonly BindableProperty DiscountPriceProperty = BindableProperty.Create("DiscountPrice", typeof(string), typeof(VisualElement), null, BindingMode.TwoWay, null, DiscountPriceTextPropertyChanged);
 
-        public ICommand DiscountPrice
+        public string DiscountPrice
         {
-            get { return (ICommand)GetValue(DiscountPriceProperty); }
+            get { return (string)GetValue(DiscountPriceProperty); }
             set { SetValue(DiscountPriceProperty, value); }
         }
 

@@ -34,10 +34,10 @@ namespace evderel.Views.Shared
 				{
 					AddToCartCommand.Execute(CommandParameter);
 				}
-				else
+				else if (AddToCartCommand == null)
 				{
-					// A tap that cannot run the command hides the cart glyph, so the cell cannot
-					// be tapped again for a command that is absent or currently refuses.
+					// A tap with no command hides the cart glyph; a command that currently refuses
+					// keeps it, so it can be tapped again once the command allows it.
 					btnCart.IsVisible = false;
 				}
 			};
@@ -108,7 +108,8 @@ namespace evderel.Views.Shared
 			typeof(ICommand),
 			typeof(ItemListCell),
 			default(ICommand),
-			BindingMode.TwoWay);
+			BindingMode.TwoWay,
+			propertyChanged: AddToWishListCommandPropertyChanged);
 
 		public ICommand AddToWishListCommand
 		{
@@ -118,8 +119,8 @@ namespace evderel.Views.Shared
 			}
 			set
 			{
-				// Setting null hides the wish-list button. A non-null value never shows it here;
-				// it starts with IsVisible="False" in the XAML.
+				// Setting null hides the wish-list button. It starts with IsVisible="False" in the
+				// XAML; AddToWishListCommandPropertyChanged shows it for a bound or assigned command.
 				SetValue(AddToWishListCommandProperty, value);
 
 				if (AddToWishListCommand == null)
@@ -127,6 +128,11 @@ namespace evderel.Views.Shared
 					btnWishList.IsVisible = false;
 				}
 			}
+		}
+
+		private static void AddToWishListCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+		{
+			((ItemListCell) bindable).btnWishList.IsVisible = newValue != null;
 		}
 
 		public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(
@@ -174,7 +180,7 @@ namespace evderel.Views.Shared
 			{
 				AddToCartCommand.Execute(CommandParameter);
 			}
-			else
+			else if (AddToCartCommand == null)
 			{
 				btnCart.IsVisible = false;
 			}
@@ -188,16 +194,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: MainImageTextPropertyChanged);
 
-		/// <summary>
-		/// The bindable property is registered as string while this wrapper is typed ICommand.
-		/// Bindings go through MainImageProperty directly, so they carry strings and reach the
-		/// changed callback.
-		/// </summary>
-		public ICommand MainImage
+		public string MainImage
 		{
 			get
 			{
-				return (ICommand) GetValue(MainImageProperty);
+				return (string) GetValue(MainImageProperty);
 			}
 			set
 			{
@@ -221,11 +222,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: OutOfStockTextPropertyChanged);
 
-		public ICommand OutOfStock
+		public string OutOfStock
 		{
 			get
 			{
-				return (ICommand) GetValue(OutOfStockProperty);
+				return (string) GetValue(OutOfStockProperty);
 			}
 			set
 			{
@@ -258,11 +259,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: NewItemTextPropertyChanged);
 
-		public ICommand NewItem
+		public string NewItem
 		{
 			get
 			{
-				return (ICommand) GetValue(NewItemProperty);
+				return (string) GetValue(NewItemProperty);
 			}
 			set
 			{
@@ -294,11 +295,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: PreorderTextPropertyChanged);
 
-		public ICommand Preorder
+		public string Preorder
 		{
 			get
 			{
-				return (ICommand) GetValue(PreorderProperty);
+				return (string) GetValue(PreorderProperty);
 			}
 			set
 			{
@@ -330,11 +331,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: DiscountPercentageTextPropertyChanged);
 
-		public ICommand DiscountPercentage
+		public string DiscountPercentage
 		{
 			get
 			{
-				return (ICommand) GetValue(DiscountPercentageProperty);
+				return (string) GetValue(DiscountPercentageProperty);
 			}
 			set
 			{
@@ -367,11 +368,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: TitleTextPropertyChanged);
 
-		public ICommand Title
+		public string Title
 		{
 			get
 			{
-				return (ICommand) GetValue(TitleProperty);
+				return (string) GetValue(TitleProperty);
 			}
 			set
 			{
@@ -403,11 +404,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: PriceTextPropertyChanged);
 
-		public ICommand Price
+		public string Price
 		{
 			get
 			{
-				return (ICommand) GetValue(PriceProperty);
+				return (string) GetValue(PriceProperty);
 			}
 			set
 			{
@@ -430,11 +431,11 @@ namespace evderel.Views.Shared
 			BindingMode.TwoWay,
 			propertyChanged: DiscountPriceTextPropertyChanged);
 
-		public ICommand DiscountPrice
+		public string DiscountPrice
 		{
 			get
 			{
-				return (ICommand) GetValue(DiscountPriceProperty);
+				return (string) GetValue(DiscountPriceProperty);
 			}
 			set
 			{

@@ -10,7 +10,7 @@ namespace evderel.Views.Shared
 	{
 		public static readonly BindableProperty ItemDetailsCommandProperty = BindableProperty.Create(nameof(ItemDetailsCommand), typeof(ICommand), typeof(ItemListCellHome), null);
 		public static readonly BindableProperty AddToCartCommandProperty = BindableProperty.Create(nameof(AddToCartCommand), typeof(ICommand), typeof(ItemListCellHome), null);
-		public static readonly BindableProperty AddToWishListCommandProperty = BindableProperty.Create(nameof(AddToWishListCommand), typeof(ICommand), typeof(ItemListCellHome), null);
+		public static readonly BindableProperty AddToWishListCommandProperty = BindableProperty.Create(nameof(AddToWishListCommand), typeof(ICommand), typeof(ItemListCellHome), null, propertyChanged: AddToWishListCommandPropertyChanged);
 		public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(ItemListCellHome), null);
 
 		public static readonly BindableProperty MainImageProperty = BindableProperty.Create(nameof(MainImage), typeof(string), typeof(ItemListCellHome), null, propertyChanged: MainImageTextPropertyChanged);
@@ -45,7 +45,7 @@ namespace evderel.Views.Shared
 					// Execute the command by passing in the item
 					AddToCartCommand.Execute(CommandParameter);
 				}
-				else
+				else if (AddToCartCommand == null)
 				{
 					btnCart.IsVisible = false;
 				}
@@ -85,6 +85,11 @@ namespace evderel.Views.Shared
 			}
 		}
 
+		static void AddToWishListCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+		{
+			((ItemListCellHome)bindable).btnWishList.IsVisible = newValue != null;
+		}
+
 		public object CommandParameter
 		{
 			get { return GetValue(CommandParameterProperty); }
@@ -104,9 +109,9 @@ namespace evderel.Views.Shared
 			}
 		}
 
-		public ICommand MainImage
+		public string MainImage
 		{
-			get => (ICommand)GetValue(MainImageProperty);
+			get => (string)GetValue(MainImageProperty);
 			set => SetValue(MainImageProperty, value);
 		}
 
@@ -116,9 +121,9 @@ namespace evderel.Views.Shared
 			view.imgMainImage.Source = newValue?.ToString();
 		}
 
-		public ICommand OutOfStock
+		public string OutOfStock
 		{
-			get => (ICommand)GetValue(OutOfStockProperty);
+			get => (string)GetValue(OutOfStockProperty);
 			set => SetValue(OutOfStockProperty, value);
 		}
 
@@ -133,9 +138,9 @@ namespace evderel.Views.Shared
 				view.gridOutOfStock.IsVisible = true;
 		}
 
-		public ICommand NewItem
+		public string NewItem
 		{
-			get => (ICommand)GetValue(NewItemProperty);
+			get => (string)GetValue(NewItemProperty);
 			set => SetValue(NewItemProperty, value);
 		}
 
@@ -150,9 +155,9 @@ namespace evderel.Views.Shared
 				view.gridNewItem.IsVisible = true;
 		}
 
-		public ICommand Preorder
+		public string Preorder
 		{
-			get => (ICommand)GetValue(PreorderProperty);
+			get => (string)GetValue(PreorderProperty);
 			set => SetValue(PreorderProperty, value);
 		}
 
@@ -167,9 +172,9 @@ namespace evderel.Views.Shared
 				view.gridPreorder.IsVisible = true;
 		}
 
-		public ICommand DiscountPercentage
+		public string DiscountPercentage
 		{
-			get => (ICommand)GetValue(DiscountPercentageProperty);
+			get => (string)GetValue(DiscountPercentageProperty);
 			set => SetValue(DiscountPercentageProperty, value);
 		}
 
@@ -184,9 +189,9 @@ namespace evderel.Views.Shared
 				view.gridDiscountPercentage.IsVisible = true;
 		}
 
-		public ICommand Title
+		public string Title
 		{
-			get => (ICommand)GetValue(TitleProperty);
+			get => (string)GetValue(TitleProperty);
 			set => SetValue(TitleProperty, value);
 		}
 
@@ -201,9 +206,9 @@ namespace evderel.Views.Shared
 				view.lblTitle.IsVisible = true;
 		}
 
-		public ICommand Price
+		public string Price
 		{
-			get => (ICommand)GetValue(PriceProperty);
+			get => (string)GetValue(PriceProperty);
 			set => SetValue(PriceProperty, value);
 		}
 
@@ -213,9 +218,9 @@ namespace evderel.Views.Shared
 			view.lblPrice.Text = newValue?.ToString();
 		}
 
-		public ICommand DiscountPrice
+		public string DiscountPrice
 		{
-			get => (ICommand)GetValue(DiscountPriceProperty);
+			get => (string)GetValue(DiscountPriceProperty);
 			set => SetValue(DiscountPriceProperty, value);
 		}
 
