@@ -21,7 +21,7 @@ namespace evderel.Views.Shared
 
         public string Title
         {
-            get { return GetValue(TitleTextProperty).ToString(); }
+            get { return GetValue(TitleTextProperty)?.ToString(); }
             set { SetValue(TitleTextProperty, value); }
         }
 
@@ -33,12 +33,12 @@ namespace evderel.Views.Shared
             var view = (BestSellerView)bindable;
             // Copies the title into the label by hand because the label has no binding to this
             // property.
-            view.lblTitle.Text = newValue.ToString();
+            view.lblTitle.Text = newValue?.ToString();
         }
 
-        public string ListSource
+        public IEnumerable ListSource
         {
-            get { return GetValue(ListSourceProperty).ToString(); }
+            get { return (IEnumerable)GetValue(ListSourceProperty); }
             set { SetValue(ListSourceProperty, value); }
         }
 

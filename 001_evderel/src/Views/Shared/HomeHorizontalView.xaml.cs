@@ -57,7 +57,7 @@ namespace evderel.Views.Shared
         public string Title
         {
             set => SetValue(TitleTextProperty, value);
-            get => GetValue(TitleTextProperty).ToString();
+            get => GetValue(TitleTextProperty)?.ToString();
         }
 
         /// <summary>
@@ -66,13 +66,13 @@ namespace evderel.Views.Shared
         /// </summary>
         private static void TitleTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((HomeHorizontalView)bindable).lblTitle.Text = newValue.ToString();
+            ((HomeHorizontalView)bindable).lblTitle.Text = newValue?.ToString();
         }
         
-        public string ListSource
+        public IEnumerable ListSource
         {
             set => SetValue(ListSourceProperty, value);
-            get => GetValue(ListSourceProperty).ToString();
+            get => (IEnumerable)GetValue(ListSourceProperty);
         }
 
         /// <summary>

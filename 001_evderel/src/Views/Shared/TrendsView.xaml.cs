@@ -41,7 +41,7 @@ namespace evderel.Views.Shared
 
         public string Title
         {
-            get => GetValue(TitleTextProperty).ToString();
+            get => GetValue(TitleTextProperty)?.ToString();
             set => SetValue(TitleTextProperty, value);
         }
 
@@ -50,12 +50,12 @@ namespace evderel.Views.Shared
         /// </summary>
         static void TitleTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((TrendsView)bindable).lblTitle.Text = newValue.ToString();
+            ((TrendsView)bindable).lblTitle.Text = newValue?.ToString();
         }
 
-        public string ListSource
+        public IEnumerable ListSource
         {
-            get => GetValue(ListSourceProperty).ToString();
+            get => (IEnumerable)GetValue(ListSourceProperty);
             set => SetValue(ListSourceProperty, value);
         }
 
