@@ -17,6 +17,9 @@ public static class MagentoServerApp
     // The payment gateways answer unpaid. Only a test sets this: the next payment page visited then answers paid (and clears it).
     public static bool PayNextPayment;
 
+    // Only a test sets this: the next call whose path and query contain it answers 503 (and clears it), as a dropped connection would fail.
+    public static string RefuseNext;
+
     static readonly JsonSerializerOptions Output = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     // For tests: a server with fresh state on a free loopback port.
@@ -50,7 +53,15 @@ public static class MagentoServerApp
                 context.Request.Path = "/rest/V1/" + m.Groups[2].Value;
             }
             await gate.WaitAsync();
-            try { await next(context); }
+            try
+            {
+                if (RefuseNext != null && Uri.UnescapeDataString(context.Request.Path + context.Request.QueryString).Contains(RefuseNext))
+                {
+                    RefuseNext = null;
+                    throw new StoreError(503, "Service Unavailable");
+                }
+                await next(context);
+            }
             catch (StoreError e) { await Message(e.Status, e.Message).ExecuteAsync(context); }
             catch (JsonException e) { await Message(400, "Decoding error: " + e.Message).ExecuteAsync(context); }
             finally { gate.Release(); }
