@@ -1,3 +1,4 @@
+using MagentoServer;
 using Xunit;
 
 namespace evderel.Tests
@@ -143,6 +144,45 @@ namespace evderel.Tests
             Assert.Contains("[toast] Product added to cart", home);
             Assert.Matches(@"\[\d+\] \S+ \| 1\n", home);
             Assert.Matches(@"\[\d+\] \S+ \| 2\n", AppRun.After(run, "tap 4"));
+        }
+
+        [Fact]
+        public void ACachedProductListStaysAndSaysSoWhenItsRefreshFails()
+        {
+            // 410: Sunglasses, whose products the second start shows from the cache while the
+            // refresh of them fails.
+            _run.StartFresh("tap lang_en", "tap Sunglasses");
+            MagentoServerApp.RefuseNext = "[value]=410,";
+            var list = AppRun.After(_run.Start("tap Sunglasses"), "tap Sunglasses");
+
+            Assert.Contains("Optika Sport Sunglasses | 40.000 SAR", list);
+            Assert.Contains("Something went wrong, please try again", list);
+            Assert.DoesNotContain("[error]", list);
+        }
+
+        [Fact]
+        public void ASubCategoryWhoseProductsFailToLoadIsNotOpened()
+        {
+            // 401: Daily Lenses, whose products fail to load.
+            MagentoServerApp.RefuseNext = "[value]=401,";
+            var run = _run.StartFresh("tap lang_en", "tap Contact Lenses", "tap Daily Lenses", "tap OK");
+
+            Assert.Contains("(alert)", AppRun.After(run, "tap Daily Lenses"));
+            Assert.Contains("Monthly Lenses", AppRun.After(run, "tap OK"));
+        }
+
+        [Fact]
+        public void MoreSaysSoAndStaysWhenItsListFailsToLoad()
+        {
+            // 8: "More" of New Products; the first OK closes the update prompt.
+            MagentoServerApp.RefuseNext = "[1][filters][0][field]=news_to_date";
+            var run = _run.StartFresh("tap lang_en", "tap OK", "tap 8", "tap OK");
+
+            Assert.Contains("Something went wrong, please try again", AppRun.After(run, "tap 8"));
+            var home = AppRun.After(run, "tap OK");
+            Assert.Contains("Best Sellers", home);
+            Assert.DoesNotContain("Loading...", home);
+            Assert.DoesNotContain("[error]", run);
         }
     }
 }

@@ -108,6 +108,8 @@ namespace evderel.ViewModels
                 if (item.HasChild)
                 {
                     var list = await LoadCategoryList(item);
+                    // A failed load has already shown its dialog and opens nothing.
+                    if (list == null) return;
                     // The parent's name becomes the Title of the pushed page, which LoadData reads
                     // from ParentCategoryName.
                     list.ParentCategoryName = item.Name;
@@ -116,7 +118,7 @@ namespace evderel.ViewModels
                 else
                 {
                     var list = await LoadCategoryItems(item);
-                    await _navigationService.NavigateToAsync<FilterItemsViewModel>(list);
+                    if (list != null) await _navigationService.NavigateToAsync<FilterItemsViewModel>(list);
                 }
             }
             catch (Exception exp)
@@ -162,7 +164,7 @@ namespace evderel.ViewModels
                     try
                     {
                         var list1 = await LoadCategoryList(_item);
-                        await _navigationService.NavigateToAsync<CategoryViewModel>(list1);
+                        if (list1 != null) await _navigationService.NavigateToAsync<CategoryViewModel>(list1);
                     }
                     catch(Exception exp)
                     {
@@ -174,7 +176,7 @@ namespace evderel.ViewModels
                     try
                     {
                         var list2 = await LoadCategoryItems(_item);
-                        await _navigationService.NavigateToAsync<FilterItemsViewModel>(list2);
+                        if (list2 != null) await _navigationService.NavigateToAsync<FilterItemsViewModel>(list2);
                     }
                     catch (Exception exp)
                     {
@@ -358,6 +360,9 @@ namespace evderel.ViewModels
                 var _categoryListResponse = await _catalogDataService.GetParentChildCategoryList_Async(list);
                 if (_categoryListResponse != null)
                 {
+                    // ItemId is set before serializing, as LoadCategoryList does, so a visit served
+                    // from this cached copy refreshes the same parent.
+                    _categoryListResponse.ItemId = parentId;
                     var serializedCategoryListResponse = JsonConvert.SerializeObject(_categoryListResponse, Formatting.None, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
                     // The key must match the one LoadCategoryList reads ("CategoryParent_" + id),
                     // so the next visit to this category gets the refreshed data. Entries expire

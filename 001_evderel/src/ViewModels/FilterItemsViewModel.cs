@@ -323,8 +323,8 @@ namespace evderel.ViewModels
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex);
-                // The error is rethrown to the caller after it is logged.
-                throw;
+                // The check runs unobserved on the main thread, so a failure is shown as a null result is, not rethrown.
+                await DialogService.ShowDialog(Resources.FaildTryAgain, "", Resources.OK);
             }
         }
         /// <summary>
@@ -394,7 +394,8 @@ namespace evderel.ViewModels
                 // Load-more is enabled again after every attempt, even when no items were added.
                 bAllowLoadMore = true;
             }
-            catch (Exception ex) { System.Console.WriteLine("Exception: " + ex); }
+            // A failed load steps the page counter back, so the next load-more asks for the same page.
+            catch (Exception ex) { System.Console.WriteLine("Exception: " + ex); searchList.CurrentPage--; }
             stopWatch.Stop();
         }
         /// <summary>

@@ -85,7 +85,7 @@ namespace evderel.ViewModels
             if (ListViewItems == null || ListViewItems.Count == 0)
                 return;
 
-            if (searchList == null)
+            if (searchList == null || IsBusy)
                 return;
 
             IsBusy = true;
@@ -286,6 +286,9 @@ namespace evderel.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine("Exception: " + e);
+                // The page counter steps back so the next load asks for the failed page again.
+                searchList.CurrentPage--;
+                await ShowFailMsg(AppResources.Resources.FaildTryAgain);
             }
 
         }
@@ -304,8 +307,7 @@ namespace evderel.ViewModels
         private async Task GetNextPage()
         {
 
-            // The IsBusy guard stops overlapping page fetches. OnLoadMoreCommand does not check
-            // it.
+            // The IsBusy guard stops overlapping page fetches, as in OnLoadMoreCommand.
             if (IsBusy)
                 return;
 

@@ -99,32 +99,44 @@ namespace evderel.Services.Data
                 Color = new List<Item>()
             };
 
-            Global.homeViewModel.DisplayProgressPopup = true;
-            var searchResult = new List<Item>();
-            if (type == "NewProducts")
+            try
             {
-                searchList.CategoryList = CategoryListType.NewProducts;
-                Global.SearchCategoryId = 0;
-                Global.SearchCategoryName = Resources.NewProducts;
-                searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
-            }
-            else if (type == "Trends")
-            {
-                searchList.CategoryList = CategoryListType.Trends;
-                Global.SearchCategoryId = 0;
-                Global.SearchCategoryName = Resources.Trends;
-                searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
-            }
-            else if (type == "BestSeller")
-            {
-                searchList.CategoryList = CategoryListType.BestSeller;
-                Global.SearchCategoryId = 0;
-                Global.SearchCategoryName = Resources.BestSeller;
-                searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
-            }
+                Global.homeViewModel.DisplayProgressPopup = true;
+                var searchResult = new List<Item>();
+                if (type == "NewProducts")
+                {
+                    searchList.CategoryList = CategoryListType.NewProducts;
+                    Global.SearchCategoryId = 0;
+                    Global.SearchCategoryName = Resources.NewProducts;
+                    searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
+                }
+                else if (type == "Trends")
+                {
+                    searchList.CategoryList = CategoryListType.Trends;
+                    Global.SearchCategoryId = 0;
+                    Global.SearchCategoryName = Resources.Trends;
+                    searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
+                }
+                else if (type == "BestSeller")
+                {
+                    searchList.CategoryList = CategoryListType.BestSeller;
+                    Global.SearchCategoryId = 0;
+                    Global.SearchCategoryName = Resources.BestSeller;
+                    searchResult = await _catalogDataService.GetAllItems_SearchItems_Async(searchList);
+                }
 
-            Global.homeViewModel.DisplayProgressPopup = false;
-            await _navigationService.NavigateToAsync<FilterItemsViewModel>(searchResult);
+                Global.homeViewModel.DisplayProgressPopup = false;
+                await _navigationService.NavigateToAsync<FilterItemsViewModel>(searchResult);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+                await _dialogService.ShowDialog(AppResources.Resources.FaildTryAgain + " : " + ex.Message, "", AppResources.Resources.OK);
+            }
+            finally
+            {
+                Global.homeViewModel.DisplayProgressPopup = false;
+            }
         }
         #endregion
 
@@ -242,13 +254,17 @@ namespace evderel.Services.Data
                             // A category with children opens the category page. A leaf category
                             // opens its item list directly.
                             var result = await LoadCategoryList(item);
+                            // A failed load has already shown its dialog and opens nothing.
+                            if (result == null) return;
                             result.ParentCategoryName = _parentName;
                             await _navigationService.NavigateToAsync<CategoryViewModel>(result);
                         }
                         else if (_id != "")
                         {
                             var result = await LoadCategoryItems(item);
-                            await _navigationService.NavigateToAsync<FilterItemsViewModel>(result);
+                            // The loader's finally cleared the guard; it is set again until the page is open.
+                            Global.homeViewModel.DisplayProgressPopup = true;
+                            if (result != null) await _navigationService.NavigateToAsync<FilterItemsViewModel>(result);
                         }
                     }
                 }
@@ -275,6 +291,7 @@ namespace evderel.Services.Data
         private readonly INavigationService _navigationService;
         private IAuthenticationService _authenticationService;
         bool bLastPage;
+        int rotatorTimer;
 
         /// <summary>
         /// Registers itself in Global.TabHomeSection so other parts of the app can reach this
@@ -762,16 +779,18 @@ namespace evderel.Services.Data
 
                         }
 
-                        // The timer keeps running because the callback returns true. It moves the
-                        // slider every 5 seconds and wraps around: with 3 images, index 2 goes to
-                        // (2 + 1) % 3 = 0. The count check avoids a modulo by zero while the
-                        // collection is empty.
+                        // The timer keeps running while it is the last one this tab started and the
+                        // tab belongs to the current home page, so a repeated LoadData or a new home
+                        // page leaves one timer. It moves the slider every 5 seconds and wraps
+                        // around: with 3 images, index 2 goes to (2 + 1) % 3 = 0. The count check
+                        // avoids a modulo by zero while the collection is empty.
+                        var timer = ++rotatorTimer;
                         Device.StartTimer(TimeSpan.FromSeconds(5), () =>
                         {
                             if (ImageCollection != null)
                                 if (ImageCollection?.Count != 0)
                                     RotatorSelectedIndex = (RotatorSelectedIndex + 1) % ImageCollection.Count;
-                            return true;
+                            return timer == rotatorTimer && Global.homeViewModel?.tabHomeSection == this;
                         });
                     }
                     catch (Exception ex)

@@ -437,6 +437,7 @@ namespace evderel.Services.Data
             catch (Exception ex)
             {
                 Console.WriteLine("Exception: " + ex);
+                await ShowFailMsg(Resources.FaildTryAgain);
             }
 
             stopWatch.Stop();

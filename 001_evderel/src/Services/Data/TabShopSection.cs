@@ -253,6 +253,10 @@ namespace evderel.Services.Data
 
                 if (item.HasChild)
                 {  var model =    await LoadCategoryList(item);
+                    // A failed load has already shown its dialog and opens nothing.
+                    if (model == null) return;
+                    // The loader's finally cleared the guard; it is set again until the page is open.
+                    Constants.Global.homeViewModel.DisplayProgressPopup = true;
                     model.ParentCategoryName = item.Name;
                     await _navigationService.NavigateToAsync<ViewModels.CategoryViewModel>(model);
 
@@ -260,7 +264,8 @@ namespace evderel.Services.Data
                 else
                 {
                     var model = await LoadCategoryItems(item);
-                    await _navigationService.NavigateToAsync<ViewModels.FilterItemsViewModel>(model);
+                    Constants.Global.homeViewModel.DisplayProgressPopup = true;
+                    if (model != null) await _navigationService.NavigateToAsync<ViewModels.FilterItemsViewModel>(model);
 
                 }
 
@@ -275,9 +280,9 @@ namespace evderel.Services.Data
             }
             finally
             {
-                // The loaders clear the popup flag in their own finally blocks too, so it may
-                // already be false here. This line makes sure it is always cleared, even on an
-                // early failure.
+                // The loaders clear the popup flag in their own finally blocks too, and it is set
+                // again after them. This line makes sure it is always cleared, even on an early
+                // failure.
                 Constants.Global.homeViewModel.DisplayProgressPopup = false;
             }
         }
