@@ -680,7 +680,7 @@ public class StoreState
             ["base_subtotal"] = subtotal, ["subtotal"] = subtotal, ["base_discount_amount"] = discount == 0 ? 0 : -discount, ["discount_amount"] = discount == 0 ? 0 : -discount,
             ["coupon_code"] = cart.coupon?.code, ["base_shipping_amount"] = shipping, ["shipping_amount"] = shipping,
             ["shipping_description"] = $"{cart.carrier.carrier_title} - {cart.carrier.method_title}", ["base_tax_amount"] = 0, ["tax_amount"] = 0,
-            ["base_grand_total"] = grand, ["grand_total"] = grand, ["total_qty_ordered"] = qty, ["total_item_count"] = cart.lines.Count,
+            ["base_grand_total"] = grand, ["grand_total"] = grand, ["base_total_due"] = grand, ["total_due"] = grand, ["total_qty_ordered"] = qty, ["total_item_count"] = cart.lines.Count,
             ["items"] = items, ["billing_address"] = billing,
             ["payment"] = new JsonObject
             {

@@ -77,6 +77,9 @@ namespace evderel.Tests
             var tracking = AppRun.After(run, "tap Track My Order");
             Assert.Contains("Track My Order", tracking);
             Assert.Contains("#2 | Carrier: | Aramex | 2025-06-03 16:20:00", tracking);
+            // The order's second shipment has no track yet.
+            Assert.Contains("#2 | Carrier:\n", tracking);
+            Assert.DoesNotContain("Loading...", tracking);
         }
 
         [Fact]
@@ -84,14 +87,15 @@ namespace evderel.Tests
         {
             var token = await NewCustomer("new@shop.example");
             var cart = await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine", "", token);
-            await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/items", "{\"cartItem\":{\"sku\":\"ACU-M6\",\"qty\":1,\"quote_id\":\"" + cart + "\"}}", token);
+            // 10.50 and 20.00 shipping: the amount due has a fraction, as money amounts usually do.
+            await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/items", "{\"cartItem\":{\"sku\":\"ACU-D30\",\"qty\":1,\"quote_id\":\"" + cart + "\"}}", token);
             await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/shipping-information", "{\"addressInformation\":{\"shipping_address\":{\"firstname\":\"Omar\",\"lastname\":\"Ali\"," +
                 "\"city\":\"Salmiya\",\"telephone\":\"55500000\",\"street\":[\"Block 1\"],\"country_id\":\"KW\"},\"shipping_carrier_code\":\"flatrate\",\"shipping_method_code\":\"flatrate\"}}", token);
             var order = await _run.Rest(HttpMethod.Post, "rest/V1/carts/mine/payment-information", "{\"paymentMethod\":{\"method\":\"cashondelivery\"}}", token);
 
             var run = SignedIn("new@shop.example", "Omar1234", "tap Current Orders", "tap Track My Order");
 
-            Assert.Contains("#" + order.PadLeft(9, '0') + " | 38 SAR | Status: | pending", AppRun.After(run, "tap Current Orders"));
+            Assert.Contains("#" + order.PadLeft(9, '0') + " | 30.5 SAR | Status: | pending", AppRun.After(run, "tap Current Orders"));
             var tracking = AppRun.After(run, "tap Track My Order");
             Assert.Contains("(alert) No tracking information is available for this order yet.", tracking);
             Assert.DoesNotContain("Carrier:", tracking);

@@ -11,10 +11,7 @@ namespace evderel.Models
         public object base_grand_total { get; set; }
         public double base_subtotal { get; set; }
         public string base_currency_code { get; set; }
-        /// <summary>
-        /// The int due fields truncate any fractional amounts, and they do not fail on them.
-        /// </summary>
-        public int base_total_due { get; set; }
+        public double base_total_due { get; set; }
         public int billing_address_id { get; set; }
         public string created_at { get; set; }
         public object customer_email { get; set; }
@@ -23,7 +20,7 @@ namespace evderel.Models
         public string increment_id { get; set; }
         public string protect_code { get; set; }
         public string status { get; set; }
-        public int total_due { get; set; }
+        public double total_due { get; set; }
         public string updated_at { get; set; }
         public List<Item3> items { get; set; }
         public BillingAddress2 billing_address { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -70,8 +71,8 @@ namespace evderel.ViewModels
                     {
                         Id = x.order_id,
                         OrderId = "#" + x.order_id,
-                        OrderStatus = x?.tracks?[0].title,
-                        Updated_at = x?.tracks?[0].updated_at
+                        OrderStatus = x?.tracks?.FirstOrDefault()?.title,
+                        Updated_at = x?.tracks?.FirstOrDefault()?.updated_at
                     });
                 });
             }
