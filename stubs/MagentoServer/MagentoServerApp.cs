@@ -17,6 +17,9 @@ public static class MagentoServerApp
     // The payment gateways answer unpaid. Only a test sets this: the next payment page visited then answers paid (and clears it).
     public static bool PayNextPayment;
 
+    // Only a test sets this: the next KNET make-payment call then answers unsuccessful (and clears it).
+    public static bool RefuseNextPayment;
+
     static readonly JsonSerializerOptions Output = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     // For tests: a server with fresh state on a free loopback port.
@@ -248,7 +251,8 @@ public static class MagentoServerApp
         app.MapGet("/upayments/payment/redirect/geturl/1", (HttpContext c) => Redirect(c, "upayments"));
         app.MapPost("/knet/payment/makepayment/geturl/1", (HttpContext c) =>
         {
-            var order = store.AwaitingPayment("knet");
+            var order = RefuseNextPayment ? null : store.AwaitingPayment("knet");
+            RefuseNextPayment = false;
             return Json(new JsonObject { ["sucees"] = order != null, ["url"] = order == null ? null : PayPage(c, "knet", order) });
         });
         foreach (var gateway in new[] { "knet", "upayments" })

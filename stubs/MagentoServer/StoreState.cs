@@ -508,8 +508,9 @@ public class StoreState
     public void ApplyCoupon(Cart cart, string code)
     {
         if (cart.lines.Count == 0) throw new StoreError(404, $"The \"{cart.id}\" Cart doesn't contain products.");
-        cart.coupon = Data.coupons.FirstOrDefault(c => string.Equals(c.code, code, StringComparison.OrdinalIgnoreCase))
-            ?? throw new StoreError(404, "The coupon code isn't valid. Verify the code and try again.");
+        // As Magento does, an unknown code clears the applied coupon before it is refused.
+        cart.coupon = Data.coupons.FirstOrDefault(c => string.Equals(c.code, code, StringComparison.OrdinalIgnoreCase));
+        if (cart.coupon == null) throw new StoreError(404, "The coupon code isn't valid. Verify the code and try again.");
     }
 
     public (double subtotal, double discount, double shipping, double grand, int qty) Sums(Cart cart)

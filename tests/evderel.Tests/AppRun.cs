@@ -33,6 +33,7 @@ namespace evderel.Tests
         public async Task DisposeAsync()
         {
             MagentoServerApp.PayNextPayment = false;
+            MagentoServerApp.RefuseNextPayment = false;
             await _server.StopAsync();
             if (Directory.Exists(DataFolder))
             {

@@ -98,7 +98,8 @@ namespace evderel.Tests
             var run = _run.StartFresh(Steps(ToCheckout, SignInAtCheckout, new[]
             {
                 "pick Select Shipping Method = Flat Rate - Fixed", "type Enter code here = NOPE5",
-                "tap Apply Coupon", "tap OK", "type Enter code here = WELCOME10", "tap apply coupon"
+                "tap Apply Coupon", "tap OK", "type Enter code here = WELCOME10", "tap apply coupon",
+                "tap OK", "type Enter code here = NOPE5", "tap APPLY COUPON"
             }));
             var refused = AppRun.After(run, "tap Apply Coupon");
             Assert.Contains("This coupon code is not valid.", refused);
@@ -109,6 +110,10 @@ namespace evderel.Tests
             var subtotal = double.Parse(Regex.Match(applied, @"Apply Coupon\n  ([\d.]+) SAR").Groups[1].Value, CultureInfo.InvariantCulture);
             Assert.Contains("Discount\n  -" + (subtotal / 10).ToString("0.00", CultureInfo.InvariantCulture) + " SAR", applied);
             Assert.Contains("Total\n  " + (subtotal * 0.9 + 20).ToString("0.00", CultureInfo.InvariantCulture) + " SAR", applied);
+            // A refused code drops the coupon applied before, as the server does.
+            var dropped = AppRun.After(run, "tap APPLY COUPON");
+            Assert.DoesNotContain("Discount", dropped);
+            Assert.Contains("Total\n  " + (subtotal + 20).ToString("0.00", CultureInfo.InvariantCulture) + " SAR", dropped);
         }
 
         [Fact]
@@ -147,6 +152,20 @@ namespace evderel.Tests
             }));
             Assert.Contains("Thank you! Your order has been placed successfully.", AppRun.After(paid, "tap Pay Now"));
             Assert.Equal("processing", Orders().Last(o => o.GetProperty("payment").GetProperty("method").GetString() == "upayments").GetProperty("status").GetString());
+        }
+
+        [Fact]
+        public void AKnetPaymentTheGatewayRefusesStaysOnCheckoutWithTheFailure()
+        {
+            MagentoServerApp.RefuseNextPayment = true;
+            var run = _run.StartFresh(Steps(ToCheckout, SignInAtCheckout, new[]
+            {
+                "pick Select Shipping Method = Flat Rate - Fixed", "pick Payment Method = KNET", "tap Pay Now"
+            }));
+
+            var refused = AppRun.After(run, "tap Pay Now");
+            Assert.Contains("== PAYMENT ==", refused);
+            Assert.Contains("fail make payment knet", refused);
         }
 
         // The server's orders, read as the admin.

@@ -148,11 +148,9 @@ namespace evderel.ViewModels
                         {
                             DisplayProgressPopup = true;
                             var makePaymentResponse = await _catalogDataService.MakePaymentKNet();
-                            // Any non-null response passes this check whatever the value of
-                            // sucees. The web form then opens with the returned url, and only a
-                            // null response shows the failure message.
-                            if ((makePaymentResponse != null && makePaymentResponse.sucees) ||
-                                (makePaymentResponse != null && !makePaymentResponse.sucees))
+                            // Only a successful response opens the web form with the returned
+                            // url; an unsuccessful or null one shows the failure message.
+                            if (makePaymentResponse != null && makePaymentResponse.sucees)
                             {
                                 var webFormPaymentInfo = new WebFormPaymentInfo()
                                 {
@@ -373,8 +371,8 @@ namespace evderel.ViewModels
                 }
 
                 DisplayProgressPopup = true;
-                // The coupon is applied to the user's cart, and the totals are refetched only on
-                // success so the discount appears.
+                // The coupon is applied to the user's cart, and the totals are refetched so the
+                // discount appears, or goes when a refused code has dropped an earlier coupon.
                 if (await _catalogDataService.AddUserCoupon(Global.UserProfile.UserToken, Global.AdminToken, CouponCode))
                 {
                     MsgPopupIcone = "\uf00c"; //Success
@@ -388,6 +386,7 @@ namespace evderel.ViewModels
                     MsgPopupIcone = "\uf00c"; //Success
                     MsgPopupMessage = AppResources.Resources.InValidCode;
                     MsgPopupIsOpened = true;
+                    await UpdateCartTotal(null);
                 }
                 DisplayProgressPopup = false;
             }
