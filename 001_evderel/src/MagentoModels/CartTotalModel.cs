@@ -98,7 +98,7 @@ namespace evderel.MagentoModels
         /// Total quantity across the lines, so two lines of 3 and 2 give 5.
         /// </summary>
         public int items_qty { get; set; }
-        public List<CartItem> items { get; set; }
+        public List<Item_Total> items { get; set; }
         /// <summary>
         /// The display lines, in the order the server sends them.
         /// </summary>

@@ -216,6 +216,7 @@ namespace evderel.ViewModels
                         cartAddress.default_billing = addressDetails.IsDefaultAddressChecked;
                         cartAddress.fullname = addressDetails.FirstName + " " + addressDetails.LastName;
                         cartAddress.address = addressDetails.City + " - " + addressDetails.Street + " - " + CountryCode + " " + addressDetails.Telephone;
+                        cartAddress.email = addressDetails.Email?.Trim();
                         Global.GuestAddress = cartAddress;
 
                         await _navigationService.PopToAsync();
@@ -478,10 +479,10 @@ namespace evderel.ViewModels
                 addressDetails.LastName = editedAddress?.lastname;
                 addressDetails.Telephone = editedAddress?.telephone;
                 // If the id is not among the profile addresses, editedAddress is null and the
-                // street line throws; the cast to int on region_id throws as well.
+                // form starts empty, with no region.
                 addressDetails.Street = editedAddress?.street[0];
                 addressDetails.City = editedAddress?.city;
-                addressDetails.RegionId = (int)editedAddress.region_id;
+                addressDetails.RegionId = editedAddress?.region_id ?? 0;
                 addressDetails.Postcode = editedAddress?.postcode;
                 addressDetails.CountryId = editedAddress?.country_id;
                 addressDetails.Email = customer?.email?.Trim();

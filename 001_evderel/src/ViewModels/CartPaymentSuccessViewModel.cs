@@ -64,10 +64,10 @@ namespace evderel.ViewModels
                 }
 
                 DisplayProgressPopup = true;
-                // The refresh runs on a pool thread and this method blocks on it with GetResult,
-                // so the progress popup flag is cleared and IsPaymentFinished set only after the
-                // cart count is saved.
-                Task.Run(async () =>
+                // The refresh runs on a pool thread and is awaited, so the page stays responsive
+                // while the progress popup shows; the flag is cleared and IsPaymentFinished set
+                // only after the cart count is saved.
+                await Task.Run(async () =>
                 {
                     CartTotalRootObject cartTotalRootObject = null;
 
@@ -97,7 +97,7 @@ namespace evderel.ViewModels
                         return c;
                     })?.ToList();
                     await _catalogDataService.SaveCartCountToLocalCache(GlobalResources.Current.CartCount.ToString());
-                }).GetAwaiter().GetResult();
+                });
                 DisplayProgressPopup = false;
                 Global.IsPaymentFinished = true;
       
