@@ -172,12 +172,14 @@ namespace evderel.ViewModels
                 if (onlineResult != null)
                 {
                     // Quantity and line price come from the server result, so a quantity the
-                    // server adjusts is what gets shown. The line is always formatted in local
-                    // currency here, even when dollars are selected, unlike LoadData.
+                    // server adjusts is what gets shown, in dollars when selected, as in LoadData.
                     itemMenu.Quantity = onlineResult.qty;
                     // The "#.000" format shows three decimals and drops a zero integer part, so
                     // 0.5 × 1 formats as ".500".
-                    itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.Currency, onlineResult.price * onlineResult.qty);
+                    if (Services.Helper.CurrentCurrency == "Dollar")
+                        itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.CurrencyDollar, onlineResult.price * Services.Helper.CurrentRate * onlineResult.qty);
+                    else
+                        itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.Currency, onlineResult.price * onlineResult.qty);
                     await UpdateCartTotal(null);
 
 
@@ -209,7 +211,10 @@ namespace evderel.ViewModels
             if (onlineResult != null)
             {
                 itemMenu.Quantity = onlineResult.qty;
-                itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.Currency, onlineResult.price * onlineResult.qty);
+                if (Services.Helper.CurrentCurrency == "Dollar")
+                    itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.CurrencyDollar, onlineResult.price * Services.Helper.CurrentRate * onlineResult.qty);
+                else
+                    itemMenu.PriceFormatted = String.Format(" {0:#.000} " + AppResources.Resources.Currency, onlineResult.price * onlineResult.qty);
                 await UpdateCartTotal(null);
             }
             else
@@ -279,7 +284,7 @@ namespace evderel.ViewModels
                 var cartItems = await _catalogDataService.SaveCartItem(model, OperationType.Remove);
                 if (cartItems != null)
                 {
-
+                    GlobalResources.Current.CartCount = cartItems.items_qty;
                     // Every entry with the matching CartItemID is removed, and after a Remove the
                     // index still moves on, so two matches next to each other leave the second one
                     // in the list.
@@ -297,11 +302,14 @@ namespace evderel.ViewModels
                 }
             }
 
-            // The empty state and a zero count are set even when some server removals returned
-            // null and those items are still listed.
-            EmptyItemsTitle = AppResources.Resources.YourCartIsEmpty;
-            IsBusy = false;
-            GlobalResources.Current.CartCount = 0;
+            // The empty state and a zero count are set only once every item is removed; items
+            // whose server removal returned null stay listed and counted.
+            if (ListViewItems.Count == 0)
+            {
+                EmptyItemsTitle = AppResources.Resources.YourCartIsEmpty;
+                IsBusy = false;
+                GlobalResources.Current.CartCount = 0;
+            }
 
         }
 
