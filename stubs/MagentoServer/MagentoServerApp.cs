@@ -19,6 +19,8 @@ public static class MagentoServerApp
 
     // Only a test sets this: the next call whose path and query contain it answers 503 (and clears it), as a dropped connection would fail.
     public static string RefuseNext;
+    // Only a test sets this: the next KNET make-payment call then answers unsuccessful (and clears it).
+    public static bool RefuseNextPayment;
 
     static readonly JsonSerializerOptions Output = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -266,7 +268,8 @@ public static class MagentoServerApp
         app.MapGet("/upayments/payment/redirect/geturl/1", (HttpContext c) => Redirect(c, "upayments"));
         app.MapPost("/knet/payment/makepayment/geturl/1", (HttpContext c) =>
         {
-            var order = store.AwaitingPayment("knet");
+            var order = RefuseNextPayment ? null : store.AwaitingPayment("knet");
+            RefuseNextPayment = false;
             return Json(new JsonObject { ["sucees"] = order != null, ["url"] = order == null ? null : PayPage(c, "knet", order) });
         });
         foreach (var gateway in new[] { "knet", "upayments" })

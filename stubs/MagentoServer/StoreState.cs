@@ -508,8 +508,9 @@ public class StoreState
     public void ApplyCoupon(Cart cart, string code)
     {
         if (cart.lines.Count == 0) throw new StoreError(404, $"The \"{cart.id}\" Cart doesn't contain products.");
-        cart.coupon = Data.coupons.FirstOrDefault(c => string.Equals(c.code, code, StringComparison.OrdinalIgnoreCase))
-            ?? throw new StoreError(404, "The coupon code isn't valid. Verify the code and try again.");
+        // As Magento does, an unknown code clears the applied coupon before it is refused.
+        cart.coupon = Data.coupons.FirstOrDefault(c => string.Equals(c.code, code, StringComparison.OrdinalIgnoreCase));
+        if (cart.coupon == null) throw new StoreError(404, "The coupon code isn't valid. Verify the code and try again.");
     }
 
     public (double subtotal, double discount, double shipping, double grand, int qty) Sums(Cart cart)
@@ -680,7 +681,7 @@ public class StoreState
             ["base_subtotal"] = subtotal, ["subtotal"] = subtotal, ["base_discount_amount"] = discount == 0 ? 0 : -discount, ["discount_amount"] = discount == 0 ? 0 : -discount,
             ["coupon_code"] = cart.coupon?.code, ["base_shipping_amount"] = shipping, ["shipping_amount"] = shipping,
             ["shipping_description"] = $"{cart.carrier.carrier_title} - {cart.carrier.method_title}", ["base_tax_amount"] = 0, ["tax_amount"] = 0,
-            ["base_grand_total"] = grand, ["grand_total"] = grand, ["total_qty_ordered"] = qty, ["total_item_count"] = cart.lines.Count,
+            ["base_grand_total"] = grand, ["grand_total"] = grand, ["base_total_due"] = grand, ["total_due"] = grand, ["total_qty_ordered"] = qty, ["total_item_count"] = cart.lines.Count,
             ["items"] = items, ["billing_address"] = billing,
             ["payment"] = new JsonObject
             {

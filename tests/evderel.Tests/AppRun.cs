@@ -34,6 +34,7 @@ namespace evderel.Tests
         {
             MagentoServerApp.PayNextPayment = false;
             MagentoServerApp.RefuseNext = null;
+            MagentoServerApp.RefuseNextPayment = false;
             await _server.StopAsync();
             if (Directory.Exists(DataFolder))
             {
