@@ -19,6 +19,7 @@ public static class MagentoServerApp
 
     // Only a test sets this: the next call whose path and query contain it answers 503 (and clears it), as a dropped connection would fail.
     public static string RefuseNext;
+
     // Only a test sets this: the next KNET make-payment call then answers unsuccessful (and clears it).
     public static bool RefuseNextPayment;
 
