@@ -31,7 +31,7 @@ namespace evderel.ViewModels
         public ICommand BackCommand => new Command(OnBackCommand);
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
         public ICommand ChangeLanguageCommand => new Command(OnChangeLanguageCommand);
         private async void OnChangeLanguageCommand()
@@ -58,7 +58,7 @@ namespace evderel.ViewModels
                 // current language.
                 Helper.RefreshFontNameSize();
             // Home is reloaded last, after every language setting is in place.
-            await ceo.NavigateToAsync<HomeViewModel>();
+            await _navigationService.NavigateToAsync<HomeViewModel>();
         }
         #endregion
         #region Constructors
@@ -76,7 +76,7 @@ namespace evderel.ViewModels
             Title = AppResources.Resources.ChangeLanguage.ToUpper();
             DisplayProgressPopup = true;
 
-            if (!cen.IsConnected)
+            if (!_connectionService.IsConnected)
             {
                 DisplayProgressPopup = false;
 

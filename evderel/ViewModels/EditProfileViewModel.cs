@@ -75,7 +75,7 @@ namespace evderel.ViewModels
                 // The data is invalid
                 return;
             
-            if(cen.IsConnected)
+            if(_connectionService.IsConnected)
             {
                 //  Show the progress bar
                 DisplayProgressPopup = true;
@@ -107,7 +107,7 @@ namespace evderel.ViewModels
         public ICommand BackCommand => new Command(OnBackCommand);
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
 
         public ICommand AddressDetailsCommand => new Command<Item>(OnAddressDetailsCommand);
@@ -115,7 +115,7 @@ namespace evderel.ViewModels
         {
             // Navigate to the editing address page
             // Send the Item's Id as a parameter to the page
-           await ceo.NavigateToAsync<RegistrationEditViewModel>(item.Id.ToString());
+           await _navigationService.NavigateToAsync<RegistrationEditViewModel>(item.Id.ToString());
         }
 
         public ICommand AddressAddNewCommand => new Command(OnAddressAddNewCommand);
@@ -123,7 +123,7 @@ namespace evderel.ViewModels
         {
             // Navigate to the editing address page
             // Send -1 as a parameter to the page for a new address
-            await ceo.NavigateToAsync<RegistrationEditViewModel>("-1".ToString());
+            await _navigationService.NavigateToAsync<RegistrationEditViewModel>("-1".ToString());
         }
         public ICommand AddressDeleteCommand => new Command<Item>(OnAddressDeleteCommand);
         /// <summary>
@@ -163,7 +163,7 @@ namespace evderel.ViewModels
                 // Profile is fetched again so the stored copy matches the server before the list
                 // is rebuilt.
                 await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
-                cep.ShowToast(Resources.DataUpdated);
+                _dialogService.ShowToast(Resources.DataUpdated);
                 //  reload data
                 await LoadData();
             }
@@ -186,7 +186,7 @@ namespace evderel.ViewModels
             if (!IsFormValid())
                 return;
 
-            if (!cen.IsConnected)
+            if (!_connectionService.IsConnected)
             {
                 // Connection Alert
                 MsgPopupIcone = "\uf071";
@@ -223,7 +223,7 @@ namespace evderel.ViewModels
             {
                 await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
               //  reload data
-                cep.ShowToast(Resources.DataUpdated); 
+                _dialogService.ShowToast(Resources.DataUpdated); 
                 MsgPopupIcone = "\uf00c";
                 MsgPopupMessage = Resources.DataUpdated;
                 MsgPopupIsOpened = true;

@@ -87,7 +87,7 @@ namespace evderel.ViewModels
 
             // Without a connection the constructor stops here, so the cart is not requested and
             // the cart title is not updated.
-            if (!cen.IsConnected)
+            if (!_connectionService.IsConnected)
             {
                 _dialogService.ShowDialog("Check internet connection", "Error", Resources.OK);
                 return;
@@ -153,7 +153,7 @@ namespace evderel.ViewModels
         private async void OnDrawerNavBarSearchCommand()
         {
             IsBusy = true;
-            await ceo.NavigateToAsync<SearchViewModel>();
+            await _navigationService.NavigateToAsync<SearchViewModel>();
             IsBusy = false;
 
         }

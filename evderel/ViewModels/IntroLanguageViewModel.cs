@@ -77,7 +77,7 @@ namespace evderel.ViewModels
 
             try
             {
-                await ceo.NavigateToAsync<HomeViewModel>();
+                await _navigationService.NavigateToAsync<HomeViewModel>();
 
             }
             catch (Exception e)
@@ -85,7 +85,7 @@ namespace evderel.ViewModels
                 Console.Write("Ex: " + e.InnerException?.Message);
                 Console.Write("Ex: " + e.InnerException?.Source);
                 Console.Write("Ex: " + e.InnerException?.StackTrace);
-                cep.ShowToast(e.Message);
+                _dialogService.ShowToast(e.Message);
             }
         }
 

@@ -30,7 +30,7 @@ namespace evderel.ViewModels
         public ICommand BackCommand => new Command(OnBackCommand);
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
         public ICommand ReOrderCommand => new Command<Item>(ReOrder);
         private async void ReOrder(Item menuItem)
@@ -52,7 +52,7 @@ namespace evderel.ViewModels
                 MsgPopupMessage = Resources.DataUpdated;
                 MsgPopupIsOpened = true;
 
-                await ceo.NavigateToAsync<CartViewModel>();
+                await _navigationService.NavigateToAsync<CartViewModel>();
             }
             else
             {
@@ -68,7 +68,7 @@ namespace evderel.ViewModels
         {
             // If no order matches, null is passed on, and the details screen then shows nothing.
             var item = orderHistoryResult?.items?.SingleOrDefault(x => x.entity_id == menuItem.Id);
-            await ceo.NavigateToAsync<OrderDetailsViewModel>(item);
+            await _navigationService.NavigateToAsync<OrderDetailsViewModel>(item);
         }
 
 
@@ -96,12 +96,12 @@ namespace evderel.ViewModels
                 {
                     // The app's own tracking list loads and shows the order's shipments.
                     var order = orderHistoryResult?.items?.SingleOrDefault(x => x.entity_id == menuItem.Id);
-                    await ceo.NavigateToAsync<OrderTrackViewModel>(order);
+                    await _navigationService.NavigateToAsync<OrderTrackViewModel>(order);
                 }
             }
             catch (Exception)
             {
-                await cep.ShowDialog(Resources.NoTrackingFound, "", Resources.OK);
+                await _dialogService.ShowDialog(Resources.NoTrackingFound, "", Resources.OK);
             }
 
             // The progress popup is cleared only here, so an exception from LoadUserOrderTrack,

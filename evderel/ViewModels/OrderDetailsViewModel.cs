@@ -38,7 +38,7 @@ namespace evderel.ViewModels
         public ICommand BackCommand => new Command(OnBackCommand);
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
 
         public OrderDetailsViewModel(IConnectionService connectionService, INavigationService navigationService, IDialogService dialogService, IAuthenticationService authenticationService, ISettingsService settingsService, ICatalogDataService catalogDataService)

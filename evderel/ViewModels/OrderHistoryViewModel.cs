@@ -125,7 +125,7 @@ namespace evderel.ViewModels
 
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
 
         private async void ReOrder(Models.Item menuItem)
@@ -150,7 +150,7 @@ namespace evderel.ViewModels
 
                 // The cart is opened only after a successful reorder, so a failure keeps the user
                 // on the history list.
-                await ceo.NavigateToAsync<CartViewModel>();
+                await _navigationService.NavigateToAsync<CartViewModel>();
             }
             else
             {
@@ -166,7 +166,7 @@ namespace evderel.ViewModels
             // get every server field.
             var item = orderHistoryResult?.items.SingleOrDefault(x => x.entity_id == menuItem.Id);
 
-            await ceo.NavigateToAsync<OrderDetailsViewModel>(item);
+            await _navigationService.NavigateToAsync<OrderDetailsViewModel>(item);
         }
     }
 }

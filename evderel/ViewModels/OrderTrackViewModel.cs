@@ -89,7 +89,7 @@ namespace evderel.ViewModels
 
         private async void OnBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
     }
 }

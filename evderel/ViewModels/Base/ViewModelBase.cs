@@ -22,15 +22,12 @@ namespace evderel.ViewModels.Base
     /// </summary>
     public class ViewModelBase : INotifyPropertyChanged
     {
-        protected readonly IConnectionService cen;
-        protected readonly INavigationService ceo;
-        protected readonly IDialogService cep;
-        protected IConnectionService ConnectionService => cen;
-        protected IConnectionService _connectionService => cen;
-        protected INavigationService NavigationService => ceo;
-        protected INavigationService _navigationService => ceo;
-        protected IDialogService DialogService => cep;
-        protected IDialogService _dialogService => cep;
+        protected readonly IConnectionService _connectionService;
+        protected readonly INavigationService _navigationService;
+        protected readonly IDialogService _dialogService;
+        protected IConnectionService ConnectionService => _connectionService;
+        protected INavigationService NavigationService => _navigationService;
+        protected IDialogService DialogService => _dialogService;
         
 
 
@@ -49,7 +46,7 @@ namespace evderel.ViewModels.Base
 
         private async void OnNavBarBackCommand()
         {
-            await ceo.PopToAsync();
+            await _navigationService.PopToAsync();
         }
 
         public ICommand CartViewCommand
@@ -62,7 +59,7 @@ namespace evderel.ViewModels.Base
 
         private async void CartView()
         {
-            await  ceo.NavigateToAsync<CartViewModel>();
+            await  _navigationService.NavigateToAsync<CartViewModel>();
         }
 
         public ICommand DrawerNavBarSearchCommand
@@ -78,7 +75,7 @@ namespace evderel.ViewModels.Base
             // Setting IsBusy also sets IsEnabled to false, so bound controls stay disabled until
             // the search screen has been pushed.
             IsBusy = true;                       
-            await ceo.NavigateToAsync<SearchViewModel>();
+            await _navigationService.NavigateToAsync<SearchViewModel>();
             IsBusy = false;
         }
 
@@ -115,7 +112,7 @@ namespace evderel.ViewModels.Base
             {
                 IsMsgPopupModel = false;
                 MsgPopupIsOpened = false;
-                await ceo.PopToAsync();
+                await _navigationService.PopToAsync();
             }
             else
             {
@@ -139,9 +136,9 @@ namespace evderel.ViewModels.Base
             INavigationService navigationService,
             IDialogService dialogService)
         {           
-            cen = connectionService;
-            ceo = navigationService;
-            cep = dialogService;
+            _connectionService = connectionService;
+            _navigationService = navigationService;
+            _dialogService = dialogService;
             EmptyItemsTitle = string.Empty;
             // Height for short messages. HandleException raises it to 300, and no code shown here
             // sets it back, so later popups keep the larger height.
@@ -166,7 +163,7 @@ namespace evderel.ViewModels.Base
 
         private async void OnGoToCartTopBarCommand()
         {
-            await ceo.NavigateToAsync<CartViewModel>();
+            await _navigationService.NavigateToAsync<CartViewModel>();
         }
 
         /// <summary>
@@ -191,7 +188,7 @@ namespace evderel.ViewModels.Base
         /// </summary>
         public async Task<bool> IsConnected()
         {
-            if (!cen.IsConnected)
+            if (!_connectionService.IsConnected)
             {
                 await ShowFailMsg(Resources.CheckInternetConnection);
                 return false;
