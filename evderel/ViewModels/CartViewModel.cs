@@ -443,7 +443,7 @@ namespace evderel.ViewModels
                             // itself is not changed.
                             productItem = new Models.Item()
                             {
-                                Quantity = (int)x.qty,
+                                Quantity = x.qty,
                                 Price = x.price,
                             };
                             // In dollars, the line price is unit price × CurrentRate × quantity;
@@ -482,7 +482,7 @@ namespace evderel.ViewModels
                         {
                             var item = new Models.Item()
                             {
-                                Quantity = (int)x.qty,
+                                Quantity = x.qty,
                                 Price = x.price,
                             };
                             if (Services.Helper.CurrentCurrency == "Dollar")
