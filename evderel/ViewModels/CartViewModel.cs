@@ -645,7 +645,6 @@ namespace evderel.ViewModels
         public void UpdateCartTitle()
         {
             Title = GlobalResources.Current.CartCount.ToString();
-            var user = Global.UserProfile;
          
       
 
