@@ -176,9 +176,9 @@ namespace evderel.ViewModels
                         // the retry popup.
                         if (result != null && result == "OK")
                         {
-                            // The profile is loaded again after the update; userProfile itself is
+                            // The profile is loaded again after the update; the result itself is
                             // not read here.
-                            var userProfile = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
+                            await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
                             DisplayProgressPopup = false;
                             await ShowSuccessMsg(Resources.DataUpdated, true);
                         }
@@ -262,7 +262,7 @@ namespace evderel.ViewModels
                         var result = await _authenticationService.UpdateUserData(customerRootObject);
                         if (result != null && result == "OK")
                         {
-                            var userProfile = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
+                            await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
                             DisplayProgressPopup = false;
                             Global.TempUserPaymentEmail = addressDetails.Email?.Trim();
                             Global.TempUserAddressId = -1;
