@@ -195,13 +195,13 @@ namespace evderel.ViewModels
                     {
                         // The UPayment page url comes from paymentURL, and only a "success" status
                         // opens it.
-                        var paymentRedirectStatus = await _catalogDataService.PaymentRedirectUPayment();
-                        if (paymentRedirectStatus?.status == "success")
+                        var paymentRedirectResponse = await _catalogDataService.PaymentRedirectUPayment();
+                        if (paymentRedirectResponse?.status == "success")
                         {
                             var webFormPaymentInfo = new WebFormPaymentInfo()
                             {
                                 PaymentType = PaymentType.UPayment,
-                                PaymentUrl = paymentRedirectStatus.paymentURL,
+                                PaymentUrl = paymentRedirectResponse.paymentURL,
                                 OrderId = orderId
                             };
                             await NavigationService.NavigateToAsync<WebFormPaymentViewModel>(webFormPaymentInfo);
