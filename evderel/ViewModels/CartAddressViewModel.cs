@@ -303,10 +303,10 @@ namespace evderel.ViewModels
                 customer?.custom_attributes.Clear();
             }
             rootObject.customer = customer;
-            var states = await _authenticationService.UpdateUserData(rootObject);
+            var status = await _authenticationService.UpdateUserData(rootObject);
             // Only the exact status "OK" counts as success. On success the page is rebuilt through
             // LoadData so the list and totals match the server.
-            if (states == "OK")
+            if (status == "OK")
             {
                 await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
                 DialogService.ShowToast(AppResources.Resources.DataUpdated);
