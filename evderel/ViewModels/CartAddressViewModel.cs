@@ -276,7 +276,7 @@ namespace evderel.ViewModels
         public ICommand AddressAddNewCommand => new Command(OnAddressAddNewCommand);
         private async void OnAddressAddNewCommand()
         {
-            await NavigationService.NavigateToAsync<CartAddressEditViewModel>("-1".ToString());
+            await NavigationService.NavigateToAsync<CartAddressEditViewModel>("-1");
         }
 
 
@@ -330,7 +330,7 @@ namespace evderel.ViewModels
         public ICommand GuestAddressCommand => new Command<Item>(OnGuestAddressCommand);
         private async void OnGuestAddressCommand(Item item)
         {
-            await NavigationService.NavigateToAsync<CartAddressEditViewModel>("-2".ToString());
+            await NavigationService.NavigateToAsync<CartAddressEditViewModel>("-2");
         }
 
 
@@ -338,7 +338,7 @@ namespace evderel.ViewModels
         private async void OnLoginOrCreateAccountCommand(Item item)
         {
             // "BackToCarAddress" is the marker passed to the login screen, spelled as shown.
-            await NavigationService.NavigateToAsync<LoginViewModel>("BackToCarAddress".ToString());
+            await NavigationService.NavigateToAsync<LoginViewModel>("BackToCarAddress");
         }
 
         #region SelectShippingMethodIndexChanged
