@@ -388,18 +388,18 @@ namespace evderel.ViewModels
             try
             {
                 List<Item> items = new List<Item>();
-                List<CategorySharedList> x1 = Global.CategorySharedList;
-                if (x1 == null) { }
+                List<CategorySharedList> categorySharedList = Global.CategorySharedList;
+                if (categorySharedList == null) { }
                 else
                 {
                     // Only entries whose ParentId is the AppVersion category count as version
                     // entries.
-                    IEnumerable<CategorySharedList> x2 = x1.Where(x => x.ParentId == Convert.ToInt32(CategoryListEnum.AppVersion));
-                    if (x2 == null) { }
+                    IEnumerable<CategorySharedList> appVersionEntries = categorySharedList.Where(x => x.ParentId == Convert.ToInt32(CategoryListEnum.AppVersion));
+                    if (appVersionEntries == null) { }
                     else
                     {
 
-                        x2.ForEach(x =>
+                        appVersionEntries.ForEach(x =>
                         {
                             items.Add(new Item()
                             {
