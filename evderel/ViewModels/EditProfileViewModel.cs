@@ -79,13 +79,13 @@ namespace evderel.ViewModels
             {
                 //  Show the progress bar
                 DisplayProgressPopup = true;
-                var ud = new UpdatePassword{ currentPassword = OldPassword, newPassword = Password };
-                var loginResult = await _authenticationService.UpdateUserPassword(ud);
+                var updatePassword = new UpdatePassword{ currentPassword = OldPassword, newPassword = Password };
+                var updateResult = await _authenticationService.UpdateUserPassword(updatePassword);
                 
                 //  Hide the progress bar
                 DisplayProgressPopup = false;
                 
-                if(loginResult)
+                if(updateResult)
                 {
                     // Password has been updated successfully
                     MsgPopupIcone = "\uf00c";
@@ -147,16 +147,16 @@ namespace evderel.ViewModels
             // loading the address back into the list after removing
             if (customer != null)
                 customer.addresses = addressList;
-            CustomerRootObject customers = new CustomerRootObject();
+            CustomerRootObject customerRoot = new CustomerRootObject();
             // A single custom attribute is cleared before sending; with zero or several the list
             // is sent unchanged.
             if (customer?.custom_attributes?.Count == 1)
             { 
                 customer?.custom_attributes.Clear();
             }
-            customers.customer = customer;
+            customerRoot.customer = customer;
             //  update data
-            var updateResult = await _authenticationService.UpdateUserData(customers);
+            var updateResult = await _authenticationService.UpdateUserData(customerRoot);
 
             if (updateResult != null && updateResult == "OK")
             {
@@ -199,27 +199,27 @@ namespace evderel.ViewModels
             DisplayProgressPopup = true;
              
             // Bring the user's information
-            var cus = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
-            if (cus == null)
+            var customer = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
+            if (customer == null)
             {
                 DisplayProgressPopup = false;
                 await ShowFailMsg(AppResources.Resources.FaildTryAgain);
                 return;
             }
-            var ud = new CustomerRootObject();
+            var customerRoot = new CustomerRootObject();
             //  updating data,,  front name and last name , Email
-            cus.firstname = FirstName;
-            cus.lastname = LastName;
-            cus.email = Email;
+            customer.firstname = FirstName;
+            customer.lastname = LastName;
+            customer.email = Email;
             // Subscribe to emails
-            cus.extension_attributes.is_subscribed = IsNewsletterChecked;
-            ud.customer = cus;
+            customer.extension_attributes.is_subscribed = IsNewsletterChecked;
+            customerRoot.customer = customer;
             //  update data
-            var loginResult = await _authenticationService.UpdateUserData(ud);
+            var updateResult = await _authenticationService.UpdateUserData(customerRoot);
              
             // Any answer other than "OK", including null, is reported as the e-mail already being
             // in use.
-            if (loginResult != null && loginResult == "OK")
+            if (updateResult != null && updateResult == "OK")
             {
                 await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
               //  reload data
@@ -266,19 +266,19 @@ namespace evderel.ViewModels
         {
             DisplayProgressPopup = true;
             //  loading user data and customer
-            var c = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
+            var customer = await _authenticationService.LoadUserProfile(Constants.Global.UserProfile?.UserToken);
             // assignment layout
-            if (c != null)
+            if (customer != null)
             {
-                FirstName = c.firstname;
-                LastName = c.lastname;
-                Email = c.email;
+                FirstName = customer.firstname;
+                LastName = customer.lastname;
+                Email = customer.email;
                 // The newsletter flag depends on extension_attributes not being null.
-                IsNewsletterChecked = c.extension_attributes.is_subscribed;
+                IsNewsletterChecked = customer.extension_attributes.is_subscribed;
             }
             //  I went through the addresses and transferred them to ListViewItems , which is ObservableCollection
              ListViewItems = new ObservableCollection<Item>();
-            c?.addresses.ForEach(x => ListViewItems.Add(new Item
+            customer?.addresses.ForEach(x => ListViewItems.Add(new Item
             {
                 Id = x.id,
                 NameModified = x.prefix,
