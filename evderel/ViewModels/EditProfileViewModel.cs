@@ -123,7 +123,7 @@ namespace evderel.ViewModels
         {
             // Navigate to the editing address page
             // Send -1 as a parameter to the page for a new address
-            await _navigationService.NavigateToAsync<RegistrationEditViewModel>("-1".ToString());
+            await _navigationService.NavigateToAsync<RegistrationEditViewModel>("-1");
         }
         public ICommand AddressDeleteCommand => new Command<Item>(OnAddressDeleteCommand);
         /// <summary>
