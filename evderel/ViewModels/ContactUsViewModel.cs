@@ -49,7 +49,7 @@ namespace evderel.ViewModels
 
                 // Request field names follow the shop's contact form; the values are sent as
                 // entered, without trimming.
-                var cont = new ContactUsRequest
+                var request = new ContactUsRequest
                 {
                     contactForm_name = Name,
                     contactForm_email = Email,
@@ -58,7 +58,7 @@ namespace evderel.ViewModels
                 };
 
                 // Send the request to the data catalog service
-                var response = await _catalogDataService.ContactUs(cont);
+                var response = await _catalogDataService.ContactUs(request);
 
                 // Check if the request was successful
                 if (response?.message != null)
