@@ -45,11 +45,11 @@ namespace evderel.ViewModels
         #endregion
         private async void OnChangeLanguageCommand(object param)
         {
-            string obj = (param as string);
+            string language = (param as string);
             string newLanguage;
             // Only "en" and "ar" change the language; any other value keeps the current culture
             // but still refreshes fonts and navigates home.
-            if (!string.IsNullOrEmpty(obj) && obj == "en")
+            if (!string.IsNullOrEmpty(language) && language == "en")
             {
                 DisplayProgressPopup = true;
                 newLanguage = "en";
@@ -61,7 +61,7 @@ namespace evderel.ViewModels
                 Helper.StoreLanguage = newLanguage;
                 DisplayProgressPopup = false;
             }
-            else if (!string.IsNullOrEmpty(obj) && obj == "ar")
+            else if (!string.IsNullOrEmpty(language) && language == "ar")
             {
                 DisplayProgressPopup = true;
                 newLanguage = "ar";
