@@ -371,24 +371,24 @@ namespace evderel.ViewModels
                     Device.StartTimer(TimeSpan.FromMilliseconds(2000), TimerElapsedResetLastPage);
                 }
 
-                var item1 = Helper.SetItemMenuContent(itemData);
+                var pageItems = Helper.SetItemMenuContent(itemData);
                 // The first page fills an empty list. Later pages are appended only when
                 // CheckIfOnlineHaveUpdates reported new items.
-                if (ListViewItems == null) ListViewItems = item1;
+                if (ListViewItems == null) ListViewItems = pageItems;
                 else if (bAdded)
                 {
                     // For the best-seller list, an item whose Id is already shown is skipped, so
                     // it is not listed twice.
                     if (Constants.Global.SearchCategoryName == Resources.BestSeller)
                     {
-                        item1.ToList().ForEach(x =>
+                        pageItems.ToList().ForEach(x =>
                         {
                             if (ListViewItems?.FirstOrDefault(i => i.Id == x.Id) == null) ListViewItems.Add(x);
                         });
                     }
                     else
                     {
-                        item1.ToList().ForEach(x => ListViewItems.Add(x));
+                        pageItems.ToList().ForEach(x => ListViewItems.Add(x));
                     }
                 }
                 // Load-more is enabled again after every attempt, even when no items were added.
