@@ -219,8 +219,7 @@ namespace evderel.ViewModels
                 // The given list decides bLastPage before the online check runs.
                 if (itemData.Count != 0)
                 {
-                    bool bIsAdded;
-                    (bIsAdded, _, bLastPage) = Helper.CheckIfOnlineHaveUpdates(ListViewItems, itemData);
+                    (_, _, bLastPage) = Helper.CheckIfOnlineHaveUpdates(ListViewItems, itemData);
                     bAllowLoadMore = true;
                 }
                 // An empty list shows the no-data title and blocks load-more.
@@ -290,9 +289,7 @@ namespace evderel.ViewModels
 
                         if (itemData.Count != 0)
                         {
-                            bool bLastPageCheck;
-                            (_, _, bLastPageCheck) = Helper.CheckIfOnlineHaveUpdates(ListViewItems, itemData);
-                            this.bLastPage = bLastPageCheck;
+                            (_, _, bLastPage) = Helper.CheckIfOnlineHaveUpdates(ListViewItems, itemData);
                             bAllowLoadMore = true;
                         }
                         if (itemData.Count == 0)
