@@ -439,8 +439,7 @@ namespace evderel.ViewModels
                 // fetch even when a cached entry exists. The new result then overwrites the cache.
                 if (Helper.CancelCachingAfterLanguChanged == false && cachedResult != null)
                 {
-                    var cachedResult2 = JsonConvert.DeserializeObject<CategoryListResponse>((string)cachedResult);
-                    return cachedResult2;
+                    return JsonConvert.DeserializeObject<CategoryListResponse>((string)cachedResult);
                 }
                 else
                 {
@@ -500,8 +499,7 @@ namespace evderel.ViewModels
                 var cachedResult = await _catalogDataService.GetFromCache("CategoryItems_" + _item.Id.ToString());
                 if (Helper.CancelCachingAfterLanguChanged == false && cachedResult != null)
                 {
-                    var cachedResult2 = JsonConvert.DeserializeObject<List<Item>>((string)cachedResult);
-                    return cachedResult2;
+                    return JsonConvert.DeserializeObject<List<Item>>((string)cachedResult);
                 }
                 else
                 {
