@@ -163,8 +163,8 @@ namespace evderel.ViewModels
                     // user. Only exceptions outside these inner blocks reach the dialog below.
                     try
                     {
-                        var list1 = await LoadCategoryList(_item);
-                        if (list1 != null) await _navigationService.NavigateToAsync<CategoryViewModel>(list1);
+                        var list = await LoadCategoryList(_item);
+                        if (list != null) await _navigationService.NavigateToAsync<CategoryViewModel>(list);
                     }
                     catch(Exception exp)
                     {
@@ -175,8 +175,8 @@ namespace evderel.ViewModels
                 {
                     try
                     {
-                        var list2 = await LoadCategoryItems(_item);
-                        if (list2 != null) await _navigationService.NavigateToAsync<FilterItemsViewModel>(list2);
+                        var list = await LoadCategoryItems(_item);
+                        if (list != null) await _navigationService.NavigateToAsync<FilterItemsViewModel>(list);
                     }
                     catch (Exception exp)
                     {
@@ -385,8 +385,8 @@ namespace evderel.ViewModels
                                 // stored Item, and the list is rebuilt.
                                 var strImage = "http://www.shop.example/pub/media/catalog/category/" + obj_img?.value;
 
-                                var obj = ListViewItems.FirstOrDefault(y => y.Id == x.id);
-                                if (obj != null && obj.Id == x.id && obj.Image == strImage && obj.Name == x.name && obj.HasChild == !string.IsNullOrEmpty(x.children))
+                                var storedItem = ListViewItems.FirstOrDefault(y => y.Id == x.id);
+                                if (storedItem != null && storedItem.Id == x.id && storedItem.Image == strImage && storedItem.Name == x.name && storedItem.HasChild == !string.IsNullOrEmpty(x.children))
                                 {
                                     bIsUpdatesFound = false;
                                 }
