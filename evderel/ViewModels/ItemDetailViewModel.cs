@@ -283,28 +283,28 @@ namespace evderel.ViewModels
             }
 
             IsConfigurableImagesVisible = false;
-            ItemDetails _itemDetail1 = null;
+            ItemDetails details = null;
             if (_itemDetails is ItemDetails itemDetails)
             {
-                _itemDetail1 = itemDetails;
+                details = itemDetails;
                 Title = itemDetails.name;
             }
             else if (_itemDetails is Item item)
             {
                 // A list entry holds only summary data; the details are fetched by its Sku.
-                _itemDetail1 = await _catalogDataService.Item_GetBySku(item.Sku);
-                Title = _itemDetail1?.name;
+                details = await _catalogDataService.Item_GetBySku(item.Sku);
+                Title = details?.name;
             }
 
 
-            if (_itemDetail1 != null)
+            if (details != null)
             {
                 // Only bundle products with visibility 4 get eye pickers. Other types or
                 // visibilities leave SelectedItem unchanged from any earlier product.
-                if (_itemDetail1?.type_id == "bundle" && _itemDetail1?.visibility == 4)
+                if (details?.type_id == "bundle" && details?.visibility == 4)
                 {
                     IsConfigurableImagesVisible = true;
-                    SelectedItem = Helper.SetItemDetails(_itemDetail1);
+                    SelectedItem = Helper.SetItemDetails(details);
                     rightIndex = SelectedItem.ProductLinksRightIndex;
                     leftIndex = SelectedItem.ProductLinksLeftIndex;
                     IsBusy = false;
@@ -380,14 +380,14 @@ namespace evderel.ViewModels
             }
 
             IsBusy = false;
-            if (_itemDetail1 != null)
+            if (details != null)
             {
                 // Simple products with visibility 4 replace SelectedItem and turn the bundle
                 // layout off. A simple product does not rebuild the eye collections, so they keep
                 // their previous contents.
-                if (_itemDetail1?.type_id == "simple" && _itemDetail1?.visibility == 4)
+                if (details?.type_id == "simple" && details?.visibility == 4)
                 {
-                    SelectedItem = Helper.SetItemDetails(_itemDetail1);
+                    SelectedItem = Helper.SetItemDetails(details);
                     IsBundleItem = false;
                 }
             }
