@@ -572,7 +572,7 @@ namespace evderel.ViewModels
                 ApiConstants.itemListCartList.FirstOrDefault(x => x.Sku == returnedSKU);
             if (foundItem == null)
             {
-                Item c = new Item
+                Item newItem = new Item
                 {
                     Sku = returnedSKU,
                     Image = SelectedItem.Image,
@@ -580,7 +580,7 @@ namespace evderel.ViewModels
                     rightSize = SelectedItem.RightPrescription,
                     leftSize = SelectedItem.LeftPrescription
                 };
-                ApiConstants.itemListCartList.Add(c);
+                ApiConstants.itemListCartList.Add(newItem);
             }
             else
             {
