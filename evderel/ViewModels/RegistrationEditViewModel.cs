@@ -94,8 +94,7 @@ namespace evderel.ViewModels
                     if(UpdateButtonTitle == AppResources.Resources.Update)
                     {
                         DisplayProgressPopup = true;
-                        var result = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
-                        Customer resCustomer = result;
+                        Customer resCustomer = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
                         Address resAddressToUpdate = null;
 
                         if (resCustomer?.addresses != null)
@@ -187,8 +186,7 @@ namespace evderel.ViewModels
                     else if(UpdateButtonTitle == AppResources.Resources.AddNew)
                     {
                         DisplayProgressPopup = true;
-                        var result = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
-                        Customer resCustomer = result;
+                        Customer resCustomer = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
 
                         // A customer with no address list gets an empty one, so the new address
                         // can be appended below.
@@ -557,8 +555,7 @@ namespace evderel.ViewModels
             try
             {
                 CountryDataCollection = new ObservableCollection<ItemData>();
-                var dataload = _authenticationService.GetCountryList();
-                var list = await dataload;
+                var list = await _authenticationService.GetCountryList();
                 // Countries are sorted by localised name, and entries with an empty name are left
                 // out of the picker.
                 list?.OrderBy(x => x.full_name_locale).ToList()?
@@ -614,8 +611,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                var result = _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
-                Customer resCustomer = await result;
+                Customer resCustomer = await _authenticationService.LoadUserProfile(Global.UserProfile?.UserToken);
                 Address resAddress = null;
 
                 if (resCustomer?.addresses != null)
