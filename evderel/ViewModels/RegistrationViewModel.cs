@@ -75,7 +75,7 @@ namespace evderel.ViewModels
                 {
                     // The result of the profile load is not checked. The user is marked as logged
                     // in even when the profile did not load.
-                    var isLoaded = await _authenticationService.LoadUserProfile(userToken.Replace("\"", ""));
+                    await _authenticationService.LoadUserProfile(userToken.Replace("\"", ""));
                     GlobalResources.Current.IsUserLoggedIn = true;
                     // This flag, set only after a successful registration, tells other screens
                     // that the user came here from registration on the way to the cart.
