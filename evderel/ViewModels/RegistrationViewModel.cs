@@ -46,8 +46,7 @@ namespace evderel.ViewModels
                 if (!await IsFormValid())
                     return;
 
-                evderel.Models.ExtensionAttributes extensionAttributes = new Models.ExtensionAttributes();
-                extensionAttributes = new Models.ExtensionAttributes() { is_subscribed = IsNewsletterChecked };
+                evderel.Models.ExtensionAttributes extensionAttributes = new Models.ExtensionAttributes() { is_subscribed = IsNewsletterChecked };
                 evderel.Models.Customer customer = new evderel.Models.Customer() { firstname = FirstName, lastname = LastName, email = Email, extension_attributes = extensionAttributes };
                 evderel.MagentoModels.CustomerRootObject customerRootObject = new evderel.MagentoModels.CustomerRootObject() { customer = customer, password = Password };
                                 
