@@ -240,7 +240,7 @@ namespace evderel.ViewModels
                     Item item = new Item();
                     item.Sku = x.sku;
                     item.QuantityToAddToCart = x.qty;
-                    item.CartItemID = Convert.ToInt32(x.item_id);
+                    item.CartItemID = x.item_id;
                     // A guest item is deleted from the guest cart only after the add to the user
                     // cart returns a result, so a failed add leaves the item in the guest cart.
                     AddToCartBundleResult Result = await _catalogDataService.AddUserOnlineCartItem(UserToken, item);
