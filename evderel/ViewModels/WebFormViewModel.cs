@@ -156,7 +156,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                BorwserConent = html?.ToString();
+                BorwserConent = html;
                 Url = null;
             }
 
