@@ -117,16 +117,16 @@ namespace evderel.ViewModels
             {
                 // The template name and website id are sent as fixed values with every reset
                 // request.
-                ResetCustomerPassword c = new ResetCustomerPassword();
-                c.email = EmailForResetPassword.Trim();
-                c.template = "email_reset";
-                c.websiteId = 1;
+                ResetCustomerPassword resetCustomerPassword = new ResetCustomerPassword();
+                resetCustomerPassword.email = EmailForResetPassword.Trim();
+                resetCustomerPassword.template = "email_reset";
+                resetCustomerPassword.websiteId = 1;
 
                 DisplayProgressPopup = true;
                 bool bResult = false;
                 try
                 {
-                    bResult = await _authenticationService.ResetUserPassword(c);
+                    bResult = await _authenticationService.ResetUserPassword(resetCustomerPassword);
                 }
                 catch (Exception Ex)
                 {
@@ -256,13 +256,13 @@ namespace evderel.ViewModels
             //***************************************
             //*** 9 - Get Cart Total
             //***************************************
-            CartTotalRootObject r = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
-            if (r != null)
+            CartTotalRootObject cartTotalRootObject = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
+            if (cartTotalRootObject != null)
             {
                 // The cart count is replaced by the server's item quantity and cached, so the
-                // badge reflects the user cart instead of the guest count; when r is null the
+                // badge reflects the user cart instead of the guest count; when cartTotalRootObject is null the
                 // previous count stays.
-                GlobalResources.Current.CartCount = r.items_qty;
+                GlobalResources.Current.CartCount = cartTotalRootObject.items_qty;
                 await _catalogDataService.SaveCartCountToLocalCache(GlobalResources.Current.CartCount.ToString());
             }
 
