@@ -117,16 +117,16 @@ namespace evderel.ViewModels
             {
                 // The template name and website id are sent as fixed values with every reset
                 // request.
-                ResetCustomerPassword c = new ResetCustomerPassword();
-                c.email = EmailForResetPassword.Trim();
-                c.template = "email_reset";
-                c.websiteId = 1;
+                ResetCustomerPassword resetCustomerPassword = new ResetCustomerPassword();
+                resetCustomerPassword.email = EmailForResetPassword.Trim();
+                resetCustomerPassword.template = "email_reset";
+                resetCustomerPassword.websiteId = 1;
 
                 DisplayProgressPopup = true;
                 bool bResult = false;
                 try
                 {
-                    bResult = await _authenticationService.ResetUserPassword(c);
+                    bResult = await _authenticationService.ResetUserPassword(resetCustomerPassword);
                 }
                 catch (Exception Ex)
                 {
@@ -240,7 +240,7 @@ namespace evderel.ViewModels
                     Item item = new Item();
                     item.Sku = x.sku;
                     item.QuantityToAddToCart = x.qty;
-                    item.CartItemID = Convert.ToInt32(x.item_id);
+                    item.CartItemID = x.item_id;
                     // A guest item is deleted from the guest cart only after the add to the user
                     // cart returns a result, so a failed add leaves the item in the guest cart.
                     AddToCartBundleResult Result = await _catalogDataService.AddUserOnlineCartItem(UserToken, item);
@@ -256,13 +256,13 @@ namespace evderel.ViewModels
             //***************************************
             //*** 9 - Get Cart Total
             //***************************************
-            CartTotalRootObject r = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
-            if (r != null)
+            CartTotalRootObject cartTotalRootObject = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
+            if (cartTotalRootObject != null)
             {
                 // The cart count is replaced by the server's item quantity and cached, so the
-                // badge reflects the user cart instead of the guest count; when r is null the
+                // badge reflects the user cart instead of the guest count; when cartTotalRootObject is null the
                 // previous count stays.
-                GlobalResources.Current.CartCount = r.items_qty;
+                GlobalResources.Current.CartCount = cartTotalRootObject.items_qty;
                 await _catalogDataService.SaveCartCountToLocalCache(GlobalResources.Current.CartCount.ToString());
             }
 

@@ -46,8 +46,7 @@ namespace evderel.ViewModels
                 if (!await IsFormValid())
                     return;
 
-                evderel.Models.ExtensionAttributes extensionAttributes = new Models.ExtensionAttributes();
-                extensionAttributes = new Models.ExtensionAttributes() { is_subscribed = IsNewsletterChecked };
+                evderel.Models.ExtensionAttributes extensionAttributes = new Models.ExtensionAttributes() { is_subscribed = IsNewsletterChecked };
                 evderel.Models.Customer customer = new evderel.Models.Customer() { firstname = FirstName, lastname = LastName, email = Email, extension_attributes = extensionAttributes };
                 evderel.MagentoModels.CustomerRootObject customerRootObject = new evderel.MagentoModels.CustomerRootObject() { customer = customer, password = Password };
                                 
@@ -75,7 +74,7 @@ namespace evderel.ViewModels
                 {
                     // The result of the profile load is not checked. The user is marked as logged
                     // in even when the profile did not load.
-                    var isLoaded = await _authenticationService.LoadUserProfile(userToken.Replace("\"", ""));
+                    await _authenticationService.LoadUserProfile(userToken.Replace("\"", ""));
                     GlobalResources.Current.IsUserLoggedIn = true;
                     // This flag, set only after a successful registration, tells other screens
                     // that the user came here from registration on the way to the cart.
