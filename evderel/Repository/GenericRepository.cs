@@ -38,14 +38,14 @@ namespace evderel.Repository
 
                 var jsonResult = string.Empty;
 
-                var AcilisResponse = await Policy.Handle<WebException>(ex => true)
+                var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
                     .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Get, uri, authToken)));
 
-                if (AcilisResponse.IsSuccessStatusCode) //200
+                if (response.IsSuccessStatusCode) //200
                 {
                     stopWatch.Stop();
-                    jsonResult = await AcilisResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     var success = JsonConvert.DeserializeObject<T>(jsonResult);
                   
 
@@ -53,10 +53,10 @@ namespace evderel.Repository
                 }
 
 
-                if (AcilisResponse.StatusCode == HttpStatusCode.Forbidden || AcilisResponse.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
+                if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
                     throw new ServiceAuthenticationException(jsonResult);
 
-                throw new HttpRequestExceptionEx(AcilisResponse.StatusCode, jsonResult);
+                throw new HttpRequestExceptionEx(response.StatusCode, jsonResult);
             }
             catch (Exception)
             {
@@ -390,9 +390,9 @@ namespace evderel.Repository
             var jsonString = "";
             PropertyInfo[] properties = obj.GetType().GetProperties();
 
-            List<PropertyInfo> rissslt = new List<PropertyInfo>(properties);
+            List<PropertyInfo> propertyList = new List<PropertyInfo>(properties);
 
-            foreach (PropertyInfo property in rissslt)
+            foreach (PropertyInfo property in propertyList)
             {
                 var value = property.GetValue(obj, null)?.ToString();
                 value = value?.ToString() == "True" ? "1" : value;
