@@ -46,10 +46,9 @@ namespace evderel.Repository
                 {
                     stopWatch.Stop();
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
                   
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
 
@@ -96,8 +95,7 @@ namespace evderel.Repository
                     {
 
                         jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var success2 = JsonConvert.DeserializeObject<TR>(jsonResult);
-                        return success2;
+                        return JsonConvert.DeserializeObject<TR>(jsonResult);
                     }
                     //token null almak için 
                     else
@@ -120,9 +118,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<TR>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<TR>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
@@ -160,9 +157,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.BadRequest || response.StatusCode == HttpStatusCode.Forbidden ||
@@ -254,9 +250,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<TR>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<TR>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
@@ -305,9 +300,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
