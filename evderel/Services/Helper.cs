@@ -84,7 +84,7 @@ namespace evderel.Services
         {
             // Matches line-break tags in the forms <br>, <BR>, <br/> and <br />, so they can
             // become real line breaks before the other tags are removed.
-            var holderText = new Regex(@"<(br|BR)\s{0,1}\/{0,1}>", RegexOptions.Multiline);
+            var lineBreakTags = new Regex(@"<(br|BR)\s{0,1}\/{0,1}>", RegexOptions.Multiline);
             // Matches anything from "<" up to the next ">" or to the end of the text, so an
             // unclosed tag at the end is removed too.
             var getEverythingBetweenTagtoGreaterThenSign = new Regex(@"<[^>]*(>|$)", RegexOptions.Multiline);
@@ -99,7 +99,7 @@ namespace evderel.Services
             text = removeBlankLines.Replace(text, "><");
             // Line breaks must be replaced before the general tag pattern runs; otherwise that
             // pattern removes <br> with everything else and the breaks are lost.
-            text = holderText.Replace(text, Environment.NewLine);
+            text = lineBreakTags.Replace(text, Environment.NewLine);
             text = getEverythingBetweenTagtoGreaterThenSign.Replace(text, string.Empty);
             return text;
         }
@@ -210,11 +210,11 @@ namespace evderel.Services
         {
             get
             {
-                double test;
+                double version;
                 // If the version string does not parse, TryParse leaves 0, so the result is 0. A
                 // value such as "1.2.3" does not parse as a double and therefore also gives 0.
-                double.TryParse(CrossDeviceInfo.Current.AppVersion, out test);
-                return test;
+                double.TryParse(CrossDeviceInfo.Current.AppVersion, out version);
+                return version;
             }
         }
 
@@ -521,8 +521,8 @@ namespace evderel.Services
                 // other platforms the call does nothing.
                 if (Xamarin.Forms.Device.RuntimePlatform == "Android")
                 {
-                    DialogService dialogQrs = new DialogService();
-                    dialogQrs.ShowDialog(message, title, Resources.OK);
+                    DialogService dialogService = new DialogService();
+                    dialogService.ShowDialog(message, title, Resources.OK);
                 }
             }
         }
