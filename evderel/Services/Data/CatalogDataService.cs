@@ -1336,7 +1336,7 @@ namespace evderel.Services.Data
 
         public async Task<string> GetWebViewPageContent(string pageID)
         {
-            string SQLQEqu = string.Empty;
+            string htmlContent = string.Empty;
             var builder = new UriBuilder(BaseUrl);
             builder.Path = new ApiConstants().GetWebViewPageContent_Endpoint + pageID;
 
@@ -1348,7 +1348,7 @@ namespace evderel.Services.Data
             {
                 var cmsContent = await _genericRepository.GetAsync<HtmlContentPage>(builder.ToString(), Global.AdminToken);
                 var pageDir = Helper.IsRtl ? "right" : "left";
-                SQLQEqu = "<html><head></head><body><p align='"+ pageDir + "'>" + cmsContent.content + "</p></body></html>";
+                htmlContent = "<html><head></head><body><p align='"+ pageDir + "'>" + cmsContent.content + "</p></body></html>";
             }
             catch (Exception e)
             {
@@ -1356,22 +1356,22 @@ namespace evderel.Services.Data
                 throw;
             }
 
-            return SQLQEqu;
+            return htmlContent;
         }
 
         public async Task<bool> GetNotificationStatus()
         {
-            string GetNotificationStatus = null;
+            string notificationStatus = null;
             if (Application.Current.Properties.ContainsKey("NotificationStatus"))
             {
-                GetNotificationStatus = Application.Current.Properties["NotificationStatus"]?.ToString();
+                notificationStatus = Application.Current.Properties["NotificationStatus"]?.ToString();
             }
-            if (string.IsNullOrEmpty(GetNotificationStatus))
+            if (string.IsNullOrEmpty(notificationStatus))
             {
                 ApiConstants.AllowNotification = true;
                 return true;
             }
-            else if (GetNotificationStatus == "true")
+            else if (notificationStatus == "true")
             {
                 ApiConstants.AllowNotification = true;
                 return true;
@@ -1392,19 +1392,19 @@ namespace evderel.Services.Data
 
         public async Task<string> GetCurrentLanguage()
         {
-            string GetCurrentLanguage = null;
+            string currentLanguage = null;
             if (Application.Current.Properties.ContainsKey("CurrentLanguage"))
             {
-                GetCurrentLanguage = Application.Current.Properties["CurrentLanguage"]?.ToString();
+                currentLanguage = Application.Current.Properties["CurrentLanguage"]?.ToString();
             }
-            if (string.IsNullOrEmpty(GetCurrentLanguage))
+            if (string.IsNullOrEmpty(currentLanguage))
             {
-                GetCurrentLanguage = "en";
-                return GetCurrentLanguage;
+                currentLanguage = "en";
+                return currentLanguage;
             }
             else
             {
-                return GetCurrentLanguage;
+                return currentLanguage;
             }
         }
 
