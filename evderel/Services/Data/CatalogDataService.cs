@@ -38,8 +38,7 @@ namespace evderel.Services.Data
             builder.Path = "" + $"upayments/payment/redirect/geturl/1";
             try
             {
-                var RedirectData = await _genericRepository.GetAsync<PaymentRedirectKNetResponse>(builder.ToString(), "");
-                return RedirectData;
+                return await _genericRepository.GetAsync<PaymentRedirectKNetResponse>(builder.ToString(), "");
             }
             catch (Exception e)
             {
@@ -1385,8 +1384,7 @@ namespace evderel.Services.Data
 
         public async Task SetCurrentLanguage(string lang)
         {
-            string language = lang;
-            Application.Current.Properties["CurrentLanguage"] = language;
+            Application.Current.Properties["CurrentLanguage"] = lang;
             await Application.Current.SavePropertiesAsync();
         }
 
@@ -1863,8 +1861,7 @@ namespace evderel.Services.Data
             };
             try
             {
-                ContactUsRespons orderHistoryResult = await _genericRepository.GetAsync<ContactUsRespons>(builder.ToString(), "");
-                return orderHistoryResult;
+                return await _genericRepository.GetAsync<ContactUsRespons>(builder.ToString(), "");
             }
             catch (Exception ex)
             {
@@ -1883,8 +1880,7 @@ namespace evderel.Services.Data
             try
             {
                 await _authenticationService.AuthenticateAdmin();
-                OrderHistoryResult orderHistoryResult = await _genericRepository.GetAsync<OrderHistoryResult>(builder.ToString(), Global.AdminToken);
-                return orderHistoryResult;
+                return await _genericRepository.GetAsync<OrderHistoryResult>(builder.ToString(), Global.AdminToken);
             }
             catch (Exception ex)
             {
@@ -1903,8 +1899,7 @@ namespace evderel.Services.Data
             try
             {
                 await _authenticationService.AuthenticateAdmin();
-                OrderHistoryResult orderHistoryResult = await _genericRepository.GetAsync<OrderHistoryResult>(builder.ToString(), Global.AdminToken);
-                return orderHistoryResult;
+                return await _genericRepository.GetAsync<OrderHistoryResult>(builder.ToString(), Global.AdminToken);
             }
             catch (Exception ex)
             {
@@ -1922,8 +1917,7 @@ namespace evderel.Services.Data
             try
             {
                 await _authenticationService.AuthenticateAdmin();
-                OrderTrackResult orderTrackResult = await _genericRepository.GetAsync<OrderTrackResult>(builder.ToString(), Global.AdminToken);
-                return orderTrackResult;
+                return await _genericRepository.GetAsync<OrderTrackResult>(builder.ToString(), Global.AdminToken);
             }
             catch (Exception ex)
             {
@@ -1938,8 +1932,7 @@ namespace evderel.Services.Data
             builder.Path = "rest/V1/reorder/" + itemEntityId;
             try
             {
-                string orderHistoryResult = await _genericRepository.PostAsyncReturnString<string>(builder.ToString(), null, Global.UserProfile.UserToken);
-                return orderHistoryResult;
+                return await _genericRepository.PostAsyncReturnString<string>(builder.ToString(), null, Global.UserProfile.UserToken);
             }
             catch (Exception ex)
             {
@@ -1978,8 +1971,7 @@ namespace evderel.Services.Data
             builder.Path = "" + $"knet/payment/redirect/geturl/1";
             try
             {
-               var RedirectData = await _genericRepository.GetAsync<PaymentRedirectKNetResponse>(builder.ToString(), "");
-                return RedirectData;
+                return await _genericRepository.GetAsync<PaymentRedirectKNetResponse>(builder.ToString(), "");
             }
             catch (Exception e)
             {
@@ -1997,8 +1989,7 @@ namespace evderel.Services.Data
 
             try
             {
-                var RedirectData = await _genericRepository.PostAsync<MakePaymentNetResponse>(builder.ToString(), null, "");
-                return RedirectData;
+                return await _genericRepository.PostAsync<MakePaymentNetResponse>(builder.ToString(), null, "");
             }
             catch (Exception e)
             {
@@ -2013,8 +2004,7 @@ namespace evderel.Services.Data
             builder.Path = $"rest/V1/orders/" + orderId;
             try
             {
-                var status = await _genericRepository.GetAsync<OrderStatusResponse>(builder.ToString(), Global.AdminToken);
-                return status;
+                return await _genericRepository.GetAsync<OrderStatusResponse>(builder.ToString(), Global.AdminToken);
             }
             catch (Exception e)
             {
