@@ -399,7 +399,7 @@ namespace evderel.Repository
         }
 
 
-        private string SerializeToFormData2(object obj)
+        private string SerializeToUrlEncodedFormData(object obj)
         {
             var properties = new List<PropertyInfo>(obj.GetType().GetProperties());
 
@@ -423,7 +423,7 @@ namespace evderel.Repository
             {
                 var httpClient = new HttpClient();
 
-                var content_OC = new StringContent(SerializeToFormData2(data));
+                var content_OC = new StringContent(SerializeToUrlEncodedFormData(data));
                 content_OC.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 
                 var content_POST = SerializeToFormDataAsString(data);
