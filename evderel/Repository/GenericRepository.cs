@@ -38,25 +38,24 @@ namespace evderel.Repository
 
                 var jsonResult = string.Empty;
 
-                var AcilisResponse = await Policy.Handle<WebException>(ex => true)
+                var response = await Policy.Handle<WebException>(ex => true)
                     .WaitAndRetryAsync(5, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
                     .ExecuteAsync(async () => await httpClient.SendAsync(CreateRequest(HttpMethod.Get, uri, authToken)));
 
-                if (AcilisResponse.IsSuccessStatusCode) //200
+                if (response.IsSuccessStatusCode) //200
                 {
                     stopWatch.Stop();
-                    jsonResult = await AcilisResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
+                    jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                   
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
 
-                if (AcilisResponse.StatusCode == HttpStatusCode.Forbidden || AcilisResponse.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
+                if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
                     throw new ServiceAuthenticationException(jsonResult);
 
-                throw new HttpRequestExceptionEx(AcilisResponse.StatusCode, jsonResult);
+                throw new HttpRequestExceptionEx(response.StatusCode, jsonResult);
             }
             catch (Exception)
             {
@@ -96,8 +95,7 @@ namespace evderel.Repository
                     {
 
                         jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var success2 = JsonConvert.DeserializeObject<TR>(jsonResult);
-                        return success2;
+                        return JsonConvert.DeserializeObject<TR>(jsonResult);
                     }
                     //token null almak için 
                     else
@@ -120,9 +118,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<TR>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<TR>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
@@ -160,9 +157,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.BadRequest || response.StatusCode == HttpStatusCode.Forbidden ||
@@ -254,9 +250,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<TR>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<TR>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
@@ -305,9 +300,8 @@ namespace evderel.Repository
                 {
 
                     jsonResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var success = JsonConvert.DeserializeObject<T>(jsonResult);
 
-                    return success;
+                    return JsonConvert.DeserializeObject<T>(jsonResult);
                 }
 
                 if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.Unauthorized) //403 , 401
@@ -390,9 +384,9 @@ namespace evderel.Repository
             var jsonString = "";
             PropertyInfo[] properties = obj.GetType().GetProperties();
 
-            List<PropertyInfo> rissslt = new List<PropertyInfo>(properties);
+            List<PropertyInfo> propertyList = new List<PropertyInfo>(properties);
 
-            foreach (PropertyInfo property in rissslt)
+            foreach (PropertyInfo property in propertyList)
             {
                 var value = property.GetValue(obj, null)?.ToString();
                 value = value?.ToString() == "True" ? "1" : value;
@@ -405,7 +399,7 @@ namespace evderel.Repository
         }
 
 
-        private string SerializeToFormData2(object obj)
+        private string SerializeToUrlEncodedFormData(object obj)
         {
             var properties = new List<PropertyInfo>(obj.GetType().GetProperties());
 
@@ -429,7 +423,7 @@ namespace evderel.Repository
             {
                 var httpClient = new HttpClient();
 
-                var content_OC = new StringContent(SerializeToFormData2(data));
+                var content_OC = new StringContent(SerializeToUrlEncodedFormData(data));
                 content_OC.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 
                 var content_POST = SerializeToFormDataAsString(data);
