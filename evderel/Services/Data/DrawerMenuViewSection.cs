@@ -150,19 +150,19 @@ namespace evderel.Services.Data
                     // Sign out flips the sign-out entry (Id -2) back to a sign-in entry (Id -1) in
                     // place instead of rebuilding the list; SingleOrDefault throws if two items
                     // share Id -2.
-                    var menuItem1 = menuList.SingleOrDefault(x => x.Id == -2);
-                    if (menuItem1 != null)
+                    var signOutItem = menuList.SingleOrDefault(x => x.Id == -2);
+                    if (signOutItem != null)
                     {
-                        menuItem1.Id = -1;
-                        menuItem1.Title = Resources.menuSIGNIN;
-                        menuItem1.MainTitle = Resources.menuSIGNIN;
+                        signOutItem.Id = -1;
+                        signOutItem.Title = Resources.menuSIGNIN;
+                        signOutItem.MainTitle = Resources.menuSIGNIN;
                     }
                     // The edit profile entry (Id -3) is removed here, and so are the current order
                     // and history entries added at sign-in.
-                    var menuItem2 = menuList.SingleOrDefault(x => x.Id == -3);
-                    if (menuItem2 != null)
+                    var editProfileItem = menuList.SingleOrDefault(x => x.Id == -3);
+                    if (editProfileItem != null)
                     {
-                        menuList.Remove(menuItem2);
+                        menuList.Remove(editProfileItem);
                     }
                     foreach (var orderItem in menuList.Where(x => x.Title == Resources.CurrentOrder || x.Title == Resources.History).ToList())
                     {
