@@ -158,7 +158,7 @@ namespace evderel.Services.Data
 
                 // CategorySharedList may still be null before categories load. The list is then
                 // left empty rather than left unchanged.
-                var tmpData = 
+                var brandCategories = 
                 
                     (evderel.Constants.Global.CategorySharedList
                         ?.Where(x => x.ParentId == Convert.ToInt32(CategoryListEnum.ShopByBrand)));
@@ -166,18 +166,18 @@ namespace evderel.Services.Data
                 // A new collection is built on each selection, so reselecting the tab shows the
                 // current shared categories.
                 ListViewItems = new ObservableCollection<Item>();
-                if (tmpData != null)
+                if (brandCategories != null)
                 {
-                    foreach (var CateogyrItem in tmpData)
+                    foreach (var categoryItem in brandCategories)
                     {
                         ListViewItems.Add(
 
                             new Item
                             {
-                                Image = CateogyrItem.Image,
-                                Id = CateogyrItem.Id,
-                                Name = CateogyrItem.Name,
-                                HasChild = CateogyrItem.HasChild
+                                Image = categoryItem.Image,
+                                Id = categoryItem.Id,
+                                Name = categoryItem.Name,
+                                HasChild = categoryItem.HasChild
                             }
                         );
                     }
@@ -430,12 +430,12 @@ namespace evderel.Services.Data
                 IsBusy = true;
                 evderel.Constants.Global.homeViewModel.DisplayProgressPopup = true;
 
-                List<int> _TempCategoryId;
-                _TempCategoryId = new List<int>() { _item.Id};
+                List<int> categoryIds;
+                categoryIds = new List<int>() { _item.Id};
 
 
                 var result =
-                       await _catalogDataService.GetChildCategoriesByParentId(_TempCategoryId);
+                       await _catalogDataService.GetChildCategoriesByParentId(categoryIds);
 
                 if (result != null)
                 {
