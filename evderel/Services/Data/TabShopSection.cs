@@ -331,13 +331,9 @@ namespace evderel.Services.Data
 
 
                 {
-                    List<Item> Items;
-
                     // The cached value is the JSON string written below. The cast assumes the key
                     // only ever holds a string.
-                    Items =JsonConvert.DeserializeObject<List<Item>>((string)jsonData);
-
-                    return Items;
+                    return JsonConvert.DeserializeObject<List<Item>>((string)jsonData);
                 }
 
 
