@@ -696,11 +696,11 @@ namespace evderel.Services.Data
                         {
                             // Sorted by position so the slider and banners follow the store's
                             // ordering.
-                            var furnitureLastDbArrays = result.items?.OrderBy(s => s.position);
+                            var sortedCategories = result.items?.OrderBy(s => s.position);
                             List<CategorySharedList> _categorySharedList = null;
 
                             _categorySharedList = new List<CategorySharedList>();
-                            furnitureLastDbArrays?.ForEach(x =>
+                            sortedCategories?.ForEach(x =>
                             {
                                 var imageUrl = x.custom_attributes?.SingleOrDefault(c => c.attribute_code == "image");
                                 // Categories without an image get Helper.BlankImage, so the views
