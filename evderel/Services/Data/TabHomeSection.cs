@@ -223,12 +223,10 @@ namespace evderel.Services.Data
                     // children. With only two parts, HasChild defaults to true.
                     if (item.Name?.IndexOf(":") != -1)
                     {
-                        var _name = item.Name?.Split(':')?[0];
-                        _parentName = _name;
+                        _parentName = item.Name?.Split(':')?[0];
                         if (item.Name?.Split(':')?.Length > 1)
                         {
-                            var _id1 = item.Name?.Split(':')?[1];
-                            _id = _id1;
+                            _id = item.Name?.Split(':')?[1];
                         }
                         item.HasChild = true;
                         if (item.Name?.Split(':')?.Length == 3)
@@ -322,8 +320,7 @@ namespace evderel.Services.Data
             // Each banner row takes 185 + 15 + 5 = 205 units, plus 200 for the rest of the page.
             // For example, 4 banners give 4 * 205 + 200 = 1020. Keep this in step with the same
             // formula in LoadData.
-            int _height = (_HomeItemsCount * 185) + (15 * _HomeItemsCount) + (5 * _HomeItemsCount) + 200;
-            CollectionHeight = _height;
+            CollectionHeight = (_HomeItemsCount * 185) + (15 * _HomeItemsCount) + (5 * _HomeItemsCount) + 200;
         }
         #endregion
 
@@ -855,8 +852,7 @@ namespace evderel.Services.Data
                         // Same height formula as the constructor: 205 per banner plus 200, so 6
                         // banners give 1430. The count is then stored as "total_items_count" so
                         // the next start can size the page before any data arrives.
-                        int _height = (ListViewItems.Count * 185) + (15 * ListViewItems.Count) + (5 * ListViewItems.Count) + 200;
-                        CollectionHeight = _height;
+                        CollectionHeight = (ListViewItems.Count * 185) + (15 * ListViewItems.Count) + (5 * ListViewItems.Count) + 200;
                         await _catalogDataService.SetAppProperty("total_items_count", ListViewItems.Count.ToString());
                     }
                 }
