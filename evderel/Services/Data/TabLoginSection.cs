@@ -183,7 +183,7 @@ namespace evderel.Services.Data
 
             if (_connectionService.IsConnected)
             {
-                ResetCustomerPassword c = new ResetCustomerPassword
+                ResetCustomerPassword resetPassword = new ResetCustomerPassword
                 {
                     email = EmailForResetPassword.Trim(),
                     template = "email_reset",
@@ -197,7 +197,7 @@ namespace evderel.Services.Data
                 bool bResult = false;
                 try
                 {
-                    bResult = await _authenticationService.ResetUserPassword(c);
+                    bResult = await _authenticationService.ResetUserPassword(resetPassword);
                 }
                 catch (Exception ex)
                 {
@@ -286,40 +286,40 @@ namespace evderel.Services.Data
                     Global.homeViewModel.DisplayProgressPopup = true;
                     //Get all local items from Guest
                     List<AddToCartBundleResult> GuestCart = await _catalogDataService.LoadGuestOnlineCartItems();
-                    string UserToken1 = UserToken.Replace("\"", "");
+                    string bearerToken = UserToken.Replace("\"", "");
                     // Get the item
                     if (GuestCart != null)
                     {
                         foreach (AddToCartBundleResult x in GuestCart)
                         {
-                            Item Add1 = new Item();
-                            Add1.Sku = x.sku;
-                            Add1.QuantityToAddToCart = x.qty;
+                            Item itemToAdd = new Item();
+                            itemToAdd.Sku = x.sku;
+                            itemToAdd.QuantityToAddToCart = x.qty;
                             // The guest item id is kept on the Item so the matching guest entry
                             // can be deleted after the add; Convert.ToInt32 throws if item_id is
                             // not numeric.
-                            Add1.CartItemID = Convert.ToInt32(x.item_id);
+                            itemToAdd.CartItemID = Convert.ToInt32(x.item_id);
                             //Add the item to user Cart
-                            AddToCartBundleResult ADDResult = await _catalogDataService.AddUserOnlineCartItem(UserToken1, Add1);
+                            AddToCartBundleResult ADDResult = await _catalogDataService.AddUserOnlineCartItem(bearerToken, itemToAdd);
                             // A guest item is deleted only after it was added to the user's cart,
                             // so an item whose add failed stays in the guest cart instead of being
                             // lost.
                             if (ADDResult != null)
                             {
                                 // Delete the item from guest Cart
-                                await _catalogDataService.DeleteGuestOnlineCartItem(Add1.CartItemID.ToString());
+                                await _catalogDataService.DeleteGuestOnlineCartItem(itemToAdd.CartItemID.ToString());
                             }
                         }
                     }
                 }
                 #endregion
                 // Get total cart for user
-                CartTotalRootObject r = await _catalogDataService.GetUserCartTotal(UserToken.Replace("\"", ""), Global.AdminToken);
+                CartTotalRootObject cartTotal = await _catalogDataService.GetUserCartTotal(UserToken.Replace("\"", ""), Global.AdminToken);
                 // When the total cannot be fetched, CartCount keeps its guest value and the cache
                 // is not rewritten.
-                if (r != null)
+                if (cartTotal != null)
                 {
-                    GlobalResources.Current.CartCount = r.items_qty;
+                    GlobalResources.Current.CartCount = cartTotal.items_qty;
                     await _catalogDataService.SaveCartCountToLocalCache(GlobalResources.Current.CartCount.ToString());                    
                 }
 
