@@ -40,15 +40,15 @@ namespace evderel.Services.Data
             {
                 Global.homeViewModel.DisplayProgressPopup = true;
 
-                MagentoModels.CartTotalRootObject clientObject = await _catalogDataService.SaveCartItem(item, OperationType.Add);
+                MagentoModels.CartTotalRootObject cartResponse = await _catalogDataService.SaveCartItem(item, OperationType.Add);
                 // A null result is read as the cart refusing more items, not as a network error.
-                if (clientObject != null)
+                if (cartResponse != null)
                 {
                     Global.homeViewModel.DisplayProgressPopup = false;
 
                     // The cart count is taken from the server's total quantity, not incremented
                     // locally, so it stays in step with the server cart.
-                    Utility.GlobalResources.Current.CartCount = clientObject.items_qty;
+                    Utility.GlobalResources.Current.CartCount = cartResponse.items_qty;
 
                     Global.IsCartUpdated = true;
 
