@@ -197,10 +197,10 @@ namespace evderel.Services.Data
                 return true;
             }
 
-            var UP = Task.Run(() => GetFromCache<UserProfile>("UserProfile")).GetAwaiter().GetResult();
-            if (UP != null)
+            var cachedProfile = Task.Run(() => GetFromCache<UserProfile>("UserProfile")).GetAwaiter().GetResult();
+            if (cachedProfile != null)
             {
-                Global.UserProfile = UP;
+                Global.UserProfile = cachedProfile;
                 return true;
             }
 
@@ -367,17 +367,17 @@ namespace evderel.Services.Data
             {
                 Path = endPoint
             };
-            BoleanResult strReult = new BoleanResult();
+            BoleanResult response = new BoleanResult();
 
             try
             {
-                strReult = await _genericRepository.PutAsync<UpdatePassword, BoleanResult>(builder.ToString(), obj, Global.UserProfile.UserToken);
+                response = await _genericRepository.PutAsync<UpdatePassword, BoleanResult>(builder.ToString(), obj, Global.UserProfile.UserToken);
             }
             catch (HttpRequestExceptionEx ex)
             {
             }
 
-            if (strReult != null && strReult.Result == true)
+            if (response != null && response.Result == true)
             {
                 result = true;
             }
@@ -394,17 +394,17 @@ namespace evderel.Services.Data
             {
                 Path = endPoint
             };
-            BoleanResult strReult = new BoleanResult();
+            BoleanResult response = new BoleanResult();
 
             try
             {
-                strReult = await _genericRepository.PutAsync<ResetCustomerPassword, BoleanResult>(builder.ToString(), obj, "");
+                response = await _genericRepository.PutAsync<ResetCustomerPassword, BoleanResult>(builder.ToString(), obj, "");
             }
             catch (HttpRequestExceptionEx ex)
             {
             }
             
-            if(strReult != null && strReult.Result == true)
+            if(response != null && response.Result == true)
             {
                 result = true;
             }
