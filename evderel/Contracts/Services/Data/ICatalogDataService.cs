@@ -14,20 +14,20 @@ namespace evderel.Contracts.Services.Data
     /// </summary>
     public interface ICatalogDataService
     {
-        Task<bool> SaveFavouriteItem(Item itemMenu, OperationType add);
+        Task<bool> SaveFavouriteItem(Item itemMenu, OperationType operationType);
         Task<IEnumerable<Item>> GetAllItems_Cart_Async();
-        Task<CartTotalRootObject> SaveCartItem(Item itemMenu, OperationType add);
+        Task<CartTotalRootObject> SaveCartItem(Item itemMenu, OperationType operationType);
         Task<List<Item>> GetAllItems_SearchItems_Async(SearchList searchList);
         Task<ItemDetails> Item_GetBySku(string Sku);
-        Task<string> GetAppProperty(string currentLanguage);
+        Task<string> GetAppProperty(string Key);
         Task<string> GetWebViewPageContent(string pageID);
         void SetNotificationStatus(bool isNotificationChecked);
         Task<ContactUsRespons> ContactUs(ContactUsRequest contactUsRequest);
         Task<bool> GetNotificationStatus();
         Task<List<AddToCartBundleResult>> LoadUserOnlineCartItems(string UserToken);
-        Task<AddToCartBundleResult> UpdateUserOnlineCartItemQty(string userToken, Item itemMenu, string v);
+        Task<AddToCartBundleResult> UpdateUserOnlineCartItemQty(string userToken, Item itemMenu, string Qty);
         Task<bool> AddUserCoupon(string UserToken, string AdminToken, string Coupon);
-        Task<CartTotalRootObject> GetUserCartTotal(string userProfileUserToken, string adminToken);
+        Task<CartTotalRootObject> GetUserCartTotal(string UserToken, string adminToken);
         Task<List<CategorySharedList>> LoadParentChildCategoryList_Async();
         /// <summary>
         /// Passing true asks for the stored guest quote id to be emptied rather than reused.
@@ -35,9 +35,9 @@ namespace evderel.Contracts.Services.Data
         Task<string> GetGuestQouteID(bool EmptyGuestQouteID = false);
         Task<CartTotalRootObject> GetGuestCartTotal(string guestQuoteId);
         Task<List<AddToCartBundleResult>> LoadGuestOnlineCartItems();
-        Task<AddToCartBundleResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string toString);
+        Task<AddToCartBundleResult> UpdateGuestOnlineCartItemQty(Item itemMenu, string Qty);
         Task<AddToCartBundleResult> AddUserOnlineCartItem(string userToken, Item item);
-        Task<bool> DeleteGuestOnlineCartItem(string toString);
+        Task<bool> DeleteGuestOnlineCartItem(string ItemID);
         Task SetCurrentLanguage(string newLanguage);
         /// <summary>
         /// The count is passed as a string, so callers format it before saving.
@@ -60,14 +60,14 @@ namespace evderel.Contracts.Services.Data
         /// <summary>
         /// The expiry is an absolute point in time, not a duration.
         /// </summary>
-        Task SetIntoCache(string CacheName, object Value, DateTimeOffset addYears);
+        Task SetIntoCache(string CacheName, object Value, DateTimeOffset Expiration);
         Task<OrderHistoryResult> LoadUserOrderHistory();
         Task<OrderHistoryResult> LoadUserOrderCurrent();
         Task<OrderTrackResult> LoadUserOrderTrack(int? itemEntityId);
         Task LoadCartCountFromLocalCache();
         Task<List<ShippingMethodResult>> GetShippingMethods_User();
         Task<List<ShippingMethodResult>> GetShippingMethods_Guest();
-        Task<string> GetUserQouteID(string userProfileUserToken);
+        Task<string> GetUserQouteID(string UserToken);
         Task<string> LoadUserReOrder(int? itemEntityId);
         Task<CountryCodeResult> GetCountryCode(string id);
         Task<List<Item>> GetFeaturedItems();
