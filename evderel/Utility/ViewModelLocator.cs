@@ -54,7 +54,7 @@ namespace evderel.Utility
                 // Resolving through the container lets the screen model's constructor dependencies
                 // be supplied.
                 var viewModel = AppContainer.Resolve(viewModelType);
-                ((BindableObject)view).BindingContext = viewModel;
+                view.BindingContext = viewModel;
             }
         }
     }
