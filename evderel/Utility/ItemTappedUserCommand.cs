@@ -23,10 +23,10 @@ namespace evderel.Utility
 
         public override void Execute(object parameter)
         {        
-            object s = (parameter as ItemTapCommandContext).Item;
+            object item = (parameter as ItemTapCommandContext).Item;
             // Concatenating with null yields an empty name for a null item. The alert is not
             // awaited.
-            Application.Current.MainPage.DisplayAlert("ItemTap", "You've selected " + (s == null ? null : s.ToString()), "OK");
+            Application.Current.MainPage.DisplayAlert("ItemTap", "You've selected " + (item == null ? null : item.ToString()), "OK");
         }
     }
 }
