@@ -44,9 +44,9 @@ namespace evderel.Bootstrap
             _container = builder.Build();
         }
 
-        public static object Resolve(Type typeName)
+        public static object Resolve(Type type)
         {
-            return _container.Resolve(typeName);
+            return _container.Resolve(type);
         }
 
         public static T Resolve<T>()
