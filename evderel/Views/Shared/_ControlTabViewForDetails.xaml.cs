@@ -32,16 +32,16 @@ namespace evderel.Views.Shared
                     // Requires exactly five tab items declared in XAML; fewer would throw out of
                     // range.
                     var _homePage = tabMain.Items[0];
-                    var _promotionPage = tabMain.Items[1];
-                    var _shopPage = tabMain.Items[2];
+                    var _shopPage = tabMain.Items[1];
+                    var _promotionPage = tabMain.Items[2];
                     var _loginPage = tabMain.Items[3];
                     var _otherSectionTab = tabMain.Items[4];
 
                     tabMain.Items.Remove(_homePage); tabMain.Items.Insert(4, _homePage);
                     tabMain.Items.Remove(_otherSectionTab); tabMain.Items.Insert(0, _otherSectionTab);
 
-                    tabMain.Items.Remove(_promotionPage); tabMain.Items.Insert(3, _promotionPage);
-                    tabMain.Items.Remove(_shopPage); tabMain.Items.Insert(2, _shopPage);
+                    tabMain.Items.Remove(_shopPage); tabMain.Items.Insert(3, _shopPage);
+                    tabMain.Items.Remove(_promotionPage); tabMain.Items.Insert(2, _promotionPage);
                     tabMain.Items.Remove(_loginPage); tabMain.Items.Insert(1, _loginPage);
                 }
             }
