@@ -269,7 +269,7 @@ namespace evderel.Views
         private static string Translate(string key)
         {
             var translateExtension = new TranslateExtension { Text = key };
-            return (string)((IMarkupExtension)translateExtension).ProvideValue(null);
+            return (string)translateExtension.ProvideValue(null);
         }
 
         private static Style GetStyle(string key)
