@@ -15,15 +15,13 @@ namespace evderel.Views {
         /// attaches.
         /// </summary>
         private void InitializeComponent() {
-            var rootLayout = new AbsoluteLayout {
+            rootLayout = new AbsoluteLayout {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            var mainLayout = new StackLayout();
+            mainLayout = new StackLayout();
             rootLayout.StyleId = "rootLayout";
             mainLayout.StyleId = "mainLayout";
-            this.rootLayout = rootLayout;
-            this.mainLayout = mainLayout;
 
             this.SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
 
