@@ -28,10 +28,10 @@ namespace evderel.Views {
             AbsoluteLayout.SetLayoutBounds(mainLayout, new Rectangle(0d, 0d, 1d, 1d));
             AbsoluteLayout.SetLayoutFlags(mainLayout, AbsoluteLayoutFlags.All);
 
-            var items = new Grid { VerticalOptions = LayoutOptions.FillAndExpand };
-            items.RowDefinitions.Add(new RowDefinition { Height = new GridLength(60) });
-            items.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-            items.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            var pageGrid = new Grid { VerticalOptions = LayoutOptions.FillAndExpand };
+            pageGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(60) });
+            pageGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            pageGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             var navigationGrid = new Grid();
             Grid.SetRow(navigationGrid, 0);
@@ -43,7 +43,7 @@ namespace evderel.Views {
             navigationBar.SetValue(_ControlsNavigationBar.SearchIsVisibleProperty, true);
             navigationBar.SetValue(_ControlsNavigationBar.CartIsVisibleProperty, true);
             navigationGrid.Children.Add(navigationBar);
-            items.Children.Add(navigationGrid);
+            pageGrid.Children.Add(navigationGrid);
 
             var scrollView = new ScrollView();
             Grid.SetRow(scrollView, 1);
@@ -58,26 +58,26 @@ namespace evderel.Views {
             var orderHistoryList = new OrderHistoryListView { HeightRequest = 120d };
             contentStack.Children.Add(orderHistoryList);
 
-            var menuListTitle = new Label {
+            var productsListTitle = new Label {
                 Text = Translate("ProductsList"),
                 VerticalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0d, 5d, 0d, -5d),
                 Style = FindResource<Style>("RegisterTextStyleBig"),
                 TextColor = FindResource<Color>("BrownColor")
             };
-            contentStack.Children.Add(menuListTitle);
+            contentStack.Children.Add(productsListTitle);
 
             var productsList = new ProductsListView { HeightRequest = 200d };
             contentStack.Children.Add(productsList);
 
-            var titleBar = new Label {
+            var shippingAddressTitle = new Label {
                 Text = Translate("ShippingAddress"),
                 VerticalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0d, 5d, 0d, 5d),
                 Style = FindResource<Style>("RegisterTextStyleBig"),
                 TextColor = FindResource<Color>("BrownColor")
             };
-            contentStack.Children.Add(titleBar);
+            contentStack.Children.Add(shippingAddressTitle);
 
             var addressStack = new StackLayout {
                 BackgroundColor = Color.White,
@@ -162,8 +162,8 @@ namespace evderel.Views {
 
             mainPanel.Children.Add(contentStack);
             scrollView.Content = mainPanel;
-            items.Children.Add(scrollView);
-            mainLayout.Children.Add(items);
+            pageGrid.Children.Add(scrollView);
+            mainLayout.Children.Add(pageGrid);
 
             rootLayout.Children.Add(mainLayout);
             rootLayout.Children.Add(new ProgressPopup());
