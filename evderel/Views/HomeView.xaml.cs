@@ -33,11 +33,11 @@ namespace evderel.Views
 			    {
 			        // Capture all five items before moving any, because each Remove/Insert shifts
 			        // the indexes of the others.
-			        var tabhome = tabMain.Items[0];
-                    var tabShop = tabMain.Items[1];
-                    var tabPromotion = tabMain.Items[2];
-                    var tabLogin = tabMain.Items[3];
-                    var tabMore = tabMain.Items[4];
+			        var tabhome = tabMain.Items[(int)MainTab.Home];
+                    var tabShop = tabMain.Items[(int)MainTab.Shop];
+                    var tabPromotion = tabMain.Items[(int)MainTab.Offers];
+                    var tabLogin = tabMain.Items[(int)MainTab.Login];
+                    var tabMore = tabMain.Items[(int)MainTab.Other];
 			        
 			        // Each insert index assumes the moves before it. The sequence goes H S P L M →
 			        // S P L M H → M S P L H → M P L S H → M L P S H, the exact reverse. Reordering

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using evderel.Constants;
 using evderel.ViewModels;
 
 namespace evderel.Views.Shared
@@ -31,11 +32,11 @@ namespace evderel.Views.Shared
                 {
                     // Requires exactly five tab items declared in XAML; fewer would throw out of
                     // range.
-                    var _homePage = tabMain.Items[0];
-                    var _shopPage = tabMain.Items[1];
-                    var _promotionPage = tabMain.Items[2];
-                    var _loginPage = tabMain.Items[3];
-                    var _otherSectionTab = tabMain.Items[4];
+                    var _homePage = tabMain.Items[(int)MainTab.Home];
+                    var _shopPage = tabMain.Items[(int)MainTab.Shop];
+                    var _promotionPage = tabMain.Items[(int)MainTab.Offers];
+                    var _loginPage = tabMain.Items[(int)MainTab.Login];
+                    var _otherSectionTab = tabMain.Items[(int)MainTab.Other];
 
                     tabMain.Items.Remove(_homePage); tabMain.Items.Insert(4, _homePage);
                     tabMain.Items.Remove(_otherSectionTab); tabMain.Items.Insert(0, _otherSectionTab);
