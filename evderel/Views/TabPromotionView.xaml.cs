@@ -17,11 +17,11 @@ namespace evderel.Views
          
          
             }
-            catch(Exception r)
+            catch(Exception ex)
             {
                 // The alert task is not awaited, so the exception is rethrown straight away and
                 // the view is never constructed.
-                Application.Current.MainPage.DisplayAlert("error", r.Message, "Ok");
+                Application.Current.MainPage.DisplayAlert("error", ex.Message, "Ok");
                 // Bare throw keeps the original stack trace for the caller.
                 throw;
             }

@@ -14,13 +14,13 @@ namespace evderel.Views
             {
                 InitializeComponent();
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
                 // The alert is started without awaiting, so the console write and rethrow run at
                 // once.
-                Application.Current.MainPage.DisplayAlert("error", r.Message, "Ok");
+                Application.Current.MainPage.DisplayAlert("error", ex.Message, "Ok");
                 // Writes the message to the console as well as showing it in the alert.
-                System.Console.Write(r.Message);
+                System.Console.Write(ex.Message);
                 // Rethrowing means a XAML load failure still aborts building the shop tab.
                 throw;
             }
