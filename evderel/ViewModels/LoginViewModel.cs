@@ -117,16 +117,16 @@ namespace evderel.ViewModels
             {
                 // The template name and website id are sent as fixed values with every reset
                 // request.
-                ResetCustomerPassword resetCustomerPassword = new ResetCustomerPassword();
-                resetCustomerPassword.email = EmailForResetPassword.Trim();
-                resetCustomerPassword.template = "email_reset";
-                resetCustomerPassword.websiteId = 1;
+                ResetCustomerPassword resetPassword = new ResetCustomerPassword();
+                resetPassword.email = EmailForResetPassword.Trim();
+                resetPassword.template = "email_reset";
+                resetPassword.websiteId = 1;
 
                 DisplayProgressPopup = true;
                 bool bResult = false;
                 try
                 {
-                    bResult = await _authenticationService.ResetUserPassword(resetCustomerPassword);
+                    bResult = await _authenticationService.ResetUserPassword(resetPassword);
                 }
                 catch (Exception Ex)
                 {
@@ -256,13 +256,13 @@ namespace evderel.ViewModels
             //***************************************
             //*** 9 - Get Cart Total
             //***************************************
-            CartTotalRootObject cartTotalRootObject = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
-            if (cartTotalRootObject != null)
+            CartTotalRootObject cartTotal = await _catalogDataService.GetUserCartTotal(strUserToken.Replace("\"", ""), Global.AdminToken);
+            if (cartTotal != null)
             {
                 // The cart count is replaced by the server's item quantity and cached, so the
-                // badge reflects the user cart instead of the guest count; when cartTotalRootObject is null the
+                // badge reflects the user cart instead of the guest count; when cartTotal is null the
                 // previous count stays.
-                GlobalResources.Current.CartCount = cartTotalRootObject.items_qty;
+                GlobalResources.Current.CartCount = cartTotal.items_qty;
                 await _catalogDataService.SaveCartCountToLocalCache(GlobalResources.Current.CartCount.ToString());
             }
 
