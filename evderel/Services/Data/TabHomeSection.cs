@@ -683,7 +683,11 @@ namespace evderel.Services.Data
                     {
                         List<int> categoryLists = new List<int>()
                         {
-                            330, 370, 329, 330, 331, 334
+                            Convert.ToInt32(CategoryListEnum.HomeImageSlider),
+                            Convert.ToInt32(CategoryListEnum.HomeBannerList),
+                            Convert.ToInt32(CategoryListEnum.ShopByBrand),
+                            Convert.ToInt32(CategoryListEnum.HomeImageSlider),
+                            Convert.ToInt32(CategoryListEnum.AppVersion), 334
                         };
 
                         // One request fetches the children of all listed parents. Their ParentId
