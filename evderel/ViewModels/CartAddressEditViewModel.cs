@@ -81,7 +81,7 @@ namespace evderel.ViewModels
             {
                 if (!_connectionService.IsConnected)
                 {
-                    MsgPopupIcone = "\uf071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.CheckInternetConnection;
                     MsgPopupIsOpened = true;
                     return;
@@ -184,7 +184,7 @@ namespace evderel.ViewModels
                         }
                         else
                         {
-                            MsgPopupIcone = "\uf071";
+                            MsgPopupIcone = FontAwesomeIcons.Warning;
                             MsgPopupMessage = Resources.FaildTryAgain;
                             MsgPopupIsOpened = true;
                         }
@@ -271,7 +271,7 @@ namespace evderel.ViewModels
                         }
                         else
                         {
-                            MsgPopupIcone = "\uf071";
+                            MsgPopupIcone = FontAwesomeIcons.Warning;
                             MsgPopupMessage = Resources.FaildTryAgain;
                             MsgPopupIsOpened = true;
                         }
@@ -287,28 +287,28 @@ namespace evderel.ViewModels
             // RequiredFields popup, so the user is not told which field is missing.
             if (string.IsNullOrEmpty(addressDetails?.FirstName?.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (string.IsNullOrEmpty(addressDetails?.LastName?.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (string.IsNullOrEmpty(addressDetails?.Telephone?.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (SelectedCountryItemData == null)
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -316,14 +316,14 @@ namespace evderel.ViewModels
 
             if (string.IsNullOrEmpty(addressDetails?.Street?.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (string.IsNullOrEmpty(addressDetails?.City?.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -334,7 +334,7 @@ namespace evderel.ViewModels
             {
                 if (string.IsNullOrEmpty(addressDetails?.Email?.Trim()))
                 {
-                    MsgPopupIcone = "\uf071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.RequiredFields;
                     MsgPopupIsOpened = true;
                     return false;

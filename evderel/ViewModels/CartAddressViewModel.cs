@@ -29,7 +29,7 @@ namespace evderel.ViewModels
             // is detected.
             if (SelectedAddress == null || string.IsNullOrEmpty(SelectedAddress?.firstname))
             {
-                MsgPopupIcone = "\uf071"; //Exclamation
+                MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                 MsgPopupMessage = AppResources.Resources.EnterYourAddress;
                 MsgPopupIsOpened = true;
                 return;
@@ -39,7 +39,7 @@ namespace evderel.ViewModels
             // branching after the order is created.
             if (SelectedItemData == null)
             {
-                MsgPopupIcone = "\uf071"; //Exclamation
+                MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                 MsgPopupMessage = AppResources.Resources.SelectPaymentMethod;
                 MsgPopupIsOpened = true;
                 return;
@@ -320,7 +320,7 @@ namespace evderel.ViewModels
             {
                 DisplayProgressPopup = false;
 
-                MsgPopupIcone = "\uf071"; //Exclamation
+                MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
             }
@@ -747,7 +747,7 @@ namespace evderel.ViewModels
                 if (customer?.addresses.Count == 0)
                 {
                     DisplayProgressPopup = false;
-                    MsgPopupIcone = "\uf071"; //Exclamation
+                    MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                     MsgPopupMessage = AppResources.Resources.EnterYourAddress;
                     MsgPopupIsOpened = true;
                 }
@@ -779,7 +779,7 @@ namespace evderel.ViewModels
                 catch (Exception)
                 {
                     DisplayProgressPopup = false;
-                    MsgPopupIcone = "\uf071"; //Exclamation
+                    MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                     MsgPopupMessage = AppResources.Resources.BillingAddressError;
                     MsgPopupIsOpened = true;
                     return;
@@ -846,7 +846,7 @@ namespace evderel.ViewModels
                 catch (Exception)
                 {
                     DisplayProgressPopup = false;
-                    MsgPopupIcone = "\uf071"; //Exclamation
+                    MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                     MsgPopupMessage = AppResources.Resources.ShippingError;
                     MsgPopupIsOpened = true;
                     return;
@@ -942,7 +942,7 @@ namespace evderel.ViewModels
                 }
                 catch (Exception)
                 {
-                    MsgPopupIcone = "\uf071"; //Exclamation
+                    MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                     MsgPopupMessage = AppResources.Resources.BillingAddressError;
                     MsgPopupIsOpened = true;
                     return;
@@ -990,7 +990,7 @@ namespace evderel.ViewModels
                 }
                 catch (Exception)
                 {
-                    MsgPopupIcone = "\uf071"; //Exclamation
+                    MsgPopupIcone = FontAwesomeIcons.Warning; //Exclamation
                     MsgPopupMessage = AppResources.Resources.ShippingError;
                     MsgPopupIsOpened = true;
                     return;

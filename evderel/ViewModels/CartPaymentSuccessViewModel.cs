@@ -37,7 +37,7 @@ namespace evderel.ViewModels
             _authenticationService = authenticationService;
             if (!connectionService.IsConnected)
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
               

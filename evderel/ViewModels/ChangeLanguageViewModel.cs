@@ -80,7 +80,7 @@ namespace evderel.ViewModels
             {
                 DisplayProgressPopup = false;
 
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }

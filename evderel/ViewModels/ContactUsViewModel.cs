@@ -112,7 +112,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Name))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -122,7 +122,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Email))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -132,7 +132,7 @@ namespace evderel.ViewModels
             if (!_authenticationService.IsValidEmail(Email.Trim()))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.InvalidEmail;
                 MsgPopupIsOpened = true;
                 return false;
@@ -142,7 +142,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Phone))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -152,7 +152,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Message))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;

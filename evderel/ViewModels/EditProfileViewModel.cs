@@ -1,4 +1,5 @@
 using evderel.AppResources;
+using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
 using evderel.MagentoModels;
@@ -98,7 +99,7 @@ namespace evderel.ViewModels
                 else
                 {
                     // Incorrect password
-                    MsgPopupIcone = "\uf071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = AppResources.Resources.InVlaidOldpassword;
                     MsgPopupIsOpened = true;
                 }
@@ -169,7 +170,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
             }
@@ -189,7 +190,7 @@ namespace evderel.ViewModels
             if (!_connectionService.IsConnected)
             {
                 // Connection Alert
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
                 return;
@@ -231,7 +232,7 @@ namespace evderel.ViewModels
 
             else
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.EmailAlreadyFound;
                 MsgPopupIsOpened = true;
             }
@@ -298,7 +299,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(FirstName?.Trim()))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -306,7 +307,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(LastName?.Trim()))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -314,7 +315,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Email?.Trim()))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -322,7 +323,7 @@ namespace evderel.ViewModels
             if (!_authenticationService.IsValidEmail(Email?.Trim()))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.InvalidEmail;
                 MsgPopupIsOpened = true;
                 return false;
@@ -341,7 +342,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(OldPassword))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.OldPasswordRequired;
                 MsgPopupIsOpened = true;
                 return isValidate;
@@ -350,7 +351,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Password))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return isValidate;
@@ -360,7 +361,7 @@ namespace evderel.ViewModels
             if (Password != "TempPassword" && !_authenticationService.IsValidPassword(Password))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.PasswordStrenthError;
                 MsgPopupIsOpened = true;
                 return isValidate;
@@ -369,7 +370,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(PasswordConfirm))
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return isValidate;
@@ -378,7 +379,7 @@ namespace evderel.ViewModels
             if (Password != PasswordConfirm)
             {
                 // Error
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.PasswordAndConfirmInvalid;
                 MsgPopupIsOpened = true;
                 return isValidate;

@@ -89,7 +89,7 @@ namespace evderel.ViewModels
                 else
                 {
                     DisplayProgressPopup = false;
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.OutOfStock;
                     MsgPopupIsOpened = true;
                 }

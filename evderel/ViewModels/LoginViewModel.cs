@@ -144,7 +144,7 @@ namespace evderel.ViewModels
                 }
                 else
                 {
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.InvalidEmail;
                     MsgPopupIsOpened = true;
                 }
@@ -157,7 +157,7 @@ namespace evderel.ViewModels
         {
             if (!_connectionService.IsConnected)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
                 return;
@@ -188,7 +188,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(strUserToken) || strUserToken == "false")
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.InvalidUsernamePassword;
                 MsgPopupIsOpened = true;
                 DisplayProgressPopup = false;
@@ -297,7 +297,7 @@ namespace evderel.ViewModels
             // not warned for hidden tabs.
             if (IsSelected && !_connectionService.IsConnected)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }
@@ -360,7 +360,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(UserName))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -368,7 +368,7 @@ namespace evderel.ViewModels
             if (string.IsNullOrEmpty(Password))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -381,7 +381,7 @@ namespace evderel.ViewModels
             bool bResult = false;
             if (string.IsNullOrEmpty(EmailForResetPassword))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -389,7 +389,7 @@ namespace evderel.ViewModels
 
             if (!_authenticationService.IsValidEmail(EmailForResetPassword.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.InvalidEmail;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -400,7 +400,7 @@ namespace evderel.ViewModels
             if (await _authenticationService.IsEmailAvailable(EmailForResetPassword.Trim()))
             {
                 DisplayPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
                 return bResult;

@@ -1,4 +1,5 @@
 using evderel.AppResources;
+using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
 using evderel.Models;
@@ -56,7 +57,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
             }
@@ -88,7 +89,7 @@ namespace evderel.ViewModels
                 // and the catch turns that into the no-tracking dialog.
                 if (item.items[0].tracks[0].carrier_code == "custom")
                 {
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.NoTrackingFound;
                     MsgPopupIsOpened = true;
                 }

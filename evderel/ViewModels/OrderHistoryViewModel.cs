@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using evderel.AppResources;
+using evderel.Constants;
 using evderel.Contracts.Services.Data;
 using evderel.Contracts.Services.General;
 using evderel.Models;
@@ -154,7 +155,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
             }

@@ -81,7 +81,7 @@ namespace evderel.ViewModels
             {
                 if (!_connectionService.IsConnected)
                 {
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                     MsgPopupIsOpened = true;
                 }
@@ -173,7 +173,7 @@ namespace evderel.ViewModels
                             }
                             else
                             {
-                                MsgPopupIcone = "\uF071";
+                                MsgPopupIcone = FontAwesomeIcons.Warning;
                                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                                 MsgPopupIsOpened = true;
                             }
@@ -251,7 +251,7 @@ namespace evderel.ViewModels
                             }
                             else
                             {
-                                MsgPopupIcone = "\uF071";
+                                MsgPopupIcone = FontAwesomeIcons.Warning;
                                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                                 MsgPopupIsOpened = true;
                             }
@@ -272,14 +272,14 @@ namespace evderel.ViewModels
         {
             if (string.IsNullOrEmpty(addressDetails?.FirstName?.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (string.IsNullOrEmpty(addressDetails?.LastName?.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -287,28 +287,28 @@ namespace evderel.ViewModels
 
             if (string.IsNullOrEmpty(addressDetails?.Telephone?.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (SelectedCountryItemData == null)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (SelectedCountryItemData?.Id == "SA" && SelectedZoneItemData == null)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
             }
             if (string.IsNullOrEmpty(addressDetails?.Street?.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -316,7 +316,7 @@ namespace evderel.ViewModels
 
             if (string.IsNullOrEmpty(addressDetails?.City?.Trim()))
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;

@@ -134,7 +134,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(FirstName))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -143,7 +143,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(LastName))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -152,7 +152,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(Email))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -162,7 +162,7 @@ namespace evderel.ViewModels
             if (!_authenticationService.IsValidEmail(Email.Trim()))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.InvalidEmail;
                 MsgPopupIsOpened = true;
                 return false;
@@ -171,7 +171,7 @@ namespace evderel.ViewModels
             if (!await _authenticationService.IsEmailAvailable(Email))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.EmailAlreadyFound;
                 MsgPopupIsOpened = true;
                 return false;
@@ -182,7 +182,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(Password))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -190,7 +190,7 @@ namespace evderel.ViewModels
             if (!_authenticationService.IsValidPassword(Password))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.PasswordStrenthError;
                 MsgPopupIsOpened = true;
                 return false;
@@ -199,7 +199,7 @@ namespace evderel.ViewModels
             if (String.IsNullOrEmpty(PasswordConfirm))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return false;
@@ -209,7 +209,7 @@ namespace evderel.ViewModels
             if (Password != PasswordConfirm)
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.PasswordAndConfirmInvalid;
                 MsgPopupIsOpened = true;
                 return false;

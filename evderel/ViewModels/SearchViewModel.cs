@@ -64,7 +64,7 @@ namespace evderel.ViewModels
             }
             else
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
             }
@@ -145,7 +145,7 @@ namespace evderel.ViewModels
                 }
                 else
                 {
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = AppResources.Resources.OutOfStock;
                     MsgPopupIsOpened = true;
                 };
@@ -216,7 +216,7 @@ namespace evderel.ViewModels
 
             if (!ConnectionService.IsConnected)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }

@@ -76,7 +76,7 @@ namespace evderel.ViewModels
             if (!ConnectionService.IsConnected)
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }

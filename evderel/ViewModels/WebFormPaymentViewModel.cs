@@ -51,7 +51,7 @@ namespace evderel.ViewModels
             _authenticationService = authenticationService;
             if (!ConnectionService.IsConnected)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }

@@ -66,7 +66,7 @@ namespace evderel.ViewModels
             if (!ConnectionService.IsConnected)
             {
                 IsBusy = false;
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
             }

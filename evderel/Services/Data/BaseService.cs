@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Akavache;
 using evderel.Annotations;
+using evderel.Constants;
 using evderel.Contracts.Services.General;
 using evderel.Models;
 using evderel.AppResources;
@@ -259,7 +260,7 @@ namespace evderel.Services.Data
 
         public async Task ShowFailMsg(string msg, bool bAllowGoBackAfterOk = false)
         {
-            MsgPopupIcone = "\uF071";
+            MsgPopupIcone = FontAwesomeIcons.Warning;
             MsgPopupMessage = msg;
             MsgPopupIsOpened = true;
             bAllowGoback = bAllowGoBackAfterOk;

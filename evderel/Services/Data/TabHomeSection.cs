@@ -71,7 +71,7 @@ namespace evderel.Services.Data
                 else
                 {
                     Global.homeViewModel.DisplayProgressPopup = false;
-                    MsgPopupIcone = "\uf071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = AppResources.Resources.CantAddMoreItemsToCart;
                     MsgPopupIsOpened = true;
                 }

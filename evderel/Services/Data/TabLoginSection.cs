@@ -215,7 +215,7 @@ namespace evderel.Services.Data
                 }
                 else
                 {
-                    MsgPopupIcone = "\uf071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = AppResources.Resources.InvalidEmail;
                     MsgPopupIsOpened = true;
                 }
@@ -230,7 +230,7 @@ namespace evderel.Services.Data
         {
             if (!_connectionService.IsConnected)
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
                 return;
@@ -335,7 +335,7 @@ namespace evderel.Services.Data
             else
             {
                 Global.homeViewModel.DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.InvalidUsernamePassword;
                 MsgPopupIsOpened = true;                
             }
@@ -449,7 +449,7 @@ namespace evderel.Services.Data
             if (string.IsNullOrEmpty(UserName))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -457,7 +457,7 @@ namespace evderel.Services.Data
             if (string.IsNullOrEmpty(Password))
             {
                 DisplayProgressPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -472,14 +472,14 @@ namespace evderel.Services.Data
             // never see null.
             if (string.IsNullOrEmpty(EmailForResetPassword))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.RequiredFields;
                 MsgPopupIsOpened = true;
                 return bResult;
             }
             if (!_authenticationService.IsValidEmail(EmailForResetPassword.Trim()))
             {
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.InvalidEmail;
                 MsgPopupIsOpened = true;
                 return bResult;
@@ -489,7 +489,7 @@ namespace evderel.Services.Data
             if (await _authenticationService.IsEmailAvailable(EmailForResetPassword.Trim()))
             {
                 DisplayPopup = false;
-                MsgPopupIcone = "\uf071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = AppResources.Resources.FaildTryAgain;
                 MsgPopupIsOpened = true;
                 return bResult;

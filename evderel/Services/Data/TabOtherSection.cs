@@ -419,7 +419,7 @@ namespace evderel.Services.Data
 
             if (!_connectionService.IsConnected)
             {
-                MsgPopupIcone = "\uF071";
+                MsgPopupIcone = FontAwesomeIcons.Warning;
                 MsgPopupMessage = Resources.CheckInternetConnection;
                 MsgPopupIsOpened = true;
                 return;

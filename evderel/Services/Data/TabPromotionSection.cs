@@ -58,7 +58,7 @@ namespace evderel.Services.Data
                 {
                     Global.homeViewModel.DisplayProgressPopup = false;
 
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.CantAddMoreItemsToCart;
                     MsgPopupIsOpened = true;
                 }
@@ -96,7 +96,7 @@ namespace evderel.Services.Data
                     await _navigationService.NavigateToAsync<ItemDetailViewModel>(itemDetails);
                 else
                 {
-                    MsgPopupIcone = "\uF071";
+                    MsgPopupIcone = FontAwesomeIcons.Warning;
                     MsgPopupMessage = Resources.FaildTryAgain;
                     MsgPopupIsOpened = true;
                 }

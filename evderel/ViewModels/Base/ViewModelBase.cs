@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using evderel.Constants;
 using evderel.Contracts.Services.General;
 using Xamarin.Forms;
 using evderel.Contracts.Services;
@@ -220,7 +221,7 @@ namespace evderel.ViewModels.Base
         /// </summary>
         public async Task ShowFailMsg(string msg, bool bAllowGoBackAfterOk = false)
         {
-            MsgPopupIcone = "\uf071";
+            MsgPopupIcone = FontAwesomeIcons.Warning;
             MsgPopupMessage = msg;
             MsgPopupIsOpened = true;
             bAllowGoback = bAllowGoBackAfterOk;
