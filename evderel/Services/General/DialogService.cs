@@ -22,9 +22,9 @@ namespace evderel.Services.General
             MessagingCenter.Send(Application.Current, ToastMessage, message);
         }
 
-        public Task<bool> ShowConfirm(string appVersionMsg, string empty, string ok, string cancel)
+        public Task<bool> ShowConfirm(string message, string title, string ok, string cancel)
         {
-            return Application.Current.MainPage.DisplayAlert(empty, appVersionMsg, ok, cancel);
+            return Application.Current.MainPage.DisplayAlert(title, message, ok, cancel);
         }
     }
 }

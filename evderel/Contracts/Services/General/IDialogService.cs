@@ -13,6 +13,6 @@ namespace evderel.Contracts.Services.General
         /// <summary>
         /// Returns true when the ok button is chosen, false for cancel.
         /// </summary>
-        Task<bool> ShowConfirm(string appVersionMsg, string empty, string ok, string cancel);
+        Task<bool> ShowConfirm(string message, string title, string ok, string cancel);
     }
 }
