@@ -22,7 +22,7 @@ namespace evderel.Models
         public string status { get; set; }
         public double total_due { get; set; }
         public string updated_at { get; set; }
-        public List<Item3> items { get; set; }
+        public List<OrderItem> items { get; set; }
         public BillingAddress2 billing_address { get; set; }
         public Payment payment { get; set; }
         public List<StatusHistory2> status_histories { get; set; }

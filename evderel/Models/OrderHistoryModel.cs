@@ -10,7 +10,7 @@ namespace evderel.Models
     public class ShippingAssignment
     {
         public Shipping shipping { get; set; }
-        public List<Item3> items { get; set; }
+        public List<OrderItem> items { get; set; }
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace evderel.Models
     /// </summary>
     public class OrderTrackResult
     {
-        public List<Item6> items { get; set; }
+        public List<Shipment> items { get; set; }
         public SearchCriteria2 search_criteria { get; set; }
         public int total_count { get; set; }
     }

@@ -5,7 +5,7 @@ namespace evderel.Models
     /// <summary>
     /// One line of an order.
     /// </summary>
-    public class Item3
+    public class OrderItem
     {
         public int item_id { get; set; }
         public int order_id { get; set; }
@@ -14,7 +14,7 @@ namespace evderel.Models
         public string product_type { get; set; }
         public int qty_ordered { get; set; }
         public double row_total { get; set; }
-        public Item3 parent_item { get; set; }
+        public OrderItem parent_item { get; set; }
     }
 
     public class Payment
@@ -26,7 +26,7 @@ namespace evderel.Models
     /// <summary>
     /// A shipment of an order with its tracking numbers.
     /// </summary>
-    public class Item6
+    public class Shipment
     {
         public int entity_id { get; set; }
         public int order_id { get; set; }

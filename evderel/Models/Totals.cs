@@ -39,7 +39,7 @@ namespace evderel.Models
         /// greater than 1.
         /// </summary>
         public int items_qty { get; set; }
-        public List<Item2> items { get; set; }
+        public List<TotalsItem> items { get; set; }
         /// <summary>
         /// Segments repeat the figures above in display order. Read a value by its code rather than
         /// by its position.

@@ -3,7 +3,7 @@ namespace evderel.Models {
 	/// A single cart line within the totals response. The base_ fields are in base currency, and
 	/// the others are in quote currency.
 	/// </summary>
-	public class Item2 {
+	public class TotalsItem {
 		public int item_id { get; set; }
 		public double price { get; set; }
 		public double base_price { get; set; }
